@@ -1,0 +1,88 @@
+using UnityEngine;
+using System.Collections;
+using Newtonsoft.Json;
+using GooglePlayGames;
+using network;
+
+#region 응답 처리 델리게이트
+public delegate void HttpResSucceed<T>(T res);
+public delegate void HttpResFailed(string error);
+#endregion
+
+public static class HttpReq
+{
+    #region 완성된 소스
+    public static IEnumerator Request<T1, T2>(string strReqPage, T1 ReqProtocol, HttpResSucceed<T2> procSucceed, HttpResFailed procFailed)
+    {
+        string strURL = "http://gameserver.example/12Botserver/";
+        strURL += strReqPage;
+
+        WWWForm postdata = new WWWForm();
+        postdata.AddField("ReqData", JsonConvert.SerializeObject(ReqProtocol));
+
+        int nErrorCnt = 0;
+
+        while (true)
+        {
+            WWW www = new WWW(strURL, postdata);
+
+            yield return www;
+
+            if (www.error != null || www.text == "Error")
+            {
+                Debug.Log(string.Format("{0} Error", nErrorCnt));
+                nErrorCnt++;
+
+                if (nErrorCnt > 5)
+                {
+                    procFailed(www.error);
+                    break;
+                }
+            }
+            else
+            {
+                T2 ResProtocol = JsonConvert.DeserializeObject<T2>(www.text);
+
+                procSucceed(ResProtocol);
+                break;
+            }
+        }
+    }
+
+    public static IEnumerator Request<T>(string strReqPage, HttpResSucceed<T> procSucceed, HttpResFailed procFailed)
+    {
+        string strURL = "http://gameserver.example/12Botserver/";
+        strURL += strReqPage;
+
+        Debug.Log(strURL);
+
+        int nErrorCnt = 0;
+
+        while (true)
+        {
+            WWW www = new WWW(strURL);
+
+            yield return www;
+
+            if (www.error != null || www.text == "Error")
+            {
+                Debug.Log(string.Format("{0} Error URL : " + strReqPage, nErrorCnt));
+                nErrorCnt++;
+
+                if (nErrorCnt > 5)
+                {
+                    procFailed(www.error);
+                    break;
+                }
+            }
+            else
+            {
+                T ResProtocol = JsonConvert.DeserializeObject<T>(www.text);
+
+                procSucceed(ResProtocol);
+                break;
+            }
+        }
+    }
+    #endregion
+}

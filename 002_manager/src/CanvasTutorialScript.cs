@@ -6,14 +6,8 @@ using System.Collections.Generic;
 
 using Bot12Enum;
 
-using trigger;
-using backpack;
-using action;
-using sound;
 using upgrowth;
-using sharedProp;
 
-using math = manager.MathManager;
 
 using Action = System.Action;
 using Button = UnityEngine.UI.Button;
@@ -394,7 +388,7 @@ public class CanvasTutorialScript : MonoBehaviour {
         {
             var actionResult = EActionResult.Failure;
 
-            if (Game.UserGamePlayer.EPlayerRole == EPlayerRole.Adventurer)
+            if (Game.UserGamePlayer.EPlayerRole == EPlayerRole.Champion)
             {
                 if (Game.UserGamePlayer.CurrentBlock.ListUpgrowth.Exists(upgrowth => upgrowth.EUpgrowthType == EUpgrowthType.Flower))
                 {
@@ -527,7 +521,7 @@ public class CanvasTutorialScript : MonoBehaviour {
         {
             var actionResult = EActionResult.Failure;
 
-            if (Game.UserGamePlayer.EPlayerRole == EPlayerRole.Adventurer)
+            if (Game.UserGamePlayer.EPlayerRole == EPlayerRole.Champion)
             {
                 if (Game.UserGamePlayer.CurrentBlock.ListUpgrowth.Exists(upgrowth => upgrowth.EUpgrowthType == EUpgrowthType.Flower))
                 {

@@ -8,6 +8,7 @@ using block;
 using Behave.Runtime;
 using System;
 using Tree = Behave.Runtime.Tree;
+using Resources = UnityEngine.Resources;
 
 public class ChampionController : MonoBehaviour, IAgent
 {
@@ -51,7 +52,7 @@ public class ChampionController : MonoBehaviour, IAgent
     void Start()
     {
         // The tree is built in Start, after Awake has filled the handler table it dispatches into.
-        m_championBehaviorTree = BLChampionBehavior.InstantiateTree(BLChampionBehavior.TreeType.ChampionBehavior, this);
+        m_championBehaviorTree = BLChampionBehavior.InstantiateTree(BLChampionBehavior.TreeType.ChampionBehaviorTree, this);
     }
 
     void Update()
@@ -201,7 +202,7 @@ public class ChampionController : MonoBehaviour, IAgent
             // Counts only champions whose GooglePlayerIndex differs from this player's. Other
             // roles and this player itself are ignored.
             if (gPlayer && !gPlayer.GooglePlayerIndex.Equals(AgentPlayer.GooglePlayerIndex)
-                && gPlayer.EPlayerRole == GamePlayer.Role.Champ)
+                && gPlayer.EPlayerRole == Bot12Enum.EPlayerRole.Champion)
                 return true;
             else
                 return false;
@@ -320,7 +321,7 @@ public class ChampionController : MonoBehaviour, IAgent
         {
             int key = pair.Key;
             Item item = pair.Value;
-            if (!item.IsConsumed && item.EItemType == Bot12Enum.EItemType.Red)
+            if (!item.IsConsumed && item.EItemType == Bot12Enum.EItemType.EnegyPackRed)
             {
                 float distance = Vector3.Distance(AgentPlayer.transform.position, item.Block.transform.position);
                 if (distance < mDistance)

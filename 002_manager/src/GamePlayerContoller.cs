@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Behave.Runtime;
+using Tree = Behave.Runtime.Tree;
 using Block = block.Block;
 using Flower = upgrowth.Flower;
 using GamePlayer = game_player.GamePlayer;
@@ -33,9 +34,9 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 
 	void Start()
 	{
-		this.m_suicidalAttackTree = BLSuicidalAttack.InstantiateTree(BLSuicidalAttack.TreeType.AgentBehaviorBlackboard, this);
-		this.m_territorialOccupationTree = BLTerritorialOccupationLibrary.InstantiateTree(BLTerritorialOccupationLibrary.TreeType.AgentBehaviorBlackboard, this);
-		this.m_territorialExpansionTree = BLTerritorialExpansion.InstantiateTree(BLTerritorialExpansion.TreeType.AgentBehaviorBlackboard, this);
+		this.m_suicidalAttackTree = BLSuicidalAttack.InstantiateTree(BLSuicidalAttack.TreeType.SuicidalAttackTree, this);
+		this.m_territorialOccupationTree = BLTerritorialOccupationLibrary.InstantiateTree(BLTerritorialOccupationLibrary.TreeType.TerritorialOccupationTree, this);
+		this.m_territorialExpansionTree = BLTerritorialExpansion.InstantiateTree(BLTerritorialExpansion.TreeType.TerritorialExpansionTree, this);
 	}
 
 	// Update is called once per frame
@@ -126,7 +127,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 			return BehaveResult.Failure;
 		}
 
-		if (actionID == BLSuicidalAttack.ActionType.IsSuicidalAttackOrder)
+		if (actionID == BLSuicidalAttack.ActionType.IsSuicidalAttack)
 		{
 			if (this.AgentPlayer.SharedEOrderType == EOrderType.SuicidalAttack)
 			{
@@ -137,7 +138,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLSuicidalAttack.ActionType.IsAgentPlayerDead)
+		else if (actionID == BLSuicidalAttack.ActionType.IsPlayerDisable)
 		{
 			// 공격 성공했을때 에러 발생하므로 넣어
 			if (this.AgentPlayer.IsPlayerDisable)
@@ -185,7 +186,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLSuicidalAttack.ActionType.PlayerSuicidalAttack)
+		else if (actionID == BLSuicidalAttack.ActionType.SuicidalAttack)
 		{
 			if (this.SuicidalAttack() == true)
 			{
@@ -196,14 +197,14 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLSuicidalAttack.ActionType.IsSuicidalAttackFinish)
+		else if (actionID == BLSuicidalAttack.ActionType.Wait)
 		{
 			// The attack finishing slows the tick to 0.2 seconds; the fail path sets it back to
 			// 0.1.
 			tickTime = 0.2f;
 			result = BehaveResult.Success;
 		}
-		else if (actionID == BLSuicidalAttack.ActionType.IsSuicidalAttackFinishFail)
+		else if (actionID == BLSuicidalAttack.ActionType.Continue)
 		{
 			tickTime = 0.1f;
 			result = BehaveResult.Success;
@@ -471,7 +472,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 			return BehaveResult.Failure;
 		}
 
-		if (actionID == BLTerritorialOccupationLibrary.ActionType.IsTerritorialOccupationOrder)
+		if (actionID == BLTerritorialOccupationLibrary.ActionType.IsTerritorialOccupation)
 		{
 			if (this.AgentPlayer.SharedEOrderType == EOrderType.TerritorialOccupation)
 			{
@@ -482,7 +483,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialOccupationLibrary.ActionType.IsAgentPlayerDead)
+		else if (actionID == BLTerritorialOccupationLibrary.ActionType.IsPlayerDisable)
 		{
 			if (this.AgentPlayer.IsPlayerDisable)
 			{
@@ -515,7 +516,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialOccupationLibrary.ActionType.IsTargetItem)
+		else if (actionID == BLTerritorialOccupationLibrary.ActionType.TrackItem)
 		{
 			// if 에서는 target이 null이 될수가 없으니 미리 if (this.TargetItem != null) { result = this.TrackItem(); } 체크 안함
 			if (this.TrackItem() == true)
@@ -549,7 +550,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialOccupationLibrary.ActionType.PlayerOccupyTargetFlower)
+		else if (actionID == BLTerritorialOccupationLibrary.ActionType.OccupyTargetFlower)
 		{
 			if (this.OccupyTargetFlower())
 			{
@@ -560,7 +561,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialOccupationLibrary.ActionType.TrackTargetEnemy)
+		else if (actionID == BLTerritorialOccupationLibrary.ActionType.TrackTargetFlower)
 		{
 			if (this.TrackTargetFlower())
 			{
@@ -582,12 +583,12 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialOccupationLibrary.ActionType.IsTerritorialOccupationFinish)
+		else if (actionID == BLTerritorialOccupationLibrary.ActionType.Wait)
 		{
 			this.tickTime = 0.2f;
 			result = BehaveResult.Success;
 		}
-		else if (actionID == BLTerritorialOccupationLibrary.ActionType.IsTerritorialOccupationFinishFail)
+		else if (actionID == BLTerritorialOccupationLibrary.ActionType.Continue)
 		{
 			this.tickTime = 0.1f;
 			result = BehaveResult.Success;
@@ -611,7 +612,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 		{
 			int itemID = kvpDicItem.Key;
 			Item targetItem = kvpDicItem.Value;
-			if (targetItem.IsConsumed == false && targetItem.EItemType == EItemType.EnergyPackRed)
+			if (targetItem.IsConsumed == false && targetItem.EItemType == EItemType.EnegyPackRed)
 			{
 				float distance = Vector3.Distance(this.AgentPlayer.transform.position,
 													targetItem.Block.transform.position);
@@ -759,7 +760,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 	private bool IsEnegyPackRedHave()
 	{
 		if ((this.AgentPlayer.LinkedListGainedEItemType.Count > 0) &&
-			(this.AgentPlayer.LinkedListGainedEItemType.First.Value == EItemType.EnergyPackRed))
+			(this.AgentPlayer.LinkedListGainedEItemType.First.Value == EItemType.EnegyPackRed))
 		{
 			return true;
 		}
@@ -991,7 +992,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 			}
 			return BehaveResult.Failure;
 		}
-		if (actionID == BLTerritorialExpansion.ActionType.IsTerritorialExpansionOrder)
+		if (actionID == BLTerritorialExpansion.ActionType.IsTerritorialExpansion)
 		{
 			if (this.AgentPlayer.SharedEOrderType == EOrderType.TerritorialExpansion)
 			{
@@ -1002,7 +1003,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialExpansion.ActionType.IsAgentPlayerDead)
+		else if (actionID == BLTerritorialExpansion.ActionType.IsPlayerDisable)
 		{
 			if (this.AgentPlayer.IsPlayerDisable)
 			{
@@ -1013,7 +1014,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialExpansion.ActionType.IsBabeFlowerAlive)
+		else if (actionID == BLTerritorialExpansion.ActionType.IsBabeFlowerExist)
 		{
 			if (this.AI_Controller.BabeFlower != null)
 			{
@@ -1079,7 +1080,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialExpansion.ActionType.IsEnegyPackRedHave)
+		else if (actionID == BLTerritorialExpansion.ActionType.IsEnegyPackHave)
 		{
 			if (this.IsEnegyPackRedHave())
 			{
@@ -1101,7 +1102,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialExpansion.ActionType.IsTargetItem)
+		else if (actionID == BLTerritorialExpansion.ActionType.TrackItem)
 		{
 			// if 에서는 target이 null이 될수가 없으니 미리 if (this.TargetItem != null) { result = this.TrackItem(); } 체크 안함
 			if (this.TrackItem() == true)
@@ -1135,7 +1136,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				result = BehaveResult.Failure;
 			}
 		}
-		else if (actionID == BLTerritorialExpansion.ActionType.RaiseBabeFlowerUntilFullGrown)
+		else if (actionID == BLTerritorialExpansion.ActionType.RaiseBabeFlower)
 		{
 			if (this.RaiseBabeFlower())
 			{

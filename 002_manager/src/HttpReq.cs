@@ -11,10 +11,11 @@ public delegate void HttpResFailed(string error);
 
 public static class HttpReq
 {
+    static readonly string BaseURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://gameserver.example/12Botserver/";
     #region 완성된 소스
     public static IEnumerator Request<T1, T2>(string strReqPage, T1 ReqProtocol, HttpResSucceed<T2> procSucceed, HttpResFailed procFailed)
     {
-        string strURL = "http://gameserver.example/12Botserver/";
+        string strURL = BaseURL;
         strURL += strReqPage;
 
         WWWForm postdata = new WWWForm();
@@ -51,7 +52,7 @@ public static class HttpReq
 
     public static IEnumerator Request<T>(string strReqPage, HttpResSucceed<T> procSucceed, HttpResFailed procFailed)
     {
-        string strURL = "http://gameserver.example/12Botserver/";
+        string strURL = BaseURL;
         strURL += strReqPage;
 
         Debug.Log(strURL);

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 using Behave.Runtime;
+using Tree = Behave.Runtime.Tree;
 
 using Bot12Enum;
 
@@ -28,7 +29,7 @@ public class MonsterController : MonoBehaviour, IAgent
     {
         // The tree is built in Start, so Update and Tick must not run before it exists, or
         // m_monsterTravelTree is still null.
-        m_monsterTravelTree = BLMonsterTravel.InstantiateTree(BLMonsterTravel.TreeType.TravelRandom, this);
+        m_monsterTravelTree = BLMonsterTravel.InstantiateTree(BLMonsterTravel.TreeType.MosterTravelTree, this);
     }
 
     public BehaveResult Tick(Tree sender)
@@ -114,7 +115,7 @@ public class MonsterController : MonoBehaviour, IAgent
 
         switch (eActType)
         {
-            case BLMonsterTravel.ActionType.Dead:
+            case BLMonsterTravel.ActionType.IsPlayerDisable:
                 {
                     if (AgentPlayer.IsPlayerDisable)
                     {
@@ -126,7 +127,7 @@ public class MonsterController : MonoBehaviour, IAgent
                     }
                 }
                 break;
-            case BLMonsterTravel.ActionType.SearchEnemyNearly:
+            case BLMonsterTravel.ActionType.IsEnemyExistNearly:
                 {
                     if (IsEnemyExistNearly())
                     {
@@ -138,7 +139,7 @@ public class MonsterController : MonoBehaviour, IAgent
                     }
                 }
                 break;
-            case BLMonsterTravel.ActionType.SearchEnemyFar:
+            case BLMonsterTravel.ActionType.IsEnemyExistFar:
                 {
                     if (IsEnemyExistFar())
                     {
@@ -150,7 +151,7 @@ public class MonsterController : MonoBehaviour, IAgent
                     }
                 }
                 break;
-            case BLMonsterTravel.ActionType.SearchEnemyWithMe:
+            case BLMonsterTravel.ActionType.IsEnemyExistWithMe:
                 {
                     if (IsEnemyExistWithMe())
                     {
@@ -162,7 +163,7 @@ public class MonsterController : MonoBehaviour, IAgent
                     }
                 }
                 break;
-            case BLMonsterTravel.ActionType.SearchEnergyPack:
+            case BLMonsterTravel.ActionType.IsEnegyPackHave:
                 {
                     if (IsEnegyPackHave())
                     {
@@ -174,7 +175,7 @@ public class MonsterController : MonoBehaviour, IAgent
                     }
                 }
                 break;
-            case BLMonsterTravel.ActionType.Attack:
+            case BLMonsterTravel.ActionType.SeismicSlam:
                 {
                     if (SeismicSlam())
                     {
@@ -186,7 +187,7 @@ public class MonsterController : MonoBehaviour, IAgent
                     }
                 }
                 break;
-            case BLMonsterTravel.ActionType.Bomb:
+            case BLMonsterTravel.ActionType.InstallBomb:
                 {
                     if (InstallBomb())
                     {

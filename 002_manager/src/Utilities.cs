@@ -93,7 +93,7 @@ public static class Utilities {
     /// Searches the parent itself and all descendants, active or not, and returns the first name
     /// match in hierarchy order. No match ends in a null reference.
     /// </summary>
-    public static T FindComponent<T>(Transform trfParent, string targetName) where T : Component {
+    public static T FindComponent<T>(this Transform trfParent, string targetName) where T : Component {
         Transform[] transforms = trfParent.GetComponentsInChildren<Transform>(true);
         return Array.Find(transforms, t => t.name.Equals(targetName)).GetComponent<T>();
     }

@@ -1210,7 +1210,7 @@ namespace game_player
         /// </summary>
         public virtual EActionResult EnterFacility(Facility facility)
         {
-            if (facility.EFacilityType == EFacilityType.LiquidCrayon)
+            if (facility.EFacilityType == EFacilityType.Thorn)
             {
                 if (EPlayerRole == EPlayerRole.Champion || EPlayerRole == EPlayerRole.Minion)
                 {
@@ -1257,7 +1257,7 @@ namespace game_player
                 return EActionResult.Failure;
             }
 
-            if (LinkedListGainedEItemType.Count <= 0 || LinkedListGainedEItemType.First.Value != EItemType.EnegyPack)
+            if (LinkedListGainedEItemType.Count <= 0 || LinkedListGainedEItemType.First.Value != EItemType.EnegyPackRed)
             {
                 return EActionResult.Failure;
             }
@@ -1401,7 +1401,7 @@ namespace game_player
                 return EActionResult.Failure;
             }
 
-            if (LinkedListGainedEItemType.Count <= 0 || LinkedListGainedEItemType.First.Value != EItemType.EnegyPack)
+            if (LinkedListGainedEItemType.Count <= 0 || LinkedListGainedEItemType.First.Value != EItemType.EnegyPackRed)
             {
                 return EActionResult.Failure;
             }
@@ -1480,7 +1480,7 @@ namespace game_player
                 return EActionResult.Failure;
             }
 
-            if (LinkedListGainedEItemType.Count <= 0 || LinkedListGainedEItemType.First.Value != EItemType.EnegyPack)
+            if (LinkedListGainedEItemType.Count <= 0 || LinkedListGainedEItemType.First.Value != EItemType.EnegyPackRed)
             {
                 return EActionResult.Failure;
             }

@@ -97,7 +97,7 @@ namespace game_player
 			{
 				return Bot12Enum.EActionResult.Failure;
 			}
-			if (pivotBlock.EJumpability == Bot12Enum.EJumpability.Unjumpable)
+			if (pivotBlock.EJumpability == Bot12Enum.EJumpability.Disable)
 			{
 				return Bot12Enum.EActionResult.Failure;
 			}
@@ -288,7 +288,7 @@ namespace game_player
 			{
 				return Bot12Enum.EActionResult.Running;
 			}
-			if (pivotBlock.EJumpability == Bot12Enum.EJumpability.Unjumpable)
+			if (pivotBlock.EJumpability == Bot12Enum.EJumpability.Disable)
 			{
 				return Bot12Enum.EActionResult.Failure;
 			}
@@ -339,7 +339,7 @@ namespace game_player
 			{
 				return Bot12Enum.EActionResult.Failure;
 			}
-			if (pivotBlock.ERotatablity == Bot12Enum.ERotatablity.Unrotatable)
+			if (pivotBlock.ERotatablity == Bot12Enum.ERotatablity.Disable)
 			{
 				return Bot12Enum.EActionResult.Failure;
 			}
@@ -566,7 +566,7 @@ namespace game_player
 			// Raising and reducing cost one item, and it must be the item at the front of the list
 			// with the type EnergyPack. A different type at the front blocks the action even if an
 			// EnergyPack is further back.
-			if (this.LinkedListGainedEItemType.Count <= 0 || this.LinkedListGainedEItemType.First.Value != Bot12Enum.EItemType.EnergyPack)
+			if (this.LinkedListGainedEItemType.Count <= 0 || this.LinkedListGainedEItemType.First.Value != Bot12Enum.EItemType.EnegyPackRed)
 			{
 				return Bot12Enum.EActionResult.Failure;
 			}
@@ -653,7 +653,7 @@ namespace game_player
 			{
 				return Bot12Enum.EActionResult.Failure;
 			}
-			if (this.LinkedListGainedEItemType.Count <= 0 || this.LinkedListGainedEItemType.First.Value != Bot12Enum.EItemType.EnergyPack)
+			if (this.LinkedListGainedEItemType.Count <= 0 || this.LinkedListGainedEItemType.First.Value != Bot12Enum.EItemType.EnegyPackRed)
 			{
 				return Bot12Enum.EActionResult.Failure;
 			}

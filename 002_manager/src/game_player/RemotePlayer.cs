@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using network;
 using Bot12Enum;
 using manager;
-using device;
 using block;
 using item;
 using upgrowth;

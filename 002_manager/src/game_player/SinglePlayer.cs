@@ -1,7 +1,6 @@
 using UnityEngine;
 using manager;
 using Bot12Enum;
-using device;
 using block;
 
 namespace game_player

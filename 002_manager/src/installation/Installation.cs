@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using installation;
-using device;
 using map;
 using Bot12Enum;
 using manager;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Bot12Enum;
-using device;
 using manager;
 using game_player;
 

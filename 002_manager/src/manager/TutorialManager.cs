@@ -3,13 +3,12 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Bot12Enum = flower_picture.Bot12Enum;
+using Bot12Enum;
 using map;
 using game_player;
 using block;
 using upgrowth;
 using item;
-using dome;
 
 namespace manager
 {
@@ -788,7 +787,7 @@ namespace manager
       Toast.Analytics.GameAnalytics.traceStartSpeed("Tutorial_GiveOrder");
 
       // 게임 배경 지식 드러냄
-      CanvasTutorialScript.ShowLargeLabelAnimation(CanvasTutorialScript.TextBriefing.gameObject, StringTable.GivingCommand);
+      CanvasTutorialScript.ShowLargeLabelAnimation(CanvasTutorialScript.TextBriefing.gameObject, StringTable.Commanding);
 
       // 버튼 전부 비활성화
       foreach (KeyValuePair<Button, Text> kvp in CanvasTutorialScript.DicButtonText)
@@ -817,7 +816,7 @@ namespace manager
       yield return new WaitForSeconds(2f);
 
       // 좀 해설해본다.
-      string description = StringTable.GivingCommandDescription;
+      string description = StringTable.CommandingDescription;
       CanvasTutorialScript.ShowButtonHighLightAnimation(CanvasTutorialScript.ButtonTurn);
       CanvasTutorialScript.DicButtonText[CanvasTutorialScript.ButtonTurn].text = "T";
       CanvasTutorialScript.ShowButtonHighLightAnimation(CanvasTutorialScript.ButtonJump);

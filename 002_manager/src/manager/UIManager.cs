@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using upgrowth;
-using entity;
 
 namespace manager
 {
@@ -512,7 +511,7 @@ namespace manager
 			{
 				Bot12Enum.EActionResult eActionResult = Bot12Enum.EActionResult.Failure;
 
-				if(Game.UserGamePlayer.EPlayerRole == Bot12Enum.EPlayerRole.Plant)
+				if(Game.UserGamePlayer.EPlayerRole == Bot12Enum.EPlayerRole.Champion)
 				{
 					if(Game.UserGamePlayer.CurrentBlock.ListUpgrowth.Exists(upgrowth => (upgrowth.EUpgrowthType == Bot12Enum.EUpgrowthType.Flower)))
 					{
@@ -644,7 +643,7 @@ namespace manager
 			{
 				Bot12Enum.EActionResult eActionResult = Bot12Enum.EActionResult.Failure;
 				
-				if(Game.UserGamePlayer.EPlayerRole == Bot12Enum.EPlayerRole.Plant)
+				if(Game.UserGamePlayer.EPlayerRole == Bot12Enum.EPlayerRole.Champion)
 				{
 					if(Game.UserGamePlayer.CurrentBlock.ListUpgrowth.Exists(
 						upgrowth => (upgrowth.EUpgrowthType == Bot12Enum.EUpgrowthType.Flower)))

@@ -68,3 +68,9 @@ public static class NGUITools
         return go;
     }
 }
+
+// A button the scene wires in the inspector; Host presses it.
+public class UIButton : MonoBehaviour
+{
+    public System.Action onClick;
+}

@@ -1,0 +1,64 @@
+// What the tests share: one test at a time (the engine and the game keep static state), a fresh
+// engine and prefs file per test, and the game server stand-in on a free loopback port.
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestSupport
+{
+    // A host with its own empty prefs file, scene 0 not yet loaded.
+    public static GameHost NewHost(out StringWriter output)
+    {
+        output = new StringWriter();
+        Environment.SetEnvironmentVariable("PLAYER_PREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json"));
+        return new GameHost(output);
+    }
+
+    // Runs frames until the condition holds or the real-time limit passes.
+    public static bool RunUntil(GameHost host, Func<bool> condition, double seconds = 20)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!condition())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            host.Frame();
+            if (host.GameTime % 1 < GameHost.FrameTime) System.Threading.Thread.Sleep(1);
+        }
+        return true;
+    }
+}
+
+// The game server stand-in, started on a free loopback port for a test class.
+public sealed class GameServerProcess : IDisposable
+{
+    readonly Process process;
+    public string Url { get; }
+
+    public GameServerProcess(string version = null, string adProb = null)
+    {
+        string dir = Path.GetDirectoryName(typeof(GameServerProcess).Assembly.Location);
+        string config = dir.Contains("Release") ? "Release" : "Debug";
+        string root = Path.GetFullPath(Path.Combine(dir, "..", "..", "..", "..", ".."));
+        var start = new ProcessStartInfo("dotnet", Path.Combine(root, "stubs", "GameServer", "bin", config, "net10.0", "GameServer.dll") + " --port 0")
+        {
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        if (version != null) start.Environment["GAME_SERVER_VERSION"] = version;
+        if (adProb != null) start.Environment["GAME_SERVER_AD_PROB"] = adProb;
+        process = Process.Start(start);
+        string line;
+        while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains("http://")) { }
+        Url = line.Substring(line.IndexOf("http://")).Trim();
+        if (!Url.EndsWith("/")) Url += "/";
+    }
+
+    public void Dispose()
+    {
+        try { process.Kill(); } catch (InvalidOperationException) { }
+        process.Dispose();
+    }
+}

@@ -1,5 +1,5 @@
-// Stand-in for the Play Games sign-in and real-time multiplayer service: sign-in succeeds with the
-// account named by PLAYER_ID and PLAYER_NAME.
+// Stand-in for the Play Games sign-in service: sign-in succeeds with the account named by
+// PLAYER_ID and PLAYER_NAME. RealTime (RealTime.cs) is its multiplayer part.
 using System;
 
 namespace GooglePlayGames
@@ -8,6 +8,7 @@ namespace GooglePlayGames
     {
         public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
         public bool IsAuthenticated { get; private set; }
+        public BasicApi.Multiplayer.RealTimeMultiplayer RealTime { get; } = new BasicApi.Multiplayer.RealTimeMultiplayer();
         static string Setting(string name, string fallback) { return Environment.GetEnvironmentVariable(name) ?? fallback; }
         public string GetUserId() { return IsAuthenticated ? Setting("PLAYER_ID", "player1") : "0"; }
         public string GetUserDisplayName() { return IsAuthenticated ? Setting("PLAYER_NAME", "Player") : ""; }

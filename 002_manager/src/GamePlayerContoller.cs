@@ -1524,6 +1524,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 		if (result == EActionResult.Success)
 		{
 			this.TargetItem = null;
+			base.StartCoroutine(this.CoCheckingBabeFlowerIsFullGrown());
 			return true;
 		}
 		return false;

@@ -11,7 +11,7 @@ public delegate void HttpResFailed(string error);
 
 public static class HttpReq
 {
-    static readonly string BaseURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://gameserver.example/12Botserver/";
+    static string BaseURL { get { return System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://gameserver.example/12Botserver/"; } }
     #region 완성된 소스
     public static IEnumerator Request<T1, T2>(string strReqPage, T1 ReqProtocol, HttpResSucceed<T2> procSucceed, HttpResFailed procFailed)
     {

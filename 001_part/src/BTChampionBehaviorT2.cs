@@ -33,8 +33,8 @@ public class BTChampionBehaviorT2 : Behave.Runtime.Tree
 		// Reset restores the same context value, so a reset tree starts in the state the
 		// constructor left it.
 		ActiveContext = 10;
-		LastTickedAction = LastTicked = ActiveID = (int)Actions.INVALID_ACTION;
-		LastTickedDecorator = (int)Decorators.INVALID_DECORATOR;
+		LastTickedAction = LastTicked = ActiveID = (int)Actions.Unknown;
+		LastTickedDecorator = (int)Decorators.Unknown;
 		ActiveComponent = -1;
 		TickInit = TickActive = false;
 		// Registration must come before Init so that the debugger sees the tree from its first
@@ -140,8 +140,8 @@ public class BTChampionBehaviorT2 : Behave.Runtime.Tree
 		ActiveAgent = null;
 		// Matches the constructor's initial values, so the debugger shows nothing as last ticked
 		// after a reset.
-		LastTickedAction = LastTicked = (int)Actions.INVALID_ACTION;
-		LastTickedDecorator = (int)Decorators.INVALID_DECORATOR;
+		LastTickedAction = LastTicked = (int)Actions.Unknown;
+		LastTickedDecorator = (int)Decorators.Unknown;
 		ActiveContext = 10;
 	}
 
@@ -168,7 +168,7 @@ public class BTChampionBehaviorT2 : Behave.Runtime.Tree
 		}
 		// Active id and parameters are cleared after every call so they are only meaningful inside
 		// a handler.
-		ActiveID = (int)Actions.INVALID_ACTION;
+		ActiveID = (int)Actions.Unknown;
 		ActiveStringParameter = string.Empty;
 		ActiveFloatParameter = 0.000000f;
 		// A debugger override for this action replaces whatever the handler returned, even an
@@ -198,7 +198,7 @@ public class BTChampionBehaviorT2 : Behave.Runtime.Tree
 		default:
 		break;
 		}
-		ActiveID = (int)Actions.INVALID_ACTION;
+		ActiveID = (int)Actions.Unknown;
 		ActiveStringParameter = string.Empty;
 		ActiveFloatParameter = 0.000000f;
 	}

@@ -74,9 +74,9 @@ internal BTChampionBehaviorT3(IAgent agent, ICollection collection, bool reflect
         Core.Init();
         ActiveCollection = collection;
         ActiveContext = 10;
-        // END marks "nothing ticked yet". Reset puts the same sentinels back.
-        LastTickedAction = LastTicked = ActiveID = (int)BLChampionBehavior.ActionType.END;
-        LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.END;
+        // Unknown marks "nothing ticked yet". Reset puts the same sentinels back.
+        LastTickedAction = LastTicked = ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
+        LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
         ActiveComponent = -1;
         TickInit = TickActive = false;
 
@@ -240,8 +240,8 @@ public override void Reset(IAgent agent, Tree sender, object data)
     Reset0(sender);
     ActiveData = null;
     ActiveAgent = null;
-    LastTickedAction = LastTicked = (int)BLChampionBehavior.ActionType.END;
-    LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.END;
+    LastTickedAction = LastTicked = (int)BLChampionBehavior.ActionType.Unknown;
+    LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
     // 10 is the same context value the constructor sets.
     ActiveContext = 10;
 }
@@ -252,7 +252,7 @@ public override void Reset(IAgent agent, Tree sender, object data)
 /// </summary>
 public override BehaveResult TickAgent(int id, bool init, Tree sender, string stringParameter, float floatParameter)
 {
-    BehaveResult result = BehaveResult.SUCCESS;
+    BehaveResult result = BehaveResult.Success;
     ActiveID = id;
     TickInit = init;
     ActiveStringParameter = stringParameter;
@@ -269,7 +269,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 {
                     result = AIFCheckAllyFullFlowerCount(sender);
                 }
-                if (result == BehaveResult.FAILURE)
+                if (result == BehaveResult.Failure)
                 {
                     break;
                 }
@@ -293,7 +293,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 {
                     result = AIFCheckOrderType(sender);
                 }
-                if (result == BehaveResult.FAILURE)
+                if (result == BehaveResult.Failure)
                 {
                     break;
                 }
@@ -315,7 +315,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 {
                     result = AIFFindAllyFullFlower(sender);
                 }
-                if (result == BehaveResult.FAILURE)
+                if (result == BehaveResult.Failure)
                 {
                     break;
                 }
@@ -337,7 +337,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 {
                     result = AIFGiveOrder(sender);
                 }
-                if (result == BehaveResult.FAILURE)
+                if (result == BehaveResult.Failure)
                 {
                     break;
                 }
@@ -359,7 +359,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 {
                     result = AIFIsOnAllyFullFlower(sender);
                 }
-                if (result == BehaveResult.FAILURE)
+                if (result == BehaveResult.Failure)
                 {
                     break;
                 }
@@ -381,7 +381,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 {
                     result = AIFTrackAllyFullFlower(sender);
                 }
-                if (result == BehaveResult.FAILURE)
+                if (result == BehaveResult.Failure)
                 {
                     break;
                 }
@@ -402,12 +402,12 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
         case 27:
         default: 
             Resources.LogError("Tree evaluation error: Invalid ID: " + id);
-            result = BehaveResult.FAILURE;
+            result = BehaveResult.Failure;
             break;
         }
 
         // The per-call parameters are cleared so a later call cannot see stale values.
-        ActiveID = (int)BLChampionBehavior.ActionType.END;
+        ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
         ActiveStringParameter = string.Empty;
         ActiveFloatParameter = 0f;
         // A debugger override for this action replaces whatever the forward returned, including a
@@ -497,7 +497,7 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
                 break;
         }
 
-        ActiveID = (int)BLChampionBehavior.ActionType.END;
+        ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
         ActiveStringParameter = string.Empty;
         ActiveFloatParameter = 0f;
     }
@@ -631,12 +631,12 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
         {
             // Binds each action id to the agent method named here. The method names must match the
             // agent's members exactly.
-            ReflectForwards(target, (int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT, "CheckAllyFullFlowerCountAction");
-            ReflectForwards(target, (int)BLChampionBehavior.ActionType.CHECKORDERTYPE, "CheckOrderTypeAction");
-            ReflectForwards(target, (int)BLChampionBehavior.ActionType.FINDALLYFULLFLOWER, "FindAllyFullFlowerAction");
-            ReflectForwards(target, (int)BLChampionBehavior.ActionType.GIVEORDER, "GiveOrderAction");
-            ReflectForwards(target, (int)BLChampionBehavior.ActionType.ISONALLYFULLFLOWER, "IsOnAllyFullFlowerAction");
-            ReflectForwards(target, (int)BLChampionBehavior.ActionType.TRACKALLYFULLFLOWER, "TrackAllyFullFlowerAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount, "CheckAllyFullFlowerCountAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.CheckOrderType, "CheckOrderTypeAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.FindAllyFullFlower, "FindAllyFullFlowerAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.GiveOrder, "GiveOrderAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.IsOnAllyFullFlower, "IsOnAllyFullFlowerAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.TrackAllyFullFlower, "TrackAllyFullFlowerAction");
         }
     }
 
@@ -661,7 +661,7 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
@@ -675,18 +675,18 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
         case 2: eval = Tick13(sender); break;
         default: 
             Reset0(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
     switch (eval)
     {
-        case BehaveResult.FAILURE:
+        case BehaveResult.Failure:
             // A failed child advances the cursor and re-ticks the selector in the same call.
             // Example: if idx0 = 0 fails, idx0 becomes 1 and node 12 is tried at once. Once idx0
             // reaches 3, every child has failed.
             if (++idx0 >= 3)
             {
                 Reset0(sender);
-                return BehaveResult.FAILURE;
+                return BehaveResult.Failure;
             }
             switch (idx0 - 1)
             {
@@ -694,14 +694,14 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
                 case 1: return Tick0(sender);
                 case 2: return Tick0(sender);
             } 
-            return BehaveResult.RUNNING;
-        case BehaveResult.SUCCESS:
+            return BehaveResult.Running;
+        case BehaveResult.Success:
             Reset0(sender);
-            return BehaveResult.SUCCESS;
+            return BehaveResult.Success;
     }
     // A RUNNING child keeps idx0, so the next tick resumes that same branch without re-trying
     // earlier ones.
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 /// <summary>
@@ -731,27 +731,27 @@ private BehaveResult Tick1(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     // Count condition for the first branch. It succeeds when the full allied flower count is LTEQ
     // 3, as judged by the action itself.
-    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT, init1, sender, "LTEQ", 3f);
-    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT;
+    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount, init1, sender, "LTEQ", 3f);
+    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount;
     // Init is re-armed once this action finishes, so its next activation runs the init forward
     // again.
-    init1 = (eval != BehaveResult.RUNNING);
+    init1 = (eval != BehaveResult.Running);
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset1(sender);
-            return BehaveResult.SUCCESS;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Success;
+        case BehaveResult.Failure:
             Reset1(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset1(Tree sender)
@@ -761,7 +761,7 @@ private void Reset1(Tree sender)
         return;
     }
     init1 = true;
-    sender.ResetAgent((int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT, sender, "LTEQ", 3f);
+    sender.ResetAgent((int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount, sender, "LTEQ", 3f);
     rst1 = false;
 }
 
@@ -775,25 +775,25 @@ private BehaveResult Tick2(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     // The result is inverted: a successful "Expansion" check makes this node fail, and a failed
     // check makes it succeed.
-    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CHECKORDERTYPE, init2, sender, "Expansion", 0f);
-    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CHECKORDERTYPE;
-    init2 = (eval != BehaveResult.RUNNING);
+    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CheckOrderType, init2, sender, "Expansion", 0f);
+    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CheckOrderType;
+    init2 = (eval != BehaveResult.Running);
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset2(sender);
-            return BehaveResult.FAILURE;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Failure;
+        case BehaveResult.Failure:
             Reset2(sender);
-            return BehaveResult.SUCCESS;
+            return BehaveResult.Success;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset2(Tree sender)
@@ -803,7 +803,7 @@ private void Reset2(Tree sender)
         return;
     }
     init2 = true;
-    sender.ResetAgent((int)BLChampionBehavior.ActionType.CHECKORDERTYPE, sender, "Expansion", 0f);
+    sender.ResetAgent((int)BLChampionBehavior.ActionType.CheckOrderType, sender, "Expansion", 0f);
     rst2 = false;
 }
 
@@ -821,7 +821,7 @@ private BehaveResult Tick3(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
@@ -832,28 +832,28 @@ private BehaveResult Tick3(Tree sender)
         case 1: eval = Tick2(sender); break;
         default: 
             Reset3(sender);
-            return BehaveResult.SUCCESS;
+            return BehaveResult.Success;
     }
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             // After node 1 succeeds, node 2 is ticked in the same call. When both pass, the
             // sequence resets itself, so the conditions are re-checked on the next tick.
             if (++idx3 >= 2)
             {
                 Reset3(sender);
-                return BehaveResult.SUCCESS;
+                return BehaveResult.Success;
             }
             switch (idx3 - 1)
             {
                 case 0: return Tick3(sender);
             } 
-            return BehaveResult.RUNNING;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Running;
+        case BehaveResult.Failure:
             Reset3(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset3(Tree sender)
@@ -878,25 +878,25 @@ private BehaveResult Tick4(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     // Upper bound of the middle branch: count LTEQ 8. Together with node 6 (GT 3), this gives the
     // range 4 to 8 for integer counts.
-    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT, init4, sender, "LTEQ", 8f);
-    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT;
-    init4 = (eval != BehaveResult.RUNNING);
+    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount, init4, sender, "LTEQ", 8f);
+    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount;
+    init4 = (eval != BehaveResult.Running);
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset4(sender);
-            return BehaveResult.SUCCESS;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Success;
+        case BehaveResult.Failure:
             Reset4(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset4(Tree sender)
@@ -906,7 +906,7 @@ private void Reset4(Tree sender)
         return;
     }
     init4 = true;
-    sender.ResetAgent((int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT, sender, "LTEQ", 8f);
+    sender.ResetAgent((int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount, sender, "LTEQ", 8f);
     rst4 = false;
 }
 
@@ -920,24 +920,24 @@ private BehaveResult Tick5(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     // Inverted like node 2: a successful "Occupation" check fails this node.
-    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CHECKORDERTYPE, init5, sender, "Occupation", 0f);
-    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CHECKORDERTYPE;
-    init5 = (eval != BehaveResult.RUNNING);
+    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CheckOrderType, init5, sender, "Occupation", 0f);
+    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CheckOrderType;
+    init5 = (eval != BehaveResult.Running);
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset5(sender);
-            return BehaveResult.FAILURE;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Failure;
+        case BehaveResult.Failure:
             Reset5(sender);
-            return BehaveResult.SUCCESS;
+            return BehaveResult.Success;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset5(Tree sender)
@@ -947,7 +947,7 @@ private void Reset5(Tree sender)
         return;
     }
     init5 = true;
-    sender.ResetAgent((int)BLChampionBehavior.ActionType.CHECKORDERTYPE, sender, "Occupation", 0f);
+    sender.ResetAgent((int)BLChampionBehavior.ActionType.CheckOrderType, sender, "Occupation", 0f);
     rst5 = false;
 }
 
@@ -961,25 +961,25 @@ private BehaveResult Tick6(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     // Lower bound of the middle branch. It is checked before node 4 because node 10 orders its
     // children 6, 4, 5.
-    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT, init6, sender, "GT", 3f);
-    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT;
-    init6 = (eval != BehaveResult.RUNNING);
+    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount, init6, sender, "GT", 3f);
+    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount;
+    init6 = (eval != BehaveResult.Running);
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset6(sender);
-            return BehaveResult.SUCCESS;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Success;
+        case BehaveResult.Failure:
             Reset6(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset6(Tree sender)
@@ -989,7 +989,7 @@ private void Reset6(Tree sender)
         return;
     }
     init6 = true;
-    sender.ResetAgent((int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT, sender, "GT", 3f);
+    sender.ResetAgent((int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount, sender, "GT", 3f);
     rst6 = false;
 }
 
@@ -1006,7 +1006,7 @@ private BehaveResult Tick7(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
@@ -1017,26 +1017,26 @@ private BehaveResult Tick7(Tree sender)
         case 1: eval = Tick9(sender); break;
         default: 
             Reset7(sender);
-            return BehaveResult.SUCCESS;
+            return BehaveResult.Success;
     }
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             if (++idx7 >= 2)
             {
                 Reset7(sender);
-                return BehaveResult.SUCCESS;
+                return BehaveResult.Success;
             }
             switch (idx7 - 1)
             {
                 case 0: return Tick7(sender);
             } 
-            return BehaveResult.RUNNING;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Running;
+        case BehaveResult.Failure:
             Reset7(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset7(Tree sender)
@@ -1061,23 +1061,23 @@ private BehaveResult Tick8(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
-    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT, init8, sender, "GT", 8f);
-    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT;
-    init8 = (eval != BehaveResult.RUNNING);
+    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount, init8, sender, "GT", 8f);
+    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount;
+    init8 = (eval != BehaveResult.Running);
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset8(sender);
-            return BehaveResult.SUCCESS;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Success;
+        case BehaveResult.Failure:
             Reset8(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset8(Tree sender)
@@ -1087,7 +1087,7 @@ private void Reset8(Tree sender)
         return;
     }
     init8 = true;
-    sender.ResetAgent((int)BLChampionBehavior.ActionType.CHECKALLYFULLFLOWERCOUNT, sender, "GT", 8f);
+    sender.ResetAgent((int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount, sender, "GT", 8f);
     rst8 = false;
 }
 
@@ -1101,24 +1101,24 @@ private BehaveResult Tick9(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     // Inverted: a successful "Attack" check makes this node fail.
-    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CHECKORDERTYPE, init9, sender, "Attack", 0f);
-    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CHECKORDERTYPE;
-    init9 = (eval != BehaveResult.RUNNING);
+    BehaveResult eval = sender.TickAgent((int)BLChampionBehavior.ActionType.CheckOrderType, init9, sender, "Attack", 0f);
+    sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CheckOrderType;
+    init9 = (eval != BehaveResult.Running);
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset9(sender);
-            return BehaveResult.FAILURE;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Failure;
+        case BehaveResult.Failure:
             Reset9(sender);
-            return BehaveResult.SUCCESS;
+            return BehaveResult.Success;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset9(Tree sender)
@@ -1128,7 +1128,7 @@ private void Reset9(Tree sender)
         return;
     }
     init9 = true;
-    sender.ResetAgent((int)BLChampionBehavior.ActionType.CHECKORDERTYPE, sender, "Attack", 0f);
+    sender.ResetAgent((int)BLChampionBehavior.ActionType.CheckOrderType, sender, "Attack", 0f);
     rst9 = false;
 }
 
@@ -1146,7 +1146,7 @@ private BehaveResult Tick10(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
@@ -1158,15 +1158,15 @@ private BehaveResult Tick10(Tree sender)
         case 2: eval = Tick5(sender); break;
         default: 
             Reset10(sender);
-            return BehaveResult.SUCCESS;
+            return BehaveResult.Success;
     }
     switch (eval)
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             if (++idx10 >= 3)
             {
                 Reset10(sender);
-                return BehaveResult.SUCCESS;
+                return BehaveResult.Success;
             }
             // Cursor values 1 and 2 mean the next child is pending, so the sequence re-enters
             // immediately within the same tick.
@@ -1175,12 +1175,12 @@ private BehaveResult Tick10(Tree sender)
                 case 0: return Tick10(sender);
                 case 1: return Tick10(sender);
             } 
-            return BehaveResult.RUNNING;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Running;
+        case BehaveResult.Failure:
             Reset10(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 /// <summary>
@@ -1213,17 +1213,17 @@ private BehaveResult Tick11(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     switch (Tick3(sender))
     {
-        case BehaveResult.FAILURE:
+        case BehaveResult.Failure:
             Reset11(sender);
-            return BehaveResult.FAILURE;
-        case BehaveResult.RUNNING:
-            return BehaveResult.RUNNING;
+            return BehaveResult.Failure;
+        case BehaveResult.Running:
+            return BehaveResult.Running;
     }
     // Node 3 has already reset itself on success, so the conditions are evaluated again on every
     // tick while the sub-tree runs. A later failed condition returns FAILURE and lets the root try
@@ -1253,7 +1253,7 @@ private BehaveResult Tick12(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
@@ -1261,11 +1261,11 @@ private BehaveResult Tick12(Tree sender)
     // 15.
     switch (Tick10(sender))
     {
-        case BehaveResult.FAILURE:
+        case BehaveResult.Failure:
             Reset12(sender);
-            return BehaveResult.FAILURE;
-        case BehaveResult.RUNNING:
-            return BehaveResult.RUNNING;
+            return BehaveResult.Failure;
+        case BehaveResult.Running:
+            return BehaveResult.Running;
     }
     return Tick15(sender);
 }
@@ -1291,18 +1291,18 @@ private BehaveResult Tick13(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     // Same pattern, with node 7's checks guarding node 16.
     switch (Tick7(sender))
     {
-        case BehaveResult.FAILURE:
+        case BehaveResult.Failure:
             Reset13(sender);
-            return BehaveResult.FAILURE;
-        case BehaveResult.RUNNING:
-            return BehaveResult.RUNNING;
+            return BehaveResult.Failure;
+        case BehaveResult.Running:
+            return BehaveResult.Running;
     }
     return Tick16(sender);
 }
@@ -1328,7 +1328,7 @@ private BehaveResult Tick14(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
@@ -1336,14 +1336,14 @@ private BehaveResult Tick14(Tree sender)
     // running state across ticks.
     switch (ref14.Tick(sender.ActiveAgent, sender, sender.ActiveData))
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset14(sender);
-            return BehaveResult.SUCCESS;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Success;
+        case BehaveResult.Failure:
             Reset14(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset14(Tree sender)
@@ -1368,20 +1368,20 @@ private BehaveResult Tick15(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     switch (ref14.Tick(sender.ActiveAgent, sender, sender.ActiveData))
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset15(sender);
-            return BehaveResult.SUCCESS;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Success;
+        case BehaveResult.Failure:
             Reset15(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset15(Tree sender)
@@ -1404,20 +1404,20 @@ private BehaveResult Tick16(Tree sender)
         sender.Plugged = false;
         if (pause)
         {
-            return BehaveResult.RUNNING;
+            return BehaveResult.Running;
         }
     }
     
     switch (ref14.Tick(sender.ActiveAgent, sender, sender.ActiveData))
     {
-        case BehaveResult.SUCCESS:
+        case BehaveResult.Success:
             Reset16(sender);
-            return BehaveResult.SUCCESS;
-        case BehaveResult.FAILURE:
+            return BehaveResult.Success;
+        case BehaveResult.Failure:
             Reset16(sender);
-            return BehaveResult.FAILURE;
+            return BehaveResult.Failure;
     }
-    return BehaveResult.RUNNING;
+    return BehaveResult.Running;
 }
 
 private void Reset16(Tree sender)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's physics, plain but real: every collider is a sphere at its
-// object's position; triggers enter when two spheres meet; casts sweep a sphere or capsule and
-// report the colliders they touch.
+// center (local to its object, as a SphereCollider's); triggers enter when two spheres meet;
+// casts sweep a sphere or capsule and report the colliders they touch.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,8 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger = true;
         public float radius = 0.5f;
+        public Vector3 center;
+        internal Vector3 World { get { return transform.TransformPoint(center); } }
         internal bool Live { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
     }
 
@@ -60,7 +62,7 @@ namespace UnityEngine
                     Collider a = all[i], b = all[j];
                     if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject) continue;
                     if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
-                    if (Vector3.Distance(a.transform.position, b.transform.position) > a.radius + b.radius) continue;
+                    if (Vector3.Distance(a.World, b.World) > a.radius + b.radius) continue;
                     var pair = Tuple.Create(a, b);
                     now.Add(pair);
                     if (touching.Contains(pair)) continue;
@@ -84,7 +86,7 @@ namespace UnityEngine
             foreach (Collider c in Colliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                Vector3 p = c.transform.position;
+                Vector3 p = c.World;
                 float best = float.MaxValue, at = 0f;
                 const int steps = 16;
                 for (int k = 0; k <= steps; k++)

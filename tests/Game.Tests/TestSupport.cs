@@ -17,6 +17,31 @@ public static class TestSupport
         return new GameHost(output);
     }
 
+    // A loopback URL where nothing listens: the game's server requests fail at once.
+    public static string ClosedPort()
+    {
+        var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return "http://127.0.0.1:" + port + "/";
+    }
+
+    // The menu after the tutorial was skipped, signed in; Match clicked, and nobody else there:
+    // the match against the bot, started as the program starts it.
+    public static GameHost BotMatch(out StringWriter output, string serverUrl = null)
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl ?? ClosedPort());
+        Environment.SetEnvironmentVariable("PLAY_GAMES_PORT", ((System.Net.IPEndPoint)new System.Net.Sockets.UdpClient(0).Client.LocalEndPoint).Port.ToString());
+        GameHost host = NewHost(out output);
+        UnityEngine.PlayerPrefs.SetString("IsTutorialSkip", "True");
+        host.Start();
+        Assert.True(RunUntil(host, () => host.Show().Contains("ButtonMatch")));
+        host.Click("ButtonMatch");
+        Assert.True(RunUntil(host, () => manager.GameManager.Instance.IsGameOn, 60));
+        return host;
+    }
+
     // Runs frames until the condition holds or the real-time limit passes.
     public static bool RunUntil(GameHost host, Func<bool> condition, double seconds = 20)
     {

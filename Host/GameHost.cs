@@ -91,6 +91,7 @@ public class GameHost
         var buttons = Resources.FindObjectsOfTypeAll<Button>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.interactable ? b.name : b.name + "(off)")
             .Concat(Resources.FindObjectsOfTypeAll<UIButton>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.name));
         sb.AppendLine("  buttons: " + string.Join(", ", buttons));
+        sb.AppendLine("  images: " + string.Join(", ", Resources.FindObjectsOfTypeAll<Image>().Where(i => i.gameObject.activeInHierarchy && i.name.StartsWith("Image")).Select(i => i.name)));
         Scenes.ShowMatch(sb);
         return sb.ToString();
     }

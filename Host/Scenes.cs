@@ -45,7 +45,10 @@ public static partial class Scenes
         Transform c = Add(null, "CanvasMain").transform;
         foreach (string n in new[] { "ImageIntro", "ImageTopPanel", "ImageBottomPanel", "ImageGameReady", "UGUI_Image_Invisible" }) Add(c, n, typeof(Image));
         foreach (string n in new[] { "ButtonJump", "ButtonTurn", "ButtonAction", "ButtonReplay" }) Button(c, n, "Text");
-        Button(c, "ButtonMatch", "Text", "TextPleaseClick");
+        Transform match = Button(c, "ButtonMatch", "Text", "TextPleaseClick").transform;
+        match.Find("Text").GetComponent<Text>().text = "Match";
+        match.Find("TextPleaseClick").GetComponent<Text>().text = "Please click";
+        c.Find("ButtonReplay/Text").GetComponent<Text>().text = "Replay";
         foreach (string n in new[] { "ButtonRank", "ButtonBack", "ButtonSoundOn", "ButtonSoundOff", "ButtonGoogleLogin", "ButtonTutorial" }) Button(c, n);
         foreach (string n in new[] { "TextResult", "TextTip", "TextVS" }) Add(c, n, typeof(Text));
         c.Find("TextVS").GetComponent<Text>().text = "VS";

@@ -18,13 +18,15 @@ public static class TestSupport
     }
 
     // A loopback URL where nothing listens: the game's server requests fail at once.
-    public static string ClosedPort()
+    public static string ClosedPort() { return "http://127.0.0.1:" + FreePort() + "/"; }
+
+    public static int FreePort()
     {
         var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         l.Start();
         int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
-        return "http://127.0.0.1:" + port + "/";
+        return port;
     }
 
     // The menu after the tutorial was skipped, signed in; Match clicked, and nobody else there:
@@ -32,11 +34,11 @@ public static class TestSupport
     public static GameHost BotMatch(out StringWriter output, string serverUrl = null)
     {
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl ?? ClosedPort());
-        Environment.SetEnvironmentVariable("PLAY_GAMES_PORT", ((System.Net.IPEndPoint)new System.Net.Sockets.UdpClient(0).Client.LocalEndPoint).Port.ToString());
+        Environment.SetEnvironmentVariable("PLAY_GAMES_PORT", FreePort().ToString());
         GameHost host = NewHost(out output);
         UnityEngine.PlayerPrefs.SetString("IsTutorialSkip", "True");
         host.Start();
-        Assert.True(RunUntil(host, () => host.Show().Contains("ButtonMatch")));
+        Assert.True(RunUntil(host, () => host.Show().Contains("TextPleaseClick")));
         host.Click("ButtonMatch");
         Assert.True(RunUntil(host, () => manager.GameManager.Instance.IsGameOn, 60));
         return host;

@@ -50,8 +50,8 @@ public static partial class Prefabs
             Drawn("TutorialMap2", "A0 +N"),             // jump onto a pack
             Drawn("TutorialMap3", "A0 +N B0"),          // take the pack, bomb the edge B stands on
             Drawn("TutorialMap4", "A0 +NS +NES"),       // packs to raise the start flower with
-            Drawn("TutorialMap5", "A1 +NS B0",          // raise A1, take B0 over, give orders
-                                  "A0 +NS +NE"),
+            Drawn("TutorialMap5", "A1 . B0",            // packs to grow A0 for minions; they take
+                                  "A0 +NES +NS"),       // B0 over and expand onto the bare [1,1]
             Drawn("TutorialMap6", "A1 +NS +S",          // raise A1 at [0,1], take B0, bomb B
                                   "A0 +NS B0"),
         };

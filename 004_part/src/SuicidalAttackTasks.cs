@@ -30,21 +30,25 @@ public class IsSuicidalAttackTestTask : ActionTask
 
 // FindEnemy, then one TrackEnemy step a tick: Running while the agent still jumps or turns toward
 // the enemy, Success once TrackEnemy has no step left (on the enemy's block, facing its way).
+// Tracking belongs to the suicidal-attack order: under another order it fails, so the fallback
+// branch leaves the minion's moves to its occupation or expansion tree.
 public class FindEnemyWithTrackEnemyTask : Task
 {
-  readonly ActionTask find, track;
+  readonly ActionTask order, find, track;
 
   public FindEnemyWithTrackEnemyTask(IAgent agent, FindEnemyWithTrackEnemy data, Tree tree) : base(tree) {
+    order = new ActionTask(agent, (int)BLSuicidalAttack.ActionType.IsSuicidalAttack, tree);
     find = new ActionTask(agent, (int)BLSuicidalAttack.ActionType.FindEnemy, tree);
     track = new ActionTask(agent, (int)BLSuicidalAttack.ActionType.TrackEnemy, tree);
   }
 
   public override BehaveResult Tick() {
-    if (find.Tick() == BehaveResult.Failure) return BehaveResult.Failure;
+    if (order.Tick() == BehaveResult.Failure || find.Tick() == BehaveResult.Failure) return BehaveResult.Failure;
     return track.Tick() == BehaveResult.Success ? BehaveResult.Running : BehaveResult.Success;
   }
 
   public override void Reset() {
+    order.Reset();
     find.Reset();
     track.Reset();
   }

@@ -2,6 +2,8 @@
 // loopback port PLAY_GAMES_PORT (default 5090). The first player listens and relays; the others
 // connect. The room connects once enough players have joined; messages go to one participant or
 // to all. Listener calls arrive on the game's main thread (at the start of a frame).
+// Wire frames (BinaryWriter): Hello/Room/Left = kind byte, field count, strings;
+// Message = kind byte, from, to ("" for all), reliable, byte count, bytes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,69 +26,71 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
     public class RealTimeMultiplayer
     {
-        // Frames on the wire: kind, then its fields.
-        const byte Hello = 0, Room = 1, Message = 2, Left = 3;
+        public const byte Hello = 0, Room = 1, Message = 2, Left = 3;
 
-        readonly object gate = new object();
-        RealTimeMultiplayerListener listener;
-        TcpListener server;
-        readonly Dictionary<string, BinaryWriter> peers = new Dictionary<string, BinaryWriter>();
-        readonly List<TcpClient> sockets = new List<TcpClient>();
-        readonly List<Participant> participants = new List<Participant>();
-        Participant self;
-        int needed;
-        bool connected, closed;
+        // One quick game's room; its threads only ever touch their own room, so a room left
+        // behind cannot reach the next one's listener.
+        sealed class RoomState
+        {
+            public readonly object Gate = new object();
+            public RealTimeMultiplayerListener Listener;
+            public TcpListener Server;
+            public readonly Dictionary<string, BinaryWriter> Peers = new Dictionary<string, BinaryWriter>();
+            public readonly List<TcpClient> Sockets = new List<TcpClient>();
+            public readonly List<Participant> Participants = new List<Participant>();
+            public Participant Self;
+            public int Needed;
+            public volatile bool Connected, Closed;
+
+            public void Post(Action<RealTimeMultiplayerListener> call)
+            {
+                RealTimeMultiplayerListener l = Listener;
+                Engine.MainThread.Enqueue(() => { if (l != null) call(l); });
+            }
+        }
+
+        RoomState room;
 
         static int Port { get { return int.TryParse(Environment.GetEnvironmentVariable("PLAY_GAMES_PORT"), out int p) ? p : 5090; } }
-
-        void Post(Action<RealTimeMultiplayerListener> call)
-        {
-            RealTimeMultiplayerListener l = listener;
-            Engine.MainThread.Enqueue(() => { if (l != null) call(l); });
-        }
 
         public void CreateQuickGame(uint minOpponents, uint maxOpponents, uint variant, RealTimeMultiplayerListener listener)
         {
             LeaveRoom();
-            this.listener = listener;
-            closed = connected = false;
-            needed = (int)minOpponents + 1;
-            participants.Clear();
+            var r = room = new RoomState { Listener = listener, Needed = (int)minOpponents + 1 };
             var me = new Player { PlayerId = PlayGamesPlatform.Instance.GetUserId(), userName = PlayGamesPlatform.Instance.GetUserDisplayName() };
             try
             {
-                server = new TcpListener(IPAddress.Loopback, Port);
-                server.Start();
+                r.Server = new TcpListener(IPAddress.Loopback, Port);
+                r.Server.Start();
             }
             catch (SocketException)
             {
-                server = null;
+                r.Server = null;
             }
-            if (server != null)
+            if (r.Server != null)
             {
-                self = new Participant { ParticipantId = "p_1", DisplayName = me.userName, Player = me };
-                participants.Add(self);
-                new Thread(AcceptLoop) { IsBackground = true }.Start();
+                r.Self = new Participant { ParticipantId = "p_1", DisplayName = me.userName, Player = me };
+                r.Participants.Add(r.Self);
+                new Thread(() => AcceptLoop(r)) { IsBackground = true }.Start();
                 return;
             }
             var client = new TcpClient();
             try { client.Connect(IPAddress.Loopback, Port); }
-            catch (SocketException) { Post(l => l.OnRoomConnected(false)); return; }
-            sockets.Add(client);
+            catch (SocketException) { r.Post(l => l.OnRoomConnected(false)); return; }
             var writer = new BinaryWriter(client.GetStream());
-            lock (gate) { peers["relay"] = writer; Write(writer, Hello, me.PlayerId, me.userName); }
-            new Thread(() => ReadLoop(client, null)) { IsBackground = true }.Start();
+            lock (r.Gate) { r.Sockets.Add(client); r.Peers["relay"] = writer; Write(writer, Hello, me.PlayerId, me.userName); }
+            new Thread(() => ReadLoop(r, client, null)) { IsBackground = true }.Start();
         }
 
-        void AcceptLoop()
+        static void AcceptLoop(RoomState r)
         {
             try
             {
-                while (!closed)
+                while (!r.Closed)
                 {
-                    TcpClient client = server.AcceptTcpClient();
-                    lock (gate) sockets.Add(client);
-                    new Thread(() => ReadLoop(client, new BinaryWriter(client.GetStream()))) { IsBackground = true }.Start();
+                    TcpClient client = r.Server.AcceptTcpClient();
+                    lock (r.Gate) r.Sockets.Add(client);
+                    new Thread(() => ReadLoop(r, client, new BinaryWriter(client.GetStream()))) { IsBackground = true }.Start();
                 }
             }
             catch (Exception) { }
@@ -109,7 +113,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
         }
 
         // One connection: as the relay, a joining player; as a player, the relay.
-        void ReadLoop(TcpClient client, BinaryWriter toClient)
+        static void ReadLoop(RoomState r, TcpClient client, BinaryWriter toClient)
         {
             string peerId = null;
             var reader = new BinaryReader(client.GetStream());
@@ -123,112 +127,119 @@ namespace GooglePlayGames.BasicApi.Multiplayer
                         string from = reader.ReadString(), to = reader.ReadString();
                         bool reliable = reader.ReadBoolean();
                         byte[] data = reader.ReadBytes(reader.ReadInt32());
-                        Route(from, to, reliable, data);
+                        Route(r, from, to, reliable, data);
                         continue;
                     }
                     int n = reader.ReadInt32();
                     var fields = new string[n];
                     for (int i = 0; i < n; i++) fields[i] = reader.ReadString();
-                    if (kind == Hello) peerId = Joined(fields[0], fields[1], toClient);
-                    else if (kind == Room) Connected(fields);
-                    else if (kind == Left) PeerLeft(fields[0]);
+                    if (kind == Hello) peerId = Joined(r, fields[0], fields[1], toClient);
+                    else if (kind == Room) Connected(r, fields);
+                    else if (kind == Left) PeerLeft(r, fields[0]);
                 }
             }
             catch (Exception)
             {
-                if (closed) return;
-                if (toClient == null) PeerLeft(participants.Where(p => p != self).Select(p => p.ParticipantId).ToArray());
-                else if (peerId != null) { PeerLeft(peerId); lock (gate) foreach (BinaryWriter w in peers.Values) Try(() => Write(w, Left, peerId)); }
+                if (r.Closed) return;
+                if (toClient == null) PeerLeft(r, r.Participants.Where(p => p != r.Self).Select(p => p.ParticipantId).ToArray());
+                else if (peerId != null) { PeerLeft(r, peerId); lock (r.Gate) foreach (BinaryWriter w in r.Peers.Values) Try(() => Write(w, Left, peerId)); }
             }
         }
 
         // The relay takes a new player; when enough have joined, everyone is told the room.
-        string Joined(string playerId, string name, BinaryWriter writer)
+        static string Joined(RoomState r, string playerId, string name, BinaryWriter writer)
         {
-            lock (gate)
+            lock (r.Gate)
             {
-                if (connected) { writer.BaseStream.Close(); return null; }
-                var p = new Participant { ParticipantId = "p_" + (participants.Count + 1), DisplayName = name, Player = new Player { PlayerId = playerId, userName = name } };
-                participants.Add(p);
-                peers[p.ParticipantId] = writer;
-                float percent = 100f * participants.Count / needed;
-                Post(l => l.OnRoomSetupProgress(percent));
-                if (participants.Count < needed) return p.ParticipantId;
-                connected = true;
-                server.Stop();
-                foreach (var kv in peers)
-                    Write(kv.Value, Room, new[] { kv.Key }.Concat(participants.SelectMany(q => new[] { q.ParticipantId, q.Player.PlayerId, q.DisplayName })).ToArray());
-                Post(l => l.OnRoomConnected(true));
+                if (r.Connected || r.Closed) { writer.BaseStream.Close(); return null; }
+                var p = new Participant { ParticipantId = "p_" + (r.Participants.Count + 1), DisplayName = name, Player = new Player { PlayerId = playerId, userName = name } };
+                r.Participants.Add(p);
+                r.Peers[p.ParticipantId] = writer;
+                float percent = 100f * r.Participants.Count / r.Needed;
+                r.Post(l => l.OnRoomSetupProgress(percent));
+                if (r.Participants.Count < r.Needed) return p.ParticipantId;
+                r.Connected = true;
+                r.Server.Stop();
+                foreach (var kv in r.Peers)
+                    Write(kv.Value, Room, new[] { kv.Key }.Concat(r.Participants.SelectMany(q => new[] { q.ParticipantId, q.Player.PlayerId, q.DisplayName })).ToArray());
+                r.Post(l => l.OnRoomConnected(true));
                 return p.ParticipantId;
             }
         }
 
-        void Connected(string[] fields)
+        // A player told the room: its own id, then id, player id and name of each participant.
+        static void Connected(RoomState r, string[] fields)
         {
-            lock (gate)
+            lock (r.Gate)
             {
-                participants.Clear();
-                for (int i = 1; i + 2 < fields.Length + 1; i += 3)
-                    participants.Add(new Participant { ParticipantId = fields[i], DisplayName = fields[i + 2], Player = new Player { PlayerId = fields[i + 1], userName = fields[i + 2] } });
-                self = participants.First(p => p.ParticipantId == fields[0]);
-                connected = true;
+                r.Participants.Clear();
+                for (int i = 1; i + 2 < fields.Length; i += 3)
+                    r.Participants.Add(new Participant { ParticipantId = fields[i], DisplayName = fields[i + 2], Player = new Player { PlayerId = fields[i + 1], userName = fields[i + 2] } });
+                r.Self = r.Participants.First(p => p.ParticipantId == fields[0]);
+                r.Connected = true;
             }
-            Post(l => l.OnRoomConnected(true));
+            r.Post(l => l.OnRoomConnected(true));
         }
 
-        void PeerLeft(params string[] ids)
+        static void PeerLeft(RoomState r, params string[] ids)
         {
-            lock (gate)
+            lock (r.Gate)
             {
-                participants.RemoveAll(p => ids.Contains(p.ParticipantId));
-                foreach (string id in ids) peers.Remove(id);
+                r.Participants.RemoveAll(p => ids.Contains(p.ParticipantId));
+                foreach (string id in ids) r.Peers.Remove(id);
             }
-            Post(l => l.OnPeersDisconnected(ids));
+            r.Post(l => l.OnPeersDisconnected(ids));
         }
 
         static void Try(Action a) { try { a(); } catch (Exception) { } }
 
         // Delivers here if meant for this player, and as the relay passes it on to the others.
-        void Route(string from, string to, bool reliable, byte[] data)
+        static void Route(RoomState r, string from, string to, bool reliable, byte[] data)
         {
-            if (to == "" || (self != null && to == self.ParticipantId))
-                Post(l => l.OnRealTimeMessageReceived(reliable, from, data));
-            if (server == null) return;
-            lock (gate)
-                foreach (var kv in peers)
+            if (to == "" || (r.Self != null && to == r.Self.ParticipantId))
+                r.Post(l => l.OnRealTimeMessageReceived(reliable, from, data));
+            if (r.Server == null) return;
+            lock (r.Gate)
+                foreach (var kv in r.Peers)
                     if (kv.Key != from && (to == "" || to == kv.Key)) Try(() => WriteMessage(kv.Value, from, to, reliable, data));
         }
 
         void Send(bool reliable, string to, byte[] data)
         {
-            if (!connected || self == null) return;
-            lock (gate)
+            RoomState r = room;
+            if (r == null || !r.Connected || r.Closed || r.Self == null) return;
+            lock (r.Gate)
             {
-                if (server != null) { foreach (var kv in peers) if (to == "" || to == kv.Key) Try(() => WriteMessage(kv.Value, self.ParticipantId, to, reliable, data)); }
-                else if (peers.TryGetValue("relay", out BinaryWriter w)) Try(() => WriteMessage(w, self.ParticipantId, to, reliable, data));
+                if (r.Server != null) { foreach (var kv in r.Peers) if (to == "" || to == kv.Key) Try(() => WriteMessage(kv.Value, r.Self.ParticipantId, to, reliable, data)); }
+                else if (r.Peers.TryGetValue("relay", out BinaryWriter w)) Try(() => WriteMessage(w, r.Self.ParticipantId, to, reliable, data));
             }
         }
 
         public void SendMessageToAll(bool reliable, byte[] data) { Send(reliable, "", data); }
         public void SendMessage(bool reliable, string participantId, byte[] data) { Send(reliable, participantId, data); }
-        public Participant GetSelf() { return self; }
-        public List<Participant> GetConnectedParticipants() { lock (gate) return participants.OrderBy(p => p.ParticipantId).ToList(); }
-        public bool IsRoomConnected() { return connected && !closed; }
+        public Participant GetSelf() { return room?.Self; }
+        public List<Participant> GetConnectedParticipants()
+        {
+            RoomState r = room;
+            if (r == null) return new List<Participant>();
+            lock (r.Gate) return r.Participants.OrderBy(p => p.ParticipantId).ToList();
+        }
+        public bool IsRoomConnected() { RoomState r = room; return r != null && r.Connected && !r.Closed; }
 
         public void LeaveRoom()
         {
-            if (listener == null || closed) return;
-            closed = true;
-            connected = false;
-            lock (gate)
+            RoomState r = room;
+            if (r == null || r.Closed) return;
+            r.Closed = true;
+            r.Connected = false;
+            lock (r.Gate)
             {
-                Try(() => server?.Stop());
-                foreach (TcpClient c in sockets) Try(c.Close);
-                sockets.Clear();
-                peers.Clear();
+                Try(() => r.Server?.Stop());
+                foreach (TcpClient c in r.Sockets) Try(c.Close);
+                r.Sockets.Clear();
+                r.Peers.Clear();
             }
-            server = null;
-            Post(l => l.OnLeftRoom());
+            r.Post(l => l.OnLeftRoom());
         }
     }
 }

@@ -897,6 +897,7 @@ namespace manager
         }
       }
 
+      Game.DicDicGamePlayer["B"][0].Respawn(Game.Map.DicDicStartingBlock[Game.SortedListParticipantID.IndexOfValue("B")][0], Bot12Enum.EOrientation.North); // 적 배치
       // 로그 남기기
       Toast.Analytics.GameAnalytics.traceEndSpeed("Tutorial_GiveOrder");
     }

@@ -61,6 +61,32 @@ public class OnlineMatchTests
     }
 
     [Fact]
+    public void AfterAMatchAgainstTheBotTheOnlineOpponentsPanelShowsTheOpponentsScore()
+    {
+        using var server = new GameServerProcess();
+        using (var client = new System.Net.Http.HttpClient())
+            foreach (var (page, json) in new[] { ("Login.aspx", "{\"AccountID\":\"player2\",\"DisplayName\":\"Bob\"}"), ("SetResult.aspx", "{\"AccountID\":\"player2\",\"Rating\":1000,\"Score\":50}") })
+                client.PostAsync(server.Url + page, new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { ["ReqData"] = json })).Result.Dispose();
+        Environment.SetEnvironmentVariable("PLAYER_ID", "player1");
+        GameHost host = TestSupport.BotMatch(out StringWriter _, server.Url);
+        for (int life = 3; life > 0; life--)
+        {
+            Assert.True(TestSupport.RunUntil(host, () => Game.UserGamePlayer != null && !Game.UserGamePlayer.IsPlayerDisable));
+            Game.UserGamePlayer.Die(Game.UserGamePlayer.CurrentBlock);
+            host.Run(0.5f);
+        }
+        Assert.True(TestSupport.RunUntil(host, () => host.Show().Contains("ButtonReplay")));
+        host.Click("ButtonReplay");
+        Assert.True(TestSupport.RunUntil(host, () => !GameManager.Instance.IsGameOn && host.Show().Contains("TextPleaseClick")));
+        using var bob = new SecondPlayer(int.Parse(Environment.GetEnvironmentVariable("PLAY_GAMES_PORT")), server.Url);
+        Assert.True(bob.Shows(host, "TextPleaseClick"));
+        host.Click("ButtonMatch");
+        bob.Command("click ButtonMatch");
+        Assert.True(Paced(host, () => GameManager.Instance.IsGameOn && host.Show().Contains("TextName: Bob\n  TextRanking: 50")));
+        host.Stop();
+    }
+
+    [Fact]
     public void UnacknowledgedPacketIsSentAgainUntilAcknowledgedAndARepeatIsAppliedOnce()
     {
         GameHost host = MatchWithPeer(out RelayPeer peer);
@@ -192,14 +218,14 @@ public class OnlineMatchTests
         readonly Process process;
         readonly StringBuilder output = new StringBuilder();
 
-        public SecondPlayer(int port)
+        public SecondPlayer(int port, string serverUrl = null)
         {
             string dir = Path.GetDirectoryName(typeof(GameHost).Assembly.Location);
             var start = new ProcessStartInfo("dotnet", Path.Combine(dir, "Host.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
             start.Environment["PLAYER_ID"] = "player2";
             start.Environment["PLAYER_NAME"] = "Bob";
             start.Environment["PLAY_GAMES_PORT"] = port.ToString();
-            start.Environment["GAME_SERVER_URL"] = TestSupport.ClosedPort();
+            start.Environment["GAME_SERVER_URL"] = serverUrl ?? TestSupport.ClosedPort();
             start.Environment["PLAYER_PREFS_FILE"] = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
             File.WriteAllText(start.Environment["PLAYER_PREFS_FILE"], "{\"IsTutorialSkip\":\"True\"}");
             process = Process.Start(start);

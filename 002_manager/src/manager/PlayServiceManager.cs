@@ -334,6 +334,8 @@ namespace manager
             IsRoomConnected = true;
             IsOnConnecting = false;
             UIManager.Instance.RoomConnected(true);
+            // The panels read IsSingle as the match is prepared; a bot match before left it set.
+            UpdateResult.Instance.IsSingle = false;
             GameManager.Instance.PrepareMultiGame();
             GameManager.Instance.ReadyMultiGame();
             UIManager.Instance.StartMultiGame(2f);

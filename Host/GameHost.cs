@@ -60,22 +60,17 @@ public class GameHost
         }
     }
 
-    static IEnumerable<GameObject> Scene() { return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject); }
-
     // Presses the active button of that name, UGUI or NGUI.
     public void Click(string name)
     {
-        var all = Resources.FindObjectsOfTypeAll<Button>().Where(b => b.name == name).ToList();
-        Button button = all.FirstOrDefault(b => b.gameObject.activeInHierarchy);
-        if (button != null)
-        {
-            if (!button.interactable) output.WriteLine(name + " is not interactable");
-            else button.onClick.Invoke();
-            return;
-        }
-        UIButton ngui = Resources.FindObjectsOfTypeAll<UIButton>().FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy);
-        if (ngui != null) { ngui.onClick?.Invoke(); return; }
-        output.WriteLine(all.Count > 0 || Resources.FindObjectsOfTypeAll<UIButton>().Any(b => b.name == name) ? name + " is not active" : "no button " + name);
+        var buttons = Resources.FindObjectsOfTypeAll<Button>().Where(b => b.name == name).ToList();
+        var nguiButtons = Resources.FindObjectsOfTypeAll<UIButton>().Where(b => b.name == name).ToList();
+        Button button = buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy);
+        UIButton ngui = nguiButtons.FirstOrDefault(b => b.gameObject.activeInHierarchy);
+        if (button != null && !button.interactable) output.WriteLine(name + " is not interactable");
+        else if (button != null) button.onClick.Invoke();
+        else if (ngui != null) ngui.onClick?.Invoke();
+        else output.WriteLine(buttons.Count + nguiButtons.Count > 0 ? name + " is not active" : "no button " + name);
     }
 
     // The scene index, the active texts and labels, the buttons that can be pressed, and in a

@@ -38,11 +38,8 @@ public class BotMatchTests
         using var server = new GameServerProcess();
         Environment.SetEnvironmentVariable("PLAYER_ID", "signin");
         Environment.SetEnvironmentVariable("PLAY_GAMES_PORT", TestSupport.FreePort().ToString());
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        GameHost host = TestSupport.NewHost(out StringWriter log);
-        PlayerPrefs.SetString("IsTutorialSkip", "True");
-        host.Start();
-        Assert.True(TestSupport.RunUntil(host, () => host.Show().Contains("TextPleaseClick: Please click")));
+        GameHost host = TestSupport.SignedInMenu(server.Url, out StringWriter log);
+        Assert.Contains("TextPleaseClick: Please click", host.Show());
         Assert.Contains("\"Score\":0", Points(server, "signin"));
 
         host.Click("ButtonMatch");
@@ -193,11 +190,7 @@ public class BotMatchTests
     [Fact]
     public void BackKeyWhileConnectingReloadsTheMenu()
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", TestSupport.ClosedPort());
-        GameHost host = TestSupport.NewHost(out StringWriter log);
-        PlayerPrefs.SetString("IsTutorialSkip", "True");
-        host.Start();
-        Assert.True(TestSupport.RunUntil(host, () => host.Show().Contains("TextPleaseClick")));
+        GameHost host = TestSupport.SignedInMenu(TestSupport.ClosedPort(), out StringWriter log);
         host.Click("ButtonMatch");
         UIManager menu = UIManager.Instance;
         host.Execute("key Escape");

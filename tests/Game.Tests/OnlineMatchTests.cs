@@ -24,12 +24,7 @@ public class OnlineMatchTests
     {
         Environment.SetEnvironmentVariable("PLAYER_ID", "player1");
         Environment.SetEnvironmentVariable("PLAY_GAMES_PORT", port.ToString());
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", TestSupport.ClosedPort());
-        GameHost host = TestSupport.NewHost(out StringWriter _);
-        PlayerPrefs.SetString("IsTutorialSkip", "True");
-        host.Start();
-        Assert.True(TestSupport.RunUntil(host, () => host.Show().Contains("TextPleaseClick")));
-        return host;
+        return TestSupport.SignedInMenu(TestSupport.ClosedPort(), out StringWriter _);
     }
 
     // Runs this side's frames at about real time, as the other program runs its own.

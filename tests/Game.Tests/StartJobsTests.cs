@@ -12,31 +12,13 @@ using Xunit;
 
 public class StartJobsTests
 {
-    static GameHost Start(string url, out StringWriter log, bool tutorialSkipped = true)
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
-        GameHost host = TestSupport.NewHost(out log);
-        if (tutorialSkipped) PlayerPrefs.SetString("IsTutorialSkip", "True");
-        host.Start();
-        return host;
-    }
-
-    static string ClosedPort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return "http://127.0.0.1:" + port + "/";
-    }
-
     static bool InScene(GameHost host, int level) { return TestSupport.RunUntil(host, () => Application.loadedLevel == level); }
 
     [Fact]
     public void SplashThenFirstRunGoesToTutorialAndALaterRunStaysInMenu()
     {
         using var server = new GameServerProcess(adProb: "0.25");
-        GameHost host = Start(server.Url, out StringWriter log, tutorialSkipped: false);
+        GameHost host = TestSupport.Start(server.Url, out StringWriter log, tutorialSkipped: false);
         Assert.True(InScene(host, 1));
         Assert.Equal(0.25f, PlayerPrefs.GetFloat("AdProb"));
         double menuAt = host.GameTime;
@@ -64,13 +46,13 @@ public class StartJobsTests
     {
         using (var server = new GameServerProcess(version: "9.9"))
         {
-            GameHost host = Start(server.Url, out StringWriter log);
+            GameHost host = TestSupport.Start(server.Url, out StringWriter log);
             Assert.True(TestSupport.RunUntil(host, () => log.ToString().Contains("OpenURL: market://")));
             host.Run(1);
             Assert.Equal(0, Application.loadedLevel);
             host.Stop();
         }
-        GameHost failing = Start(ClosedPort(), out StringWriter failLog);
+        GameHost failing = TestSupport.Start(TestSupport.ClosedPort(), out StringWriter failLog);
         Assert.True(InScene(failing, 1));
         Assert.Matches("5 Error URL : Get(GameVersion|AdProb)", failLog.ToString());
         failing.Stop();
@@ -79,7 +61,7 @@ public class StartJobsTests
     [Fact]
     public void MenuSoundIsKeptTutorialButtonLoadsTutorialBackKeyOpensExitDialog()
     {
-        GameHost host = Start(ClosedPort(), out StringWriter log);
+        GameHost host = TestSupport.Start(TestSupport.ClosedPort(), out StringWriter log);
         Assert.True(InScene(host, 1));
         host.Run(0.5f);
         host.Click("ButtonSoundOn");
@@ -119,7 +101,7 @@ public class StartJobsTests
                 foreach (var (page, data) in new[] { ("Login", id + ",\"DisplayName\":\"Other" + i + "\"}"), ("SetResult", id + ",\"Rating\":1000,\"Score\":" + (100 - i) + "}") })
                     (await http.PostAsync(server.Url + page + ".aspx", new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("ReqData", data) }))).EnsureSuccessStatusCode();
             }
-        GameHost host = Start(server.Url, out StringWriter log);
+        GameHost host = TestSupport.Start(server.Url, out StringWriter log);
         Assert.True(InScene(host, 1));
         host.Run(1);
 
@@ -158,7 +140,7 @@ public class StartJobsTests
         string dir = Path.GetDirectoryName(typeof(GameHost).Assembly.Location);
         var start = new ProcessStartInfo("dotnet", Path.Combine(dir, "Host.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
         start.Environment["LANG"] = "ko_KR.UTF-8";
-        start.Environment["GAME_SERVER_URL"] = ClosedPort();
+        start.Environment["GAME_SERVER_URL"] = TestSupport.ClosedPort();
         start.Environment["PLAYER_PREFS_FILE"] = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
         File.WriteAllText(start.Environment["PLAYER_PREFS_FILE"], "{\"IsTutorialSkip\":\"True\"}");
         using Process host = Process.Start(start);

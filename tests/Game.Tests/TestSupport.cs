@@ -29,16 +29,30 @@ public static class TestSupport
         return port;
     }
 
-    // The menu after the tutorial was skipped, signed in; Match clicked, and nobody else there:
-    // the match against the bot, started as the program starts it.
+    // The program started against the game server at url, by default with the tutorial skipped.
+    public static GameHost Start(string url, out StringWriter log, bool tutorialSkipped = true)
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        GameHost host = NewHost(out log);
+        if (tutorialSkipped) UnityEngine.PlayerPrefs.SetString("IsTutorialSkip", "True");
+        host.Start();
+        return host;
+    }
+
+    // The menu after the tutorial was skipped, signed in, with Match inviting a click.
+    public static GameHost SignedInMenu(string url, out StringWriter log)
+    {
+        GameHost host = Start(url, out log);
+        Assert.True(RunUntil(host, () => host.Show().Contains("TextPleaseClick")));
+        return host;
+    }
+
+    // Match clicked in that menu, and nobody else there: the match against the bot, started as
+    // the program starts it.
     public static GameHost BotMatch(out StringWriter output, string serverUrl = null)
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl ?? ClosedPort());
         Environment.SetEnvironmentVariable("PLAY_GAMES_PORT", FreePort().ToString());
-        GameHost host = NewHost(out output);
-        UnityEngine.PlayerPrefs.SetString("IsTutorialSkip", "True");
-        host.Start();
-        Assert.True(RunUntil(host, () => host.Show().Contains("TextPleaseClick")));
+        GameHost host = SignedInMenu(serverUrl ?? ClosedPort(), out output);
         host.Click("ButtonMatch");
         Assert.True(RunUntil(host, () => manager.GameManager.Instance.IsGameOn, 60));
         return host;

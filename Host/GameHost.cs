@@ -52,11 +52,13 @@ public class GameHost
             case "key":
                 if (Enum.TryParse(arg, out KeyCode key)) Input.Press(key); else output.WriteLine("unknown key " + arg);
                 return 0;
+            case "pause": Engine.Pause(true); return 0;
+            case "resume": Engine.Pause(false); return 0;
             case "wait":
                 return float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float s) ? s : 0;
             case "show": output.Write(Show()); return 0;
             case "quit": Application.Quit(); return 0;
-            default: output.WriteLine("commands: click NAME, key Escape, wait SECONDS, show, quit"); return 0;
+            default: output.WriteLine("commands: click NAME, key Escape, pause, resume, wait SECONDS, show, quit"); return 0;
         }
     }
 

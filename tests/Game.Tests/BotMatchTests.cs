@@ -109,6 +109,8 @@ public class BotMatchTests
             if (life > 1) host.Run(0.5f);
         }
         Assert.True(TestSupport.RunUntil(host, () => host.Show().Contains("TextResult: Player " + StringTable.Lost)));
+        host.Execute("pause");
+        host.Execute("resume");
         Assert.True(TestSupport.RunUntil(host, () => Points(server, "player1").Contains("\"Score\":3")));
         Assert.Contains("\"Rating\":977", Points(server, "player1"));
 
@@ -184,6 +186,25 @@ public class BotMatchTests
         Assert.False(UIManager.Instance.UserPlayerJump(ref wait));
         pivot.EJumpability = jumpability;
         Assert.True(UIManager.Instance.UserPlayerJump(ref wait));
+        host.Stop();
+    }
+
+    [Fact]
+    public void PauseInAMatchEndsItAndResumeReloadsTheMenuWhilePauseInTheMenuDoesNothing()
+    {
+        GameHost host = TestSupport.BotMatch(out StringWriter log);
+        ReadyUser(host);
+        host.Execute("pause");
+        Assert.Null(Game.UserGamePlayer);
+        Assert.DoesNotContain("side 0", host.Show());
+        host.Execute("resume");
+        Assert.True(TestSupport.RunUntil(host, () => host.Show().Contains("TextPleaseClick")));
+
+        UIManager menu = UIManager.Instance;
+        host.Execute("pause");
+        host.Execute("resume");
+        host.Run(2);
+        Assert.Same(menu, UIManager.Instance);
         host.Stop();
     }
 

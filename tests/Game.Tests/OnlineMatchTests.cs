@@ -129,6 +129,24 @@ public class OnlineMatchTests
         host.Stop();
     }
 
+    [Fact]
+    public void AnOrderCutShortByDeathWithNoBlockFreesTheFlowersBlock()
+    {
+        GameHost host = MatchWithPeer(out RelayPeer peer);
+        using (peer)
+        {
+            game_player.GamePlayer user = Game.UserGamePlayer;
+            Assert.True(TestSupport.RunUntil(host, () => !user.IsPlayerDisable && host.Show().Contains("ButtonAction, ")));
+            block.Block home = user.CurrentBlock;
+            foreach (upgrowth.Flower f in user.SharedHashSetFlower) f.CurrentGrowthAmount = 100f;
+            host.Click("ButtonAction");
+            Assert.True(user.IsGivingOrder);
+            user.Die(null);
+            Assert.Empty(home.HashSetOccupantWithAction);
+        }
+        host.Stop();
+    }
+
     // This program clicks Match and listens; the bare peer joins, and the two introduce
     // themselves (SimpleData, SimpleDataAck) until this side's match is on.
     static GameHost MatchWithPeer(out RelayPeer peer)

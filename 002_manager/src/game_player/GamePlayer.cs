@@ -1610,6 +1610,7 @@ namespace game_player
 
             DicActionReset.Add(m_ieGivingOrder, () =>
             {
+                block.HashSetOccupantWithAction.Remove(this);
                 IsGivingOrder = false;
             });
 

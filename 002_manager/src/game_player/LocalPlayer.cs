@@ -820,10 +820,9 @@ namespace game_player
 				this.IsGivingOrder = false;
 				this.m_audioSource.PlayOneShot(SoundManager.Instance.AudioClipGiviingOrder);
 			}, this.GivingOrderTime);
-			// This reset clears only the flag. It does not remove this player from
-			// block.HashSetOccupantWithAction.
 			this.DicActionReset.Add(this.m_ieGivingOrder, delegate
 			{
+				block.HashSetOccupantWithAction.Remove(this);
 				this.IsGivingOrder = false;
 			});
 			base.StartCoroutine (this.m_ieGivingOrder);

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -143,6 +144,24 @@ public class OnlineMatchTests
             Assert.True(user.IsGivingOrder);
             user.Die(null);
             Assert.Empty(home.HashSetOccupantWithAction);
+        }
+        host.Stop();
+    }
+
+    [Fact]
+    public void TheOthersBombGoesBackToThePoolWhole()
+    {
+        GameHost host = MatchWithPeer(out RelayPeer peer);
+        using (peer)
+        {
+            Assert.True(TestSupport.RunUntil(host, () => Game.DicItem.Count > 0));
+            peer.Send(new PlayerConsumeItemData { GamePlayerID = 0, ItemID = Game.DicItem.Keys.First() }, PlayServiceManager.HintGamePlayer, 1);
+            peer.Send(new PlayerInstallBombData { GamePlayerID = 0, BlockPosX = 13, BlockPosY = 9 }, PlayServiceManager.HintGamePlayer, 2);
+            installation.Bomb bomb = null;
+            Assert.True(TestSupport.RunUntil(host, () => (bomb = UnityEngine.Object.FindObjectsOfType<installation.Bomb>().FirstOrDefault(b => b.Installer == Champion(1))) != null));
+            GameObject pooled = bomb.gameObject;
+            host.Run(5.5f);
+            Assert.True(pooled != null && !pooled.activeSelf);
         }
         host.Stop();
     }

@@ -254,8 +254,6 @@ namespace game_player
 			bomb.Installer = this;
 			bomb.Activate();
 			
-			// Destroy and the delayed pool return both fire at 5 seconds.
-			Destroy(objBomb, 5);
 			manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objBomb, EPrefabType.Bomb, 5);
 			
 			return EActionResult.Success;

@@ -78,7 +78,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
             try { client.Connect(IPAddress.Loopback, Port); }
             catch (SocketException) { r.Post(l => l.OnRoomConnected(false)); return; }
             var writer = new BinaryWriter(client.GetStream());
-            lock (r.Gate) { r.Sockets.Add(client); r.Peers["relay"] = writer; Write(writer, Hello, me.PlayerId, me.userName); }
+            lock (r.Gate) { r.Sockets.Add(client); r.Peers["relay"] = writer; Try(() => Write(writer, Hello, me.PlayerId, me.userName)); }
             new Thread(() => ReadLoop(r, client, null)) { IsBackground = true }.Start();
         }
 
@@ -116,9 +116,9 @@ namespace GooglePlayGames.BasicApi.Multiplayer
         static void ReadLoop(RoomState r, TcpClient client, BinaryWriter toClient)
         {
             string peerId = null;
-            var reader = new BinaryReader(client.GetStream());
             try
             {
+                var reader = new BinaryReader(client.GetStream());
                 while (true)
                 {
                     byte kind = reader.ReadByte();

@@ -223,6 +223,25 @@ public class BotMatchTests
     }
 
     [Fact]
+    public void AFailedRoomLetsMatchBeClickedAgain()
+    {
+        // Something else holds the relay's port and closes every connection.
+        int port = TestSupport.FreePort();
+        var relay = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+        relay.Start();
+        new System.Threading.Thread(() => { try { while (true) relay.AcceptTcpClient().Close(); } catch (Exception) { } }) { IsBackground = true }.Start();
+        Environment.SetEnvironmentVariable("PLAY_GAMES_PORT", port.ToString());
+        GameHost host = TestSupport.SignedInMenu(TestSupport.ClosedPort(), out StringWriter log);
+        host.Click("ButtonMatch");
+        Assert.True(TestSupport.RunUntil(host, () => host.Show().Contains("Text: " + StringTable.Connect + "\n  buttons:")));
+        Assert.DoesNotContain("ImageDot", host.Show());
+        host.Click("ButtonMatch");
+        Assert.Contains("Text: Connecting...", host.Show());
+        relay.Stop();
+        host.Stop();
+    }
+
+    [Fact]
     public void BackKeyWhileConnectingReloadsTheMenu()
     {
         GameHost host = TestSupport.SignedInMenu(TestSupport.ClosedPort(), out StringWriter log);

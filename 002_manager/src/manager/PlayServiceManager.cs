@@ -61,6 +61,7 @@ namespace manager
         private readonly int[] m_kindOrders = new int[5];
         private readonly HashSet<string> m_peersIntroduced = new HashSet<string>();
         private readonly HashSet<string> m_peersAcknowledged = new HashSet<string>();
+        private IEnumerator m_waitForOpponents;
 
         private void Start()
         {
@@ -104,7 +105,13 @@ namespace manager
         {
             IsOnConnecting = true;
             RealTime.CreateQuickGame(1, 3, 0, this);
-            StartCoroutine(CoWaitForOpponents());
+            // A new try after a failed room waits its own full time.
+            if (m_waitForOpponents != null)
+            {
+                StopCoroutine(m_waitForOpponents);
+            }
+            m_waitForOpponents = CoWaitForOpponents();
+            StartCoroutine(m_waitForOpponents);
         }
 
         private IEnumerator CoWaitForOpponents()

@@ -180,10 +180,9 @@ namespace manager
 
 				PlayServiceManager.Instance.StartQuickGame();
 
-				// Listeners are removed right after matchmaking starts so repeated taps cannot
-				// start a second quick game; after this the match button never responds to taps
-				// again.
-				m_ButtonMatch.onClick.RemoveAllListeners();
+				// The button stops taking taps right after matchmaking starts so repeated taps
+				// cannot start a second quick game; a failed room makes it take them again.
+				m_ButtonMatch.interactable = false;
 				m_ButtonMatch.transform.FindComponent<Text>("TextPleaseClick").gameObject.SetActive(false);
 
 				m_ButtonMatch.transform.FindComponent<Text>("Text").text = StringTable.Connecting;
@@ -796,13 +795,18 @@ namespace manager
 		}
 
 		/// <summary>
-		/// A failed room connection only shows the match button again; a success clears the lobby
-		/// visuals and shows the ready image.
+		/// A failed room connection stops the waiting and makes the match button take taps again;
+		/// a success clears the lobby visuals and shows the ready image.
 		/// </summary>
 		public void RoomConnected(bool bSuccess)
 		{
 			if(bSuccess == false)
 			{
+				StopCoroutine(m_iEnuWaitForMatching);
+				m_objWaitingDots.SetActive(false);
+				m_ButtonMatch.transform.FindComponent<Text>("Text").text = StringTable.Connect;
+				m_ButtonMatch.transform.FindComponent<Text>("Text").color = Color.white;
+				m_ButtonMatch.interactable = true;
 				m_ButtonMatch.gameObject.SetActive(true);
 			}
 			else

@@ -40,7 +40,7 @@ public class GameConfig : MonoBehaviour
     private void ProcGetAdProbSucceed(GetAdProbRes res)
     {
         Debug.Log(res.probability);
-        PlayerPrefs.SetFloat("AdProb", float.Parse(res.probability));
+        PlayerPrefs.SetFloat("AdProb", float.Parse(res.probability, System.Globalization.CultureInfo.InvariantCulture));
         syncAdProb = true;
 
         if (syncAdProb && checkGameVersion)

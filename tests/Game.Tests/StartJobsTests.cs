@@ -18,8 +18,12 @@ public class StartJobsTests
     public void SplashThenFirstRunGoesToTutorialAndALaterRunStaysInMenu()
     {
         using var server = new GameServerProcess(adProb: "0.25");
+        // A device whose locale writes decimals with a comma.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         GameHost host = TestSupport.Start(server.Url, out StringWriter log, tutorialSkipped: false);
         Assert.True(InScene(host, 1));
+        System.Globalization.CultureInfo.CurrentCulture = culture;
         Assert.Equal(0.25f, PlayerPrefs.GetFloat("AdProb"));
         double menuAt = host.GameTime;
         Assert.True(InScene(host, 2));

@@ -12,6 +12,9 @@ public class UpdateResult : MonoBehaviour
     private readonly int Dodge_Value = -2;
     private readonly int Lose_Value = 3;
     private readonly int BotRating = 800;
+    // Marks a slot whose answer has not come yet; the server itself answers -1 for an account
+    // with no stored points.
+    private readonly int Unanswered = int.MinValue;
 
     private List<string> accountIDs = new List<string>();
 
@@ -64,8 +67,8 @@ public class UpdateResult : MonoBehaviour
 
         for (int i = 0; i < accountIDs.Count; i++)
         {
-            ratings[i] = -1;
-            scores[i] = -1;
+            ratings[i] = Unanswered;
+            scores[i] = Unanswered;
         }
 
         foreach (string accountID in accountIDs)
@@ -195,11 +198,11 @@ public class UpdateResult : MonoBehaviour
         }
 
         foreach (int rating in ratings)
-            if (rating == -1)
+            if (rating == Unanswered)
                 return;
 
         foreach (int score in scores)
-            if (score == -1)
+            if (score == Unanswered)
                 return;
 
         ExecuteUpdate();
@@ -216,11 +219,11 @@ public class UpdateResult : MonoBehaviour
         }
 
         foreach (int rating in ratings)
-            if (rating == -1)
+            if (rating == Unanswered)
                 return;
 
         foreach (int score in scores)
-            if (score == -1)
+            if (score == Unanswered)
                 return;
 
         ExecuteUpdate();

@@ -21,7 +21,7 @@ public class BotMatchTests
         return client.PostAsync(server.Url + page, form).Result.Content.ReadAsStringAsync().Result;
     }
 
-    static string Points(GameServerProcess server, string account)
+    internal static string Points(GameServerProcess server, string account)
     {
         return Post(server, "GetRating.aspx", "{\"AccountID\":\"" + account + "\"}") + Post(server, "GetScore.aspx", "{\"AccountID\":\"" + account + "\"}");
     }

@@ -21,11 +21,11 @@ using Xunit;
 public class OnlineMatchTests
 {
     // This program's player (index 0: "player1" sorts first) at the menu, signed in.
-    static GameHost Menu(int port)
+    static GameHost Menu(int port, string serverUrl = null)
     {
         Environment.SetEnvironmentVariable("PLAYER_ID", "player1");
         Environment.SetEnvironmentVariable("PLAY_GAMES_PORT", port.ToString());
-        return TestSupport.SignedInMenu(TestSupport.ClosedPort(), out StringWriter _);
+        return TestSupport.SignedInMenu(serverUrl ?? TestSupport.ClosedPort(), out StringWriter _);
     }
 
     // Runs this side's frames at about real time, as the other program runs its own.
@@ -166,12 +166,25 @@ public class OnlineMatchTests
         host.Stop();
     }
 
+    [Fact]
+    public void AWinIsSentToTheServerWhenTheOtherPlayerHasNoScoreThere()
+    {
+        using var server = new GameServerProcess();
+        GameHost host = MatchWithPeer(out RelayPeer peer, server.Url);
+        using (peer)
+        {
+            Game.ChampionPlayerLifeCouts[1] = 0;
+            Assert.True(TestSupport.RunUntil(host, () => BotMatchTests.Points(server, "player1").Contains("\"Score\":10")));
+        }
+        host.Stop();
+    }
+
     // This program clicks Match and listens; the bare peer joins, and the two introduce
     // themselves (SimpleData, SimpleDataAck) until this side's match is on.
-    static GameHost MatchWithPeer(out RelayPeer peer)
+    static GameHost MatchWithPeer(out RelayPeer peer, string serverUrl = null)
     {
         int port = TestSupport.FreePort();
-        GameHost host = Menu(port);
+        GameHost host = Menu(port, serverUrl);
         host.Click("ButtonMatch");
         peer = new RelayPeer(port, "player9");
         Assert.NotNull(peer.Next(host, p => p.Data is SimpleData s && s.GooglePlayerID == "player1"));

@@ -407,9 +407,9 @@ public class ChampionController : MonoBehaviour, IAgent
                     else if (AgentPlayer.CurrentBlock.ERotatablity == Bot12Enum.ERotatablity.AntiClockwiseRotatable)
                         eRotational = Bot12Enum.ERotationalOrientation.Anticlockwise;
                     // Turning requires a rotatable block. A block that is neither clockwise nor
-                    // anticlockwise rotatable throws here instead of returning Failure.
+                    // anticlockwise rotatable fails the tracking.
                     if (eRotational == Bot12Enum.ERotationalOrientation.Count)
-                        throw new System.Exception("Invalid Rotational Orientation!!");
+                        return BehaveResult.Failure;
                     Bot12Enum.EActionResult turnResult = AgentPlayer.Turn(AgentPlayer.CurrentBlock, eRotational);
                     if (turnResult == Bot12Enum.EActionResult.Success)
                         return BehaveResult.Success;
@@ -521,7 +521,7 @@ public class ChampionController : MonoBehaviour, IAgent
                 else if (AgentPlayer.CurrentBlock.ERotatablity == Bot12Enum.ERotatablity.AntiClockwiseRotatable)
                     eRotational = Bot12Enum.ERotationalOrientation.Anticlockwise;
                 if (eRotational == Bot12Enum.ERotationalOrientation.Count)
-                    throw new System.Exception("Invalid Rotational Orientation!!");
+                    return BehaveResult.Failure;
                 Bot12Enum.EActionResult turnResult = AgentPlayer.Turn(AgentPlayer.CurrentBlock, eRotational);
                 if (turnResult == Bot12Enum.EActionResult.Success)
                     return BehaveResult.Success;
@@ -701,7 +701,7 @@ public class ChampionController : MonoBehaviour, IAgent
                 else if (AgentPlayer.CurrentBlock.ERotatablity == Bot12Enum.ERotatablity.AntiClockwiseRotatable)
                     eRotational = Bot12Enum.ERotationalOrientation.Anticlockwise;
                 if (eRotational == Bot12Enum.ERotationalOrientation.Count)
-                    throw new System.Exception("Invalid Rotational Orientation!!");
+                    return BehaveResult.Failure;
                 Bot12Enum.EActionResult turnResult = AgentPlayer.Turn(AgentPlayer.CurrentBlock, eRotational);
                 if (turnResult == Bot12Enum.EActionResult.Success)
                     return BehaveResult.Success;

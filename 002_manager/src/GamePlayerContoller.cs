@@ -405,10 +405,10 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 				}
 
 				// A turn needs the current block to allow one rotation direction; a block allowing
-				// neither throws here.
+				// neither fails the tracking.
 				if (eRotatable == ERotationalOrientation.Count)
 				{
-					throw new Exception("Invalid Rotational Orientation!!");
+					return false;
 				}
 
 				EActionResult result = this.AgentPlayer.Turn(
@@ -720,7 +720,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 
 				if (eRotatable == ERotationalOrientation.Count)
 				{
-					throw new Exception("Invalid Rotational Orientation!!");
+					return false;
 				}
 
 				EActionResult result = this.AgentPlayer.Turn(this.AgentPlayer.CurrentBlock, eRotatable);
@@ -924,7 +924,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 
 				if (eRotatable == ERotationalOrientation.Count)
 				{
-					throw new Exception("Invalid Rotational Orientation!!");
+					return false;
 				}
 
 				EActionResult result = this.AgentPlayer.Turn(
@@ -1464,7 +1464,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 
 				if (eRotatable == ERotationalOrientation.Count)
 				{
-					throw new Exception("Invalid Rotational Orientation!!");
+					return false;
 				}
 
 				EActionResult result = this.AgentPlayer.Turn(
@@ -1649,7 +1649,7 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 
 				if (eRotatable == ERotationalOrientation.Count)
 				{
-					throw new Exception("Invalid Rotational Orientation!!");
+					return false;
 				}
 
 				EActionResult result = this.AgentPlayer.Turn(

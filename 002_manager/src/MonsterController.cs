@@ -584,10 +584,12 @@ public class MonsterController : MonoBehaviour, IAgent
                     eRotOrientation = ERotationalOrientation.Anticlockwise;
                 }
 
-                // Throws on a block that cannot rotate, and the exception escapes Update.
+                // A block that cannot rotate drops the target and fails, so a new one is picked on
+                // a later tick.
                 if (eRotOrientation == ERotationalOrientation.Count)
                 {
-                    throw new Exception("Invalid Rotational Orientation!!");
+                    TargetBlock = null;
+                    return false;
                 }
 
                 EActionResult eActResult = AgentPlayer.Turn(AgentPlayer.CurrentBlock, eRotOrientation);

@@ -131,6 +131,22 @@ public class BotTests
         host.Stop();
     }
 
+    [Fact]
+    public void MonsterOnABlockThatCannotTurnTowardItsTargetPicksAnother()
+    {
+        MonsterController controller = Match<MonsterController>(EPlayerRole.Monster);
+        GamePlayer monster = controller.AgentPlayer;
+        Block block = Game.Map.Blocks[5, 3];
+        Place(monster, block);
+        block.ERotatablity = ERotatablity.Disable;
+        Block target = Game.Map.Blocks[8, 3];
+        controller.TargetBlock = target;
+        controller.enabled = true;
+
+        Assert.True(TestSupport.RunUntil(host, () => controller.TargetBlock != target, 5));
+        host.Stop();
+    }
+
     // An agent for the runtime rules: answers each action from a table (Failure when absent) and
     // writes down what the tree asked of it (a finished action is also reset).
     class TraceAgent : IAgent

@@ -31,10 +31,11 @@ public class ScaledTimer : ITimer
         }
     }
     /// <summary>
-    /// Does not clear m_accStopTime, so the time already gathered survives a reset.
+    /// Clears m_accStopTime too, so the time already gathered does not survive a reset.
     /// </summary>
     public void ResetTimer()
     {
+        m_accStopTime = 0f;
         m_startTime = m_stopTime = Time.time;
     }
     public void RestartTimer()
@@ -46,7 +47,7 @@ public class ScaledTimer : ITimer
     {
         if(m_bIsRunning)
         {
-            // Example: 3s accumulated, restarted at 10s, now 12s gives 12 - 10 + 3 = 5s.
+            // Example: 3s accumulated, started again at 10s, now 12s gives 12 - 10 + 3 = 5s.
             return (Time.time - m_startTime + m_accStopTime);
         }
         return m_accStopTime;

@@ -31,7 +31,7 @@ public class UnscaledTimer : ITimer
     }
     public void ResetTimer()
     {
-        // m_accStopTime is left as it is, so earlier totals carry over.
+        m_accStopTime = 0f;
         m_startTime = m_stopTime = Time.unscaledTime;
     }
     public void RestartTimer()

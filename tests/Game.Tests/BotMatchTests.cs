@@ -223,6 +223,23 @@ public class BotMatchTests
     }
 
     [Fact]
+    public void TheMatchTimersCountFromZeroAfterAStopAndAReset()
+    {
+        GameHost host = TestSupport.Start(TestSupport.ClosedPort(), out StringWriter log);
+        Assert.True(TestSupport.RunUntil(host, () => Application.loadedLevel == 1));
+        foreach (ITimer timer in new[] { GameManager.Instance.UnscaledTimer, GameManager.Instance.ScaledTimer })
+        {
+            timer.StartTimer();
+            host.Run(1);
+            timer.StopTimer();
+            timer.RestartTimer();
+            host.Run(0.5f);
+            Assert.InRange(timer.ElapsedTime(), 0.4f, 0.6f);
+        }
+        host.Stop();
+    }
+
+    [Fact]
     public void AFailedRoomLetsMatchBeClickedAgain()
     {
         // Something else holds the relay's port and closes every connection.

@@ -1408,6 +1408,11 @@ namespace manager
           // 끝나는 모션
           StartCoroutine(CoDelayTask(() =>
           {
+            // The retry starts with no objective done, as the final test's retry does.
+            m_bIsCompleteObjetiveAttack = false;
+            m_bIsCompleteObjetiveMulti = false;
+            m_bIsCompleteObjetiveSnatch = false;
+
             // 게임오브젝트 파괴
             DestroyObjects();
           }, 2f));
@@ -1720,6 +1725,12 @@ namespace manager
             // 끝나는 모션
             StartCoroutine(CoDelayTask(() =>
             {
+              // A minion respawn still pending would run after DestroyObjects, as on a loss.
+              if (m_iEnuRespawnMinion != null)
+              {
+                StopCoroutine(m_iEnuRespawnMinion);
+              }
+
               // 게임오브젝트 파괴
               DestroyObjects();
             }, 2f));

@@ -479,10 +479,10 @@ public class MonsterController : MonoBehaviour, IAgent
             return true;
         }
 
-        // Random.Range with ints excludes its max, so x stays in 0..Width-2 and y in 0..Height-2.
-        // The last column and last row are never picked. The bounds checks that follow never fail.
-        int x = UnityEngine.Random.Range(0, Game.Map.Width - 1);
-        int y = UnityEngine.Random.Range(0, Game.Map.Height - 1);
+        // Random.Range with ints excludes its max, so x stays in 0..Width-1 and y in 0..Height-1.
+        // The bounds checks that follow never fail.
+        int x = UnityEngine.Random.Range(0, Game.Map.Width);
+        int y = UnityEngine.Random.Range(0, Game.Map.Height);
 
         if (x < 0 || x >= Game.Map.Width)
         {

@@ -15,6 +15,8 @@ public class Ranking : MonoBehaviour
 
     private List<GameObject> rankerList = new List<GameObject>();
 
+    private IEnumerator remainTime;
+
     private bool isRankingPanel;
     public bool IsRankingPanel
     {
@@ -131,7 +133,11 @@ public class Ranking : MonoBehaviour
     private void ProcGetRemainTimeSucceed(GetRemainTimeRes res)
     {
         Debug.Log("Reset remain time : " + res.RemainSeconds);
-        StartCoroutine(RemainTime(res.RemainSeconds));
+        // A countdown left from a panel closed and opened again within its second stops here.
+        if (remainTime != null)
+            StopCoroutine(remainTime);
+        remainTime = RemainTime(res.RemainSeconds);
+        StartCoroutine(remainTime);
     }
 
     private IEnumerator ScrollViewFocusing(Transform myItem)

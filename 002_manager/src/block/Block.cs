@@ -337,14 +337,14 @@ namespace block
         }
 
         /// <summary>
-        /// After a removal the clockwise-rotatable visual is shown, whatever this block's
-        /// ERotatablity is.
+        /// After a removal the rotatable visual of this block's ERotatablity is shown, the
+        /// clockwise one unless it turns anticlockwise.
         /// </summary>
         public void FlowerRemoved(Flower flower)
         {
             Array.ForEach(AllBlocks, objBlock =>
             {
-                if (objBlock.Equals(ObjClockwiseRotatableBlock))
+                if (objBlock.Equals(ERotatablity == ERotatablity.AntiClockwiseRotatable ? ObjAntiClockwiseRotatableBlock : ObjClockwiseRotatableBlock))
                 {
                     objBlock.SetActive(true);
                 }

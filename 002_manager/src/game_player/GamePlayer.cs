@@ -562,9 +562,9 @@ namespace game_player
             {
                 StartCoroutine(CoJumpingAnimation(pivotBlock, nextBlock));
 
+                DicActionReset.Remove(m_ieJumpPreWait);
                 if (m_animator)
                 {
-                    DicActionReset.Remove(m_ieJumpPreWait);
                     m_animator.SetTrigger("T_Jump");
                 }
 

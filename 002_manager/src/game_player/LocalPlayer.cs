@@ -186,12 +186,9 @@ namespace game_player
 			this.m_ieJumpPreWait = base.CoDelayTask(delegate
 			{
 				base.StartCoroutine(this.CoJumpingAnimation(pivotBlock, nextBlock));
+				this.DicActionReset.Remove(this.m_ieJumpPreWait);
 				if (this.m_animator)
 				{
-					// The pre-wait entry is removed from DicActionReset only when an animator
-					// exists. Without one, its reset delegate stays registered after the step has
-					// run.
-					this.DicActionReset.Remove(this.m_ieJumpPreWait);
 					this.m_animator.SetTrigger("T_Jump");
 				}
 				GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.JumpEffect);

@@ -156,12 +156,13 @@ namespace game_player
 		{
 			// The motion starts after JumpPreWaitTime. While waiting, the coroutine sits in
 			// DicActionReset so that Die can cancel it.
-			m_ieJumpPreWait = CoDelayTask(
+			IEnumerator ieJumpPreWait = null;
+			m_ieJumpPreWait = ieJumpPreWait = CoDelayTask(
 				delegate
 			{
 				// Removed on firing so a later Die does not rerun the reset for a motion that is
-				// already underway.
-				DicActionReset.Remove(m_ieJumpPreWait);
+				// already underway. It is this jump's own entry, though a later one may be waiting.
+				DicActionReset.Remove(ieJumpPreWait);
 
 				// 이동/회전/이동 방해
 				if (m_ieJumpingMotion != null)
@@ -194,9 +195,10 @@ namespace game_player
 		public EActionResult Turn(Block pivotBlock, EOrientation ePreOri, EOrientation eNextOri, ERotationalOrientation eRotOri)
 		{
 			// Same pattern as Jump: a delayed start that Die can cancel.
-			m_ieTurnPreWait = CoDelayTask(delegate
+			IEnumerator ieTurnPreWait = null;
+			m_ieTurnPreWait = ieTurnPreWait = CoDelayTask(delegate
 			{				
-				DicActionReset.Remove(m_ieTurnPreWait);
+				DicActionReset.Remove(ieTurnPreWait);
 
 				// 이동/회전/이동 방해
 				if (m_ieJumpingMotion != null)

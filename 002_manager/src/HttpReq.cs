@@ -25,7 +25,7 @@ public static class HttpReq
 
         while (true)
         {
-            WWW www = new WWW(strURL, postdata);
+            using WWW www = new WWW(strURL, postdata);
 
             yield return www;
 
@@ -42,7 +42,16 @@ public static class HttpReq
             }
             else
             {
-                T2 ResProtocol = JsonConvert.DeserializeObject<T2>(www.text);
+                T2 ResProtocol;
+                try
+                {
+                    ResProtocol = JsonConvert.DeserializeObject<T2>(www.text);
+                }
+                catch (JsonException e)
+                {
+                    procFailed(e.Message);
+                    break;
+                }
 
                 procSucceed(ResProtocol);
                 break;
@@ -61,7 +70,7 @@ public static class HttpReq
 
         while (true)
         {
-            WWW www = new WWW(strURL);
+            using WWW www = new WWW(strURL);
 
             yield return www;
 
@@ -78,7 +87,16 @@ public static class HttpReq
             }
             else
             {
-                T ResProtocol = JsonConvert.DeserializeObject<T>(www.text);
+                T ResProtocol;
+                try
+                {
+                    ResProtocol = JsonConvert.DeserializeObject<T>(www.text);
+                }
+                catch (JsonException e)
+                {
+                    procFailed(e.Message);
+                    break;
+                }
 
                 procSucceed(ResProtocol);
                 break;

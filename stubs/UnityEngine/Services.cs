@@ -128,7 +128,8 @@ namespace UnityEngine
     }
 
     // A GET, or a form POST, over real HTTP; done when the answer (or the failure) is in.
-    public class WWW
+    // It holds nothing of its own to release, so Dispose does nothing.
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task task;
@@ -158,5 +159,7 @@ namespace UnityEngine
                 error = e.Message;
             }
         }
+
+        public void Dispose() { }
     }
 }

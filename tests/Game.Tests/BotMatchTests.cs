@@ -193,13 +193,7 @@ public class BotMatchTests
     public void AnOrderCutShortByDeathWithNoBlockFreesTheFlowersBlock()
     {
         GameHost host = TestSupport.BotMatch(out StringWriter log);
-        GamePlayer user = ReadyUser(host);
-        block.Block home = user.CurrentBlock;
-        foreach (upgrowth.Flower f in user.SharedHashSetFlower) f.CurrentGrowthAmount = 100f;
-        host.Click("ButtonAction");
-        Assert.True(user.IsGivingOrder);
-        user.Die(null);
-        Assert.Empty(home.HashSetOccupantWithAction);
+        TestSupport.OrderCutShortByDeathWithNoBlock(host);
         host.Stop();
     }
 

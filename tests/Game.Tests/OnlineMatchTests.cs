@@ -134,17 +134,7 @@ public class OnlineMatchTests
     public void AnOrderCutShortByDeathWithNoBlockFreesTheFlowersBlock()
     {
         GameHost host = MatchWithPeer(out RelayPeer peer);
-        using (peer)
-        {
-            game_player.GamePlayer user = Game.UserGamePlayer;
-            Assert.True(TestSupport.RunUntil(host, () => !user.IsPlayerDisable && host.Show().Contains("ButtonAction, ")));
-            block.Block home = user.CurrentBlock;
-            foreach (upgrowth.Flower f in user.SharedHashSetFlower) f.CurrentGrowthAmount = 100f;
-            host.Click("ButtonAction");
-            Assert.True(user.IsGivingOrder);
-            user.Die(null);
-            Assert.Empty(home.HashSetOccupantWithAction);
-        }
+        using (peer) TestSupport.OrderCutShortByDeathWithNoBlock(host);
         host.Stop();
     }
 

@@ -58,6 +58,20 @@ public static class TestSupport
         return host;
     }
 
+    // In a match, the user's champion gives an order from its full flower (Action) and dies with
+    // no block before the order is given: the flower's block is free again.
+    public static void OrderCutShortByDeathWithNoBlock(GameHost host)
+    {
+        Assert.True(RunUntil(host, () => Game.UserGamePlayer != null && !Game.UserGamePlayer.IsPlayerDisable && host.Show().Contains("ButtonAction, ")));
+        game_player.GamePlayer user = Game.UserGamePlayer;
+        block.Block home = user.CurrentBlock;
+        foreach (upgrowth.Flower f in user.SharedHashSetFlower) f.CurrentGrowthAmount = 100f;
+        host.Click("ButtonAction");
+        Assert.True(user.IsGivingOrder);
+        user.Die(null);
+        Assert.Empty(home.HashSetOccupantWithAction);
+    }
+
     // Runs frames until the condition holds or the real-time limit passes.
     public static bool RunUntil(GameHost host, Func<bool> condition, double seconds = 20)
     {

@@ -56,7 +56,7 @@ public class BLChampionBehavior {
 	}
 
 	public static Tree InstantiateTree(TreeType treeType, IAgent agent, ICollection collection) {
-		switch ((TreeType) treeType) {
+		switch (treeType) {
 			case TreeType.AttackTree: {
 				Behave.Debugger.DebugUpdater.Start(20);
 				return new BTChampionBehaviorT0(agent, collection);
@@ -93,7 +93,7 @@ public class BLChampionBehavior {
 	/// No collection types exist, so this always returns null.
 	/// </summary>
 	public static ICollection InstantiateCollection(CollectionType collectionType, ICollection fallbackCollection) {
-		switch ((CollectionType) collectionType) {}
+		switch (collectionType) {}
 		return null;
 	}
 

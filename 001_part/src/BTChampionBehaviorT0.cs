@@ -41,16 +41,14 @@ public class BTChampionBehaviorT0 : Tree
         this.init5 = true;
         Behave.Runtime.Core.Init();
         this.ActiveCollection = collection;
-        this.ActiveContext = 10;
-        int id = 31;
-        this.LastTickedAction = id;
-        this.LastTicked = id;
-        this.ActiveID = id;
-        this.LastTickedDecorator = 32;
+        this.ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
+        this.LastTickedAction = (int)BLChampionBehavior.ActionType.Unknown;
+        this.LastTicked = (int)BLChampionBehavior.ActionType.Unknown;
+        this.ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
+        this.LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
         this.ActiveComponent = -1;
-        bool init = false;
-        this.TickInit = init;
-        this.TickActive = init;
+        this.TickInit = false;
+        this.TickActive = false;
         Behave.Debugger.Debugging.Register(this, agent);
         this.m_DidRegisterDebug = true;
         this.Init(agent);
@@ -95,7 +93,12 @@ public class BTChampionBehaviorT0 : Tree
     /// The action IDs this tree uses. They must match the case labels in TickAgent, ResetAgent and
     /// the Set*Forward methods.
     /// </summary>
-    static int[] sa = { 19, 20, 23, 30 };
+    static int[] sa = {
+        (int)BLChampionBehavior.ActionType.Idle,
+        (int)BLChampionBehavior.ActionType.InstallBomb,
+        (int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly,
+        (int)BLChampionBehavior.ActionType.Turn,
+    };
 
     /// <summary>
     /// Library to load actions called by this Tree from. Actions must be exposed to Behave! to be used.
@@ -242,11 +245,10 @@ public class BTChampionBehaviorT0 : Tree
 
         // Puts the same idle markers back that the constructor sets: 31 for action and active ID,
         // 32 for decorator, 10 for context.
-        int id = 31;
-        this.LastTickedAction = id;
-        this.LastTicked = id;
-        this.LastTickedDecorator = 32;
-        this.ActiveContext = 10;
+        this.LastTickedAction = (int)BLChampionBehavior.ActionType.Unknown;
+        this.LastTicked = (int)BLChampionBehavior.ActionType.Unknown;
+        this.LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
+        this.ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
     }
     /// <summary>
     /// Tick an agent based upon its ID. Agents are the leaf nodes of the behavior tree.
@@ -260,10 +262,9 @@ public class BTChampionBehaviorT0 : Tree
         this.ActiveFloatParameter = floatParameter;
         // ov holds the action's enum name, used as the key for debugger overrides.
         string ov;
-        int id3 = id;
-        switch (id3)
+        switch (id)
         {
-            case 19:
+            case (int)BLChampionBehavior.ActionType.Idle:
                 if (init)
                 {
                     if (AIFIdle != null)
@@ -286,7 +287,7 @@ public class BTChampionBehaviorT0 : Tree
                     s = sender.ActiveAgent.Tick(sender);
                 }
                 break;
-            case 20:
+            case (int)BLChampionBehavior.ActionType.InstallBomb:
                 if (init)
                 {
                     if (AIFInstallBomb != null)
@@ -304,7 +305,7 @@ public class BTChampionBehaviorT0 : Tree
                     s = sender.ActiveAgent.Tick(sender);
                 }
                 break;
-            case 23:
+            case (int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly:
                 if (init)
                 {
                     if (AIFIsEnemyChampExistNearly != null)
@@ -322,7 +323,7 @@ public class BTChampionBehaviorT0 : Tree
                     s = sender.ActiveAgent.Tick(sender);
                 }
                 break;
-            case 30:
+            case (int)BLChampionBehavior.ActionType.Turn:
                 if (init)
                 {
                     if (AIFTurn != null)
@@ -346,7 +347,7 @@ public class BTChampionBehaviorT0 : Tree
                 s = Behave.Runtime.BehaveResult.Failure;
                 break;
         }
-        this.ActiveID = 31;
+        this.ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
         this.ActiveStringParameter = string.Empty;
         this.ActiveFloatParameter = 0f;
         // The debugger can swap the result of a named action. This comes after the forward has
@@ -369,10 +370,9 @@ public class BTChampionBehaviorT0 : Tree
         this.ActiveID = id;
         this.ActiveStringParameter = stringParameter;
         this.ActiveFloatParameter = floatParameter;
-        int id3 = id;
-        switch (id3)
+        switch (id)
         {
-            case 19:
+            case (int)BLChampionBehavior.ActionType.Idle:
                 if (ARFIdle != null)
                 {
                     ARFIdle(sender);
@@ -382,7 +382,7 @@ public class BTChampionBehaviorT0 : Tree
                     sender.ActiveAgent.Reset(sender);
                 }
                 break;
-            case 20:
+            case (int)BLChampionBehavior.ActionType.InstallBomb:
                 if (ARFInstallBomb != null)
                 {
                     ARFInstallBomb(sender);
@@ -392,7 +392,7 @@ public class BTChampionBehaviorT0 : Tree
                     sender.ActiveAgent.Reset(sender);
                 }
                 break;
-            case 23:
+            case (int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly:
                 if (ARFIsEnemyChampExistNearly != null)
                 {
                     ARFIsEnemyChampExistNearly(sender);
@@ -402,7 +402,7 @@ public class BTChampionBehaviorT0 : Tree
                     sender.ActiveAgent.Reset(sender);
                 }
                 break;
-            case 30:
+            case (int)BLChampionBehavior.ActionType.Turn:
                 if (ARFTurn != null)
                 {
                     ARFTurn(sender);
@@ -413,7 +413,7 @@ public class BTChampionBehaviorT0 : Tree
                 }
                 break;
         }
-        this.ActiveID = 31;
+        this.ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
         this.ActiveStringParameter = string.Empty;
         this.ActiveFloatParameter = 0f;
     }
@@ -424,19 +424,18 @@ public class BTChampionBehaviorT0 : Tree
     /// </summary>
     public override bool SetInitForward(int id, TickForward forward)
     {
-        int id2 = id;
-        switch (id2)
+        switch (id)
         {
-            case 19:
+            case (int)BLChampionBehavior.ActionType.Idle:
                 AIFIdle = forward;
                 break;
-            case 20:
+            case (int)BLChampionBehavior.ActionType.InstallBomb:
                 AIFInstallBomb = forward;
                 break;
-            case 23:
+            case (int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly:
                 AIFIsEnemyChampExistNearly = forward;
                 break;
-            case 30:
+            case (int)BLChampionBehavior.ActionType.Turn:
                 AIFTurn = forward;
                 break;
             default:
@@ -446,19 +445,18 @@ public class BTChampionBehaviorT0 : Tree
     }
     public override bool SetTickForward(int id, TickForward forward)
     {
-        int id2 = id;
-        switch (id2)
+        switch (id)
         {
-            case 19:
+            case (int)BLChampionBehavior.ActionType.Idle:
                 ATFIdle = forward;
                 break;
-            case 20:
+            case (int)BLChampionBehavior.ActionType.InstallBomb:
                 ATFInstallBomb = forward;
                 break;
-            case 23:
+            case (int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly:
                 ATFIsEnemyChampExistNearly = forward;
                 break;
-            case 30:
+            case (int)BLChampionBehavior.ActionType.Turn:
                 ATFTurn = forward;
                 break;
             default:
@@ -468,19 +466,18 @@ public class BTChampionBehaviorT0 : Tree
     }
     public override bool SetResetForward(int id, ResetForward forward)
     {
-        int id2 = id;
-        switch (id2)
+        switch (id)
         {
-            case 19:
+            case (int)BLChampionBehavior.ActionType.Idle:
                 ARFIdle = forward;
                 break;
-            case 20:
+            case (int)BLChampionBehavior.ActionType.InstallBomb:
                 ARFInstallBomb = forward;
                 break;
-            case 23:
+            case (int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly:
                 ARFIsEnemyChampExistNearly = forward;
                 break;
-            case 30:
+            case (int)BLChampionBehavior.ActionType.Turn:
                 ARFTurn = forward;
                 break;
             default:
@@ -518,10 +515,10 @@ public class BTChampionBehaviorT0 : Tree
         // stay.
         if (target == null) return;
         // The method names looked up on the target must match these strings exactly.
-        this.ReflectForwards(target, 19, "IdleAction");
-        this.ReflectForwards(target, 20, "InstallBombAction");
-        this.ReflectForwards(target, 23, "IsEnemyChampExistNearlyAction");
-        this.ReflectForwards(target, 30, "TurnAction");
+        this.ReflectForwards(target, (int)BLChampionBehavior.ActionType.Idle, "IdleAction");
+        this.ReflectForwards(target, (int)BLChampionBehavior.ActionType.InstallBomb, "InstallBombAction");
+        this.ReflectForwards(target, (int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly, "IsEnemyChampExistNearlyAction");
+        this.ReflectForwards(target, (int)BLChampionBehavior.ActionType.Turn, "TurnAction");
     }
     #endregion
     #region Tree Logic
@@ -574,16 +571,12 @@ public class BTChampionBehaviorT0 : Tree
             sender.Plugged = false;
             if (plug) return Behave.Runtime.BehaveResult.Running;
         }
-        Behave.Runtime.BehaveResult agentResult = sender.TickAgent(23, this.init1, sender, string.Empty, 0f);
-        Behave.Runtime.Tree tickedTree = sender;
-        int actionId = 23;
-        sender.LastTickedAction = actionId;
-        tickedTree.LastTicked = actionId;
+        Behave.Runtime.BehaveResult agentResult = sender.TickAgent((int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly, this.init1, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly;
         // The next tick runs the init forward again only when this one ended. While the action
         // returns Running, init stays false, so AIF is not called again partway through.
         this.init1 = !(agentResult == Behave.Runtime.BehaveResult.Running);
-        Behave.Runtime.BehaveResult outcome = agentResult;
-        switch (outcome)
+        switch (agentResult)
         {
             case Behave.Runtime.BehaveResult.Running:
                 return Behave.Runtime.BehaveResult.Running;
@@ -603,7 +596,7 @@ public class BTChampionBehaviorT0 : Tree
     {
         if (this.rst1 == false) return;
         this.init1 = true;
-        sender.ResetAgent(23, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.IsEnemyChampExistNearly, sender, string.Empty, 0f);
         this.rst1 = false;
     }
     Behave.Runtime.BehaveResult Tick2(Behave.Runtime.Tree sender)
@@ -616,14 +609,10 @@ public class BTChampionBehaviorT0 : Tree
             sender.Plugged = false;
             if (plug) return Behave.Runtime.BehaveResult.Running;
         }
-        Behave.Runtime.BehaveResult agentResult = sender.TickAgent(20, this.init2, sender, string.Empty, 0f);
-        Behave.Runtime.Tree tickedTree = sender;
-        int actionId = 20;
-        sender.LastTickedAction = actionId;
-        tickedTree.LastTicked = actionId;
+        Behave.Runtime.BehaveResult agentResult = sender.TickAgent((int)BLChampionBehavior.ActionType.InstallBomb, this.init2, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.InstallBomb;
         this.init2 = !(agentResult == Behave.Runtime.BehaveResult.Running);
-        Behave.Runtime.BehaveResult outcome = agentResult;
-        switch (outcome)
+        switch (agentResult)
         {
             case Behave.Runtime.BehaveResult.Running:
                 return Behave.Runtime.BehaveResult.Running;
@@ -639,7 +628,7 @@ public class BTChampionBehaviorT0 : Tree
     {
         if (this.rst2 == false) return;
         this.init2 = true;
-        sender.ResetAgent(20, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.InstallBomb, sender, string.Empty, 0f);
         this.rst2 = false;
     }
     Behave.Runtime.BehaveResult Tick3(Behave.Runtime.Tree sender)
@@ -672,8 +661,7 @@ public class BTChampionBehaviorT0 : Tree
                 Reset3(sender);
                 return Behave.Runtime.BehaveResult.Success;
         }
-        Behave.Runtime.BehaveResult outcome = childResult;
-        switch (outcome)
+        switch (childResult)
         {
             case Behave.Runtime.BehaveResult.Running:
                 return Behave.Runtime.BehaveResult.Running;
@@ -715,14 +703,10 @@ public class BTChampionBehaviorT0 : Tree
             sender.Plugged = false;
             if (plug) return Behave.Runtime.BehaveResult.Running;
         }
-        Behave.Runtime.BehaveResult agentResult = sender.TickAgent(30, this.init4, sender, string.Empty, 0f);
-        Behave.Runtime.Tree tickedTree = sender;
-        int actionId = 30;
-        sender.LastTickedAction = actionId;
-        tickedTree.LastTicked = actionId;
+        Behave.Runtime.BehaveResult agentResult = sender.TickAgent((int)BLChampionBehavior.ActionType.Turn, this.init4, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.Turn;
         this.init4 = !(agentResult == Behave.Runtime.BehaveResult.Running);
-        Behave.Runtime.BehaveResult outcome = agentResult;
-        switch (outcome)
+        switch (agentResult)
         {
             case Behave.Runtime.BehaveResult.Running:
                 return Behave.Runtime.BehaveResult.Running;
@@ -738,7 +722,7 @@ public class BTChampionBehaviorT0 : Tree
     {
         if (this.rst4 == false) return;
         this.init4 = true;
-        sender.ResetAgent(30, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.Turn, sender, string.Empty, 0f);
         this.rst4 = false;
     }
     Behave.Runtime.BehaveResult Tick5(Behave.Runtime.Tree sender)
@@ -751,14 +735,10 @@ public class BTChampionBehaviorT0 : Tree
             sender.Plugged = false;
             if (plug) return Behave.Runtime.BehaveResult.Running;
         }
-        Behave.Runtime.BehaveResult agentResult = sender.TickAgent(19, this.init5, sender, string.Empty, 0f);
-        Behave.Runtime.Tree tickedTree = sender;
-        int actionId = 19;
-        sender.LastTickedAction = actionId;
-        tickedTree.LastTicked = actionId;
+        Behave.Runtime.BehaveResult agentResult = sender.TickAgent((int)BLChampionBehavior.ActionType.Idle, this.init5, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.Idle;
         this.init5 = !(agentResult == Behave.Runtime.BehaveResult.Running);
-        Behave.Runtime.BehaveResult outcome = agentResult;
-        switch (outcome)
+        switch (agentResult)
         {
             case Behave.Runtime.BehaveResult.Running:
                 return Behave.Runtime.BehaveResult.Running;
@@ -774,7 +754,7 @@ public class BTChampionBehaviorT0 : Tree
     {
         if (this.rst5 == false) return;
         this.init5 = true;
-        sender.ResetAgent(19, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.Idle, sender, string.Empty, 0f);
         this.rst5 = false;
     }
     #endregion

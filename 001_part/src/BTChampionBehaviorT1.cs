@@ -41,7 +41,7 @@ public class BTChampionBehaviorT1 : Behave.Runtime.Tree
 	{
 		Core.Init();
 		ActiveCollection = collection;
-		ActiveContext = 10;
+		ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
 		LastTickedAction = LastTicked = ActiveID = (int)Actions.Unknown;
 		LastTickedDecorator = (int)Decorators.Unknown;
 		ActiveComponent = -1;
@@ -62,7 +62,27 @@ public class BTChampionBehaviorT1 : Behave.Runtime.Tree
 		Core.Init();
 	}
 
-	private static int[] sa = new int[] { 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30 };
+	private static int[] sa = new int[] {
+		(int)Actions.CheckAllyFullFlowerCount,
+		(int)Actions.CheckEnegyPackCount,
+		(int)Actions.CheckOrderType,
+		(int)Actions.FindAllyFlower,
+		(int)Actions.FindAllyFullFlower,
+		(int)Actions.FindEnegyPackRed,
+		(int)Actions.GiveOrder,
+		(int)Actions.Idle,
+		(int)Actions.InstallBomb,
+		(int)Actions.IsBombExistNearly,
+		(int)Actions.IsEnegyPackHave,
+		(int)Actions.IsEnemyChampExistNearly,
+		(int)Actions.IsOnAllyFlower,
+		(int)Actions.IsOnAllyFullFlower,
+		(int)Actions.RaiseAllyFlower,
+		(int)Actions.TrackAllyFlower,
+		(int)Actions.TrackAllyFullFlower,
+		(int)Actions.TrackEnegyPackRed,
+		(int)Actions.Turn,
+	};
 	public override System.Type LibraryActions { get { return typeof(Actions); } }
 	public override int[] SupportedActions { get { return sa; } }
 	public override float Frequency { get { return 1.000000f; } }
@@ -121,7 +141,7 @@ public class BTChampionBehaviorT1 : Behave.Runtime.Tree
 		ActiveAgent = null;
 		LastTickedAction = LastTicked = (int)Actions.Unknown;
 		LastTickedDecorator = (int)Decorators.Unknown;
-		ActiveContext = 10;
+		ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
 	}
 
 	public override BehaveResult TickAgent(int id, bool init, Tree sender, string stringParameter, float floatParameter)

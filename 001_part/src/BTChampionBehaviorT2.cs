@@ -32,7 +32,7 @@ public class BTChampionBehaviorT2 : Behave.Runtime.Tree
 		ActiveCollection = collection;
 		// Reset restores the same context value, so a reset tree starts in the state the
 		// constructor left it.
-		ActiveContext = 10;
+		ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
 		LastTickedAction = LastTicked = ActiveID = (int)Actions.Unknown;
 		LastTickedDecorator = (int)Decorators.Unknown;
 		ActiveComponent = -1;
@@ -142,7 +142,7 @@ public class BTChampionBehaviorT2 : Behave.Runtime.Tree
 		// after a reset.
 		LastTickedAction = LastTicked = (int)Actions.Unknown;
 		LastTickedDecorator = (int)Decorators.Unknown;
-		ActiveContext = 10;
+		ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
 	}
 
 	public override BehaveResult TickAgent(int id, bool init, Tree sender, string stringParameter, float floatParameter)
@@ -351,8 +351,8 @@ private BehaveResult Tick1(Behave.Runtime.Tree sender) {
 		sender.Plugged = false;
 		if (previouslyPlugged) return BehaveResult.Running;
 	}
-	BehaveResult result = sender.TickAgent(16, init1, sender, string.Empty, 0.000000f);
-	sender.LastTickedAction = sender.LastTicked = 16;
+	BehaveResult result = sender.TickAgent((int)Actions.FindAllyFullFlower, init1, sender, string.Empty, 0.000000f);
+	sender.LastTickedAction = sender.LastTicked = (int)Actions.FindAllyFullFlower;
 	// After a terminal result, the next tick passes init again so the agent's init handler runs
 	// once per fresh start. While Running, init stays false.
 	init1 = (result != BehaveResult.Running);
@@ -370,7 +370,7 @@ private BehaveResult Tick1(Behave.Runtime.Tree sender) {
 private void Reset1(Behave.Runtime.Tree sender) {
 	if(!rst1) return;
 	init1 = true;
-	sender.ResetAgent(16, sender, string.Empty, 0.000000f);
+	sender.ResetAgent((int)Actions.FindAllyFullFlower, sender, string.Empty, 0.000000f);
 	rst1 = false;
 }
 
@@ -469,8 +469,8 @@ private BehaveResult Tick4(Behave.Runtime.Tree sender) {
 		sender.Plugged = false;
 		if (previouslyPlugged) return BehaveResult.Running;
 	}
-	BehaveResult result = sender.TickAgent(28, init4, sender, string.Empty, 0.000000f);
-	sender.LastTickedAction = sender.LastTicked = 28;
+	BehaveResult result = sender.TickAgent((int)Actions.TrackAllyFullFlower, init4, sender, string.Empty, 0.000000f);
+	sender.LastTickedAction = sender.LastTicked = (int)Actions.TrackAllyFullFlower;
 	init4 = (result != BehaveResult.Running);
 	switch(result) {
 	case BehaveResult.Success:
@@ -486,7 +486,7 @@ private BehaveResult Tick4(Behave.Runtime.Tree sender) {
 private void Reset4(Behave.Runtime.Tree sender) {
 	if(!rst4) return;
 	init4 = true;
-	sender.ResetAgent(28, sender, string.Empty, 0.000000f);
+	sender.ResetAgent((int)Actions.TrackAllyFullFlower, sender, string.Empty, 0.000000f);
 	rst4 = false;
 }
 
@@ -502,8 +502,8 @@ private BehaveResult Tick5(Behave.Runtime.Tree sender) {
 		sender.Plugged = false;
 		if (previouslyPlugged) return BehaveResult.Running;
 	}
-	BehaveResult result = sender.TickAgent(25, init5, sender, string.Empty, 0.000000f);
-	sender.LastTickedAction = sender.LastTicked = 25;
+	BehaveResult result = sender.TickAgent((int)Actions.IsOnAllyFullFlower, init5, sender, string.Empty, 0.000000f);
+	sender.LastTickedAction = sender.LastTicked = (int)Actions.IsOnAllyFullFlower;
 	init5 = (result != BehaveResult.Running);
 	switch(result) {
 	case BehaveResult.Success:
@@ -522,7 +522,7 @@ private BehaveResult Tick5(Behave.Runtime.Tree sender) {
 private void Reset5(Behave.Runtime.Tree sender) {
 	if(!rst5) return;
 	init5 = true;
-	sender.ResetAgent(25, sender, string.Empty, 0.000000f);
+	sender.ResetAgent((int)Actions.IsOnAllyFullFlower, sender, string.Empty, 0.000000f);
 	rst5 = false;
 }
 
@@ -569,8 +569,8 @@ private BehaveResult Tick7(Behave.Runtime.Tree sender) {
 		sender.Plugged = false;
 		if (previouslyPlugged) return BehaveResult.Running;
 	}
-	BehaveResult result = sender.TickAgent(18, init7, sender, string.Empty, 0.000000f);
-	sender.LastTickedAction = sender.LastTicked = 18;
+	BehaveResult result = sender.TickAgent((int)Actions.GiveOrder, init7, sender, string.Empty, 0.000000f);
+	sender.LastTickedAction = sender.LastTicked = (int)Actions.GiveOrder;
 	init7 = (result != BehaveResult.Running);
 	switch(result) {
 	case BehaveResult.Success:
@@ -586,7 +586,7 @@ private BehaveResult Tick7(Behave.Runtime.Tree sender) {
 private void Reset7(Behave.Runtime.Tree sender) {
 	if(!rst7) return;
 	init7 = true;
-	sender.ResetAgent(18, sender, string.Empty, 0.000000f);
+	sender.ResetAgent((int)Actions.GiveOrder, sender, string.Empty, 0.000000f);
 	rst7 = false;
 }
 
@@ -602,8 +602,8 @@ private BehaveResult Tick8(Behave.Runtime.Tree sender) {
 		sender.Plugged = false;
 		if (previouslyPlugged) return BehaveResult.Running;
 	}
-	BehaveResult result = sender.TickAgent(25, init8, sender, string.Empty, 0.000000f);
-	sender.LastTickedAction = sender.LastTicked = 25;
+	BehaveResult result = sender.TickAgent((int)Actions.IsOnAllyFullFlower, init8, sender, string.Empty, 0.000000f);
+	sender.LastTickedAction = sender.LastTicked = (int)Actions.IsOnAllyFullFlower;
 	init8 = (result != BehaveResult.Running);
 	switch(result) {
 	case BehaveResult.Success:
@@ -619,7 +619,7 @@ private BehaveResult Tick8(Behave.Runtime.Tree sender) {
 private void Reset8(Behave.Runtime.Tree sender) {
 	if(!rst8) return;
 	init8 = true;
-	sender.ResetAgent(25, sender, string.Empty, 0.000000f);
+	sender.ResetAgent((int)Actions.IsOnAllyFullFlower, sender, string.Empty, 0.000000f);
 	rst8 = false;
 }
 

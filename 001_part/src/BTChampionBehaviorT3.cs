@@ -73,7 +73,7 @@ internal BTChampionBehaviorT3(IAgent agent, ICollection collection, bool reflect
         ref14 = new BTChampionBehaviorT2();
         Core.Init();
         ActiveCollection = collection;
-        ActiveContext = 10;
+        ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
         // Unknown marks "nothing ticked yet". Reset puts the same sentinels back.
         LastTickedAction = LastTicked = ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
         LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
@@ -123,7 +123,14 @@ internal BTChampionBehaviorT3(IAgent agent, ICollection collection, bool reflect
     /// Action ids this tree can dispatch. They must match the cases accepted in TickAgent,
     /// ResetAgent and the Set*Forward methods.
     /// </summary>
-    static int[] sa = new int[] { 12, 14, 16, 18, 25, 28 };
+    static int[] sa = new int[] {
+        (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount,
+        (int)BLChampionBehavior.ActionType.CheckOrderType,
+        (int)BLChampionBehavior.ActionType.FindAllyFullFlower,
+        (int)BLChampionBehavior.ActionType.GiveOrder,
+        (int)BLChampionBehavior.ActionType.IsOnAllyFullFlower,
+        (int)BLChampionBehavior.ActionType.TrackAllyFullFlower,
+    };
     public override System.Type LibraryActions { get { return typeof(BLChampionBehavior.ActionType); } }
     public override int[] SupportedActions { get { return sa; } }
     /// <summary>
@@ -243,7 +250,7 @@ public override void Reset(IAgent agent, Tree sender, object data)
     LastTickedAction = LastTicked = (int)BLChampionBehavior.ActionType.Unknown;
     LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
     // 10 is the same context value the constructor sets.
-    ActiveContext = 10;
+    ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
 }
 
 /// <summary>
@@ -259,7 +266,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
     ActiveFloatParameter = floatParameter;
     switch (id)
     {
-        case 12: 
+        case (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount: 
             // On the first tick of an activation, the init forward runs first. If it returns
             // FAILURE, the tick forward is skipped and FAILURE is returned. Any other init result
             // is overwritten by the tick step.
@@ -286,7 +293,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 result = sender.ActiveAgent.Tick(sender);
             }
             break;
-        case 14: 
+        case (int)BLChampionBehavior.ActionType.CheckOrderType: 
             if (init)
             {
                 if (AIFCheckOrderType != null)
@@ -308,7 +315,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 result = sender.ActiveAgent.Tick(sender);
             }
             break;
-        case 16: 
+        case (int)BLChampionBehavior.ActionType.FindAllyFullFlower: 
             if (init)
             {
                 if (AIFFindAllyFullFlower != null)
@@ -330,7 +337,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 result = sender.ActiveAgent.Tick(sender);
             }
             break;
-        case 18: 
+        case (int)BLChampionBehavior.ActionType.GiveOrder: 
             if (init)
             {
                 if (AIFGiveOrder != null)
@@ -352,7 +359,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 result = sender.ActiveAgent.Tick(sender);
             }
             break;
-        case 25: 
+        case (int)BLChampionBehavior.ActionType.IsOnAllyFullFlower: 
             if (init)
             {
                 if (AIFIsOnAllyFullFlower != null)
@@ -374,7 +381,7 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 result = sender.ActiveAgent.Tick(sender);
             }
             break;
-        case 28: 
+        case (int)BLChampionBehavior.ActionType.TrackAllyFullFlower: 
             if (init)
             {
                 if (AIFTrackAllyFullFlower != null)
@@ -396,10 +403,6 @@ public override BehaveResult TickAgent(int id, bool init, Tree sender, string st
                 result = sender.ActiveAgent.Tick(sender);
             }
             break;
-        // Ids 26 and 27 are in the action range but have no handler. They are treated as invalid
-        // and fail like any unknown id.
-        case 26:
-        case 27:
         default: 
             Resources.LogError("Tree evaluation error: Invalid ID: " + id);
             result = BehaveResult.Failure;
@@ -431,7 +434,7 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
     ActiveFloatParameter = floatParameter;
     switch (id)
     {
-            case 12: 
+            case (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount: 
                 if (ARFCheckAllyFullFlowerCount != null)
                 {
                     ARFCheckAllyFullFlowerCount(sender);
@@ -441,7 +444,7 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
                     sender.ActiveAgent.Reset(sender);
                 }
                 break;
-            case 14: 
+            case (int)BLChampionBehavior.ActionType.CheckOrderType: 
                 if (ARFCheckOrderType != null)
                 {
                     ARFCheckOrderType(sender);
@@ -451,7 +454,7 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
                     sender.ActiveAgent.Reset(sender);
                 }
                 break;
-            case 16: 
+            case (int)BLChampionBehavior.ActionType.FindAllyFullFlower: 
                 if (ARFFindAllyFullFlower != null)
                 {
                     ARFFindAllyFullFlower(sender);
@@ -461,7 +464,7 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
                     sender.ActiveAgent.Reset(sender);
                 }
                 break;
-            case 18: 
+            case (int)BLChampionBehavior.ActionType.GiveOrder: 
                 if (ARFGiveOrder != null)
                 {
                     ARFGiveOrder(sender);
@@ -471,7 +474,7 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
                     sender.ActiveAgent.Reset(sender);
                 }
                 break;
-            case 25: 
+            case (int)BLChampionBehavior.ActionType.IsOnAllyFullFlower: 
                 if (ARFIsOnAllyFullFlower != null)
                 {
                     ARFIsOnAllyFullFlower(sender);
@@ -481,7 +484,7 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
                     sender.ActiveAgent.Reset(sender);
                 }
                 break;
-            case 28: 
+            case (int)BLChampionBehavior.ActionType.TrackAllyFullFlower: 
                 if (ARFTrackAllyFullFlower != null)
                 {
                     ARFTrackAllyFullFlower(sender);
@@ -490,10 +493,6 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
                 {
                     sender.ActiveAgent.Reset(sender);
                 }
-                break;
-            // Unknown ids are silently ignored on reset, unlike TickAgent, which logs them.
-            case 26:
-            case 27:
                 break;
         }
 
@@ -510,26 +509,24 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
     {
         switch (id)
         {
-            case 12: 
+            case (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount: 
                 AIFCheckAllyFullFlowerCount = forward;
                 break;
-            case 14: 
+            case (int)BLChampionBehavior.ActionType.CheckOrderType: 
                 AIFCheckOrderType = forward;
                 break;
-            case 16: 
+            case (int)BLChampionBehavior.ActionType.FindAllyFullFlower: 
                 AIFFindAllyFullFlower = forward;
                 break;
-            case 18: 
+            case (int)BLChampionBehavior.ActionType.GiveOrder: 
                 AIFGiveOrder = forward;
                 break;
-            case 25: 
+            case (int)BLChampionBehavior.ActionType.IsOnAllyFullFlower: 
                 AIFIsOnAllyFullFlower = forward;
                 break;
-            case 28: 
+            case (int)BLChampionBehavior.ActionType.TrackAllyFullFlower: 
                 AIFTrackAllyFullFlower = forward;
                 break;
-            case 26:
-            case 27:
             default:
                 return false;
         }
@@ -541,26 +538,24 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
     {
         switch (id)
         {
-            case 12: 
+            case (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount: 
                 ATFCheckAllyFullFlowerCount = forward;
                 break;
-            case 14: 
+            case (int)BLChampionBehavior.ActionType.CheckOrderType: 
                 ATFCheckOrderType = forward;
                 break;
-            case 16: 
+            case (int)BLChampionBehavior.ActionType.FindAllyFullFlower: 
                 ATFFindAllyFullFlower = forward;
                 break;
-            case 18: 
+            case (int)BLChampionBehavior.ActionType.GiveOrder: 
                 ATFGiveOrder = forward;
                 break;
-            case 25: 
+            case (int)BLChampionBehavior.ActionType.IsOnAllyFullFlower: 
                 ATFIsOnAllyFullFlower = forward;
                 break;
-            case 28: 
+            case (int)BLChampionBehavior.ActionType.TrackAllyFullFlower: 
                 ATFTrackAllyFullFlower = forward;
                 break;
-            case 26:
-            case 27:
             default:
                 return false;
         }
@@ -572,26 +567,24 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
     {
         switch (id)
         {
-            case 12: 
+            case (int)BLChampionBehavior.ActionType.CheckAllyFullFlowerCount: 
                 ARFCheckAllyFullFlowerCount = forward;
                 break;
-            case 14: 
+            case (int)BLChampionBehavior.ActionType.CheckOrderType: 
                 ARFCheckOrderType = forward;
                 break;
-            case 16: 
+            case (int)BLChampionBehavior.ActionType.FindAllyFullFlower: 
                 ARFFindAllyFullFlower = forward;
                 break;
-            case 18: 
+            case (int)BLChampionBehavior.ActionType.GiveOrder: 
                 ARFGiveOrder = forward;
                 break;
-            case 25: 
+            case (int)BLChampionBehavior.ActionType.IsOnAllyFullFlower: 
                 ARFIsOnAllyFullFlower = forward;
                 break;
-            case 28: 
+            case (int)BLChampionBehavior.ActionType.TrackAllyFullFlower: 
                 ARFTrackAllyFullFlower = forward;
                 break;
-            case 26:
-            case 27:
             default:
                 return false;
         }
@@ -667,7 +660,7 @@ public override void ResetAgent(int id, Tree sender, string stringParameter, flo
     
     // eval is always assigned by one of the cases before it is read. The default case returns
     // early.
-    BehaveResult eval = 0;
+    BehaveResult eval;
     switch (idx0)
     {
         case 0: eval = Tick11(sender); break;
@@ -825,7 +818,7 @@ private BehaveResult Tick3(Tree sender)
         }
     }
     
-    BehaveResult eval = 0;
+    BehaveResult eval;
     switch (idx3)
     {
         case 0: eval = Tick1(sender); break;
@@ -1010,7 +1003,7 @@ private BehaveResult Tick7(Tree sender)
         }
     }
     
-    BehaveResult eval = 0;
+    BehaveResult eval;
     switch (idx7)
     {
         case 0: eval = Tick8(sender); break;
@@ -1150,7 +1143,7 @@ private BehaveResult Tick10(Tree sender)
         }
     }
     
-    BehaveResult eval = 0;
+    BehaveResult eval;
     switch (idx10)
     {
         case 0: eval = Tick6(sender); break;

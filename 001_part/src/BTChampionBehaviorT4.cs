@@ -43,7 +43,7 @@ public class BTChampionBehaviorT4 : Tree
 	private bool init2 = true;
 	private bool init3 = true;
 
-	private static int[] sa = new int[] { 21, 30 };
+	private static int[] sa = new int[] { (int)BLChampionBehavior.ActionType.IsBombExistNearly, (int)BLChampionBehavior.ActionType.Turn };
 	#endregion
 
 	#region Construction
@@ -57,9 +57,9 @@ public class BTChampionBehaviorT4 : Tree
 		// or forwards.
 		Core.Init();
 		ActiveCollection = collection;
-		ActiveContext = 10;
-		LastTickedAction = LastTicked = ActiveID = 31;
-		LastTickedDecorator = 32;
+		ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
+		LastTickedAction = LastTicked = ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
+		LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
 		ActiveComponent = -1;
 		TickInit = TickActive = false;
 
@@ -191,9 +191,9 @@ public class BTChampionBehaviorT4 : Tree
 
 		ActiveData = null;
 		ActiveAgent = null;
-		LastTickedAction = LastTicked = 31;
-		LastTickedDecorator = 32;
-		ActiveContext = 10;
+		LastTickedAction = LastTicked = (int)BLChampionBehavior.ActionType.Unknown;
+		LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
+		ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
 	}
 	#endregion
 
@@ -210,11 +210,10 @@ public class BTChampionBehaviorT4 : Tree
 		ActiveFloatParameter = floatParameter;
 
 		string gateName;
-		int actionID = id;
-		switch (actionID)
+		switch (id)
 		{
 			// IsBombExistNearly
-			case 21:
+			case (int)BLChampionBehavior.ActionType.IsBombExistNearly:
 			{
 				// check for an initialization forward if first-time tick
 				if (init)
@@ -235,7 +234,7 @@ public class BTChampionBehaviorT4 : Tree
 			}
 			break;
 			// Turn
-			case 30:
+			case (int)BLChampionBehavior.ActionType.Turn:
 			{
 				// check for an initialization forward if first-time tick
 				if (init)
@@ -260,7 +259,7 @@ public class BTChampionBehaviorT4 : Tree
 		} // end Tick type switch
 
 		// 31 is the same idle ID set in the constructor and after Reset.
-		ActiveID = 31;
+		ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
 		ActiveStringParameter = string.Empty;
 		ActiveFloatParameter = 0f;
 
@@ -287,11 +286,10 @@ public class BTChampionBehaviorT4 : Tree
 		ActiveStringParameter = stringParameter;
 		ActiveFloatParameter = floatParameter;
 
-		int actionID = id;
-		switch (actionID)
+		switch (id)
 		{
 			// IsBombExistNearly
-			case 21:
+			case (int)BLChampionBehavior.ActionType.IsBombExistNearly:
 			{
 				if (ARFIsBombExistNearly != null)
 					ARFIsBombExistNearly(sender);
@@ -299,7 +297,7 @@ public class BTChampionBehaviorT4 : Tree
 			}
 			break;
 			// Turn
-			case 30:
+			case (int)BLChampionBehavior.ActionType.Turn:
 			{
 				if (ARFTurn != null)
 					ARFTurn(sender);
@@ -308,7 +306,7 @@ public class BTChampionBehaviorT4 : Tree
 			break;
 		} // end Reset type switch
 		
-		ActiveID = 31;
+		ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
 
 		ActiveStringParameter = string.Empty;
 		ActiveFloatParameter = 0f;
@@ -321,13 +319,12 @@ public class BTChampionBehaviorT4 : Tree
 	// gate/action with the given ID.
 	public override bool SetInitForward(int id, TickForward forward)
 	{
-		int actionID = id;
-		switch (actionID)
+		switch (id)
 		{
-			case 21:
+			case (int)BLChampionBehavior.ActionType.IsBombExistNearly:
 				AIFIsBombExistNearly = forward;
 				break;
-			case 30:
+			case (int)BLChampionBehavior.ActionType.Turn:
 				AIFTurn = forward;
 				break;
 			default:
@@ -341,13 +338,12 @@ public class BTChampionBehaviorT4 : Tree
 	// gate/action with the given ID.
 	public override bool SetTickForward(int id, TickForward forward)
 	{
-		int actionID = id;
-		switch (actionID)
+		switch (id)
 		{
-			case 21:
+			case (int)BLChampionBehavior.ActionType.IsBombExistNearly:
 				ATFIsBombExistNearly = forward;
 				break;
-			case 30:
+			case (int)BLChampionBehavior.ActionType.Turn:
 				ATFTurn = forward;
 				break;
 			default:
@@ -361,13 +357,12 @@ public class BTChampionBehaviorT4 : Tree
 	// gate/action with the given ID.
 	public override bool SetResetForward(int id, ResetForward forward)
 	{
-		int actionID = id;
-		switch (actionID)
+		switch (id)
 		{
-			case 21:
+			case (int)BLChampionBehavior.ActionType.IsBombExistNearly:
 				ARFIsBombExistNearly = forward;
 				break;
-			case 30:
+			case (int)BLChampionBehavior.ActionType.Turn:
 				ARFTurn = forward;
 				break;
 			default:
@@ -395,8 +390,8 @@ public class BTChampionBehaviorT4 : Tree
 	{
 		// A null target is ignored rather than reflected.
 		if (target == null) return;
-		ReflectForwards(target, 21, "IsBombExistNearlyAction");
-		ReflectForwards(target, 30, "TurnAction");
+		ReflectForwards(target, (int)BLChampionBehavior.ActionType.IsBombExistNearly, "IsBombExistNearlyAction");
+		ReflectForwards(target, (int)BLChampionBehavior.ActionType.Turn, "TurnAction");
 	} // end ReflectForwards()
 
 	#endregion
@@ -498,8 +493,8 @@ public class BTChampionBehaviorT4 : Tree
 
 		// init2 is passed before being updated, so the agent sees init=true on the first tick and
 		// after every Success or Failure, and false only while the action keeps returning Running.
-		BehaveResult result = sender.TickAgent(21, init2, sender, string.Empty, 0f);
-		sender.LastTickedAction = sender.LastTicked = 21;
+		BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.IsBombExistNearly, init2, sender, string.Empty, 0f);
+		sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.IsBombExistNearly;
 		// Keeping init false while Running stops the init forward from firing again when the same
 		// action is resumed on the next tick.
 		init2 = result != BehaveResult.Running;
@@ -523,7 +518,7 @@ public class BTChampionBehaviorT4 : Tree
 			return;
 
 		init2 = true;
-		sender.ResetAgent(21, sender, string.Empty, 0f);
+		sender.ResetAgent((int)BLChampionBehavior.ActionType.IsBombExistNearly, sender, string.Empty, 0f);
 		rst2 = false;
 	}
 
@@ -543,8 +538,8 @@ public class BTChampionBehaviorT4 : Tree
 
 		// Turn is reached only after IsBombExistNearly succeeded on this tick or an earlier one,
 		// since Tick1 runs it only on a non-Failure, non-Running result.
-		BehaveResult result = sender.TickAgent(30, init3, sender, string.Empty, 0f);
-		sender.LastTickedAction = sender.LastTicked = 30;
+		BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.Turn, init3, sender, string.Empty, 0f);
+		sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.Turn;
 		init3 = result != BehaveResult.Running;
 
 		switch (result)
@@ -566,7 +561,7 @@ public class BTChampionBehaviorT4 : Tree
 			return;
 
 		init3 = true;
-		sender.ResetAgent(30, sender, string.Empty, 0f);
+		sender.ResetAgent((int)BLChampionBehavior.ActionType.Turn, sender, string.Empty, 0f);
 		rst3 = false;
 	}
 	#endregion

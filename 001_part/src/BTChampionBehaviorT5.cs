@@ -49,25 +49,14 @@ public class BTChampionBehaviorT5 : Tree
         init16 = true;
         Core.Init();
         ActiveCollection = collection;
-        ActiveContext = 10;
-        int id__1;
-        int id__2;
-        int id__3;
-        int id__4;
-         id__1= 31;
-         id__2= 31;
-         id__3= 31;
-         id__4= 32;
-        LastTickedAction = id__2;
-        LastTicked = id__3;
-        ActiveID = id__1;
-        LastTickedDecorator = id__4;
+        ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
+        LastTickedAction = (int)BLChampionBehavior.ActionType.Unknown;
+        LastTicked = (int)BLChampionBehavior.ActionType.Unknown;
+        ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
+        LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
         ActiveComponent = -1;
-        bool tick_active__, tick_init__;
-         tick_active__= false;
-         tick_init__= false;
-        TickInit = tick_init__;
-        TickActive = tick_active__;
+        TickInit = false;
+        TickActive = false;
         Debugging.Register(this, agent);
         m_DidRegisterDebug = true;
         Init(agent);
@@ -103,7 +92,16 @@ public class BTChampionBehaviorT5 : Tree
     /// Action IDs this tree dispatches; they must match the cases in TickAgent, ResetAgent and the
     /// Set*Forward methods.
     /// </summary>
-    private static readonly int[] sa = new int[] { 13, 15, 17, 22, 24, 26, 27, 29 };
+    private static readonly int[] sa = new int[] {
+        (int)BLChampionBehavior.ActionType.CheckEnegyPackCount,
+        (int)BLChampionBehavior.ActionType.FindAllyFlower,
+        (int)BLChampionBehavior.ActionType.FindEnegyPackRed,
+        (int)BLChampionBehavior.ActionType.IsEnegyPackHave,
+        (int)BLChampionBehavior.ActionType.IsOnAllyFlower,
+        (int)BLChampionBehavior.ActionType.RaiseAllyFlower,
+        (int)BLChampionBehavior.ActionType.TrackAllyFlower,
+        (int)BLChampionBehavior.ActionType.TrackEnegyPackRed,
+    };
 
     public override Type LibraryActions { get {return typeof(BLChampionBehavior.ActionType); } }
 
@@ -161,8 +159,7 @@ public class BTChampionBehaviorT5 : Tree
         ActiveAgent = agent;
         ActiveData = data;
         LastTickTime = Resources.Time;
-        BehaveResult r;
-         r= Tick0 (sender);
+        BehaveResult r = Tick0 (sender);
         ActiveData = null;
         ActiveAgent = null;
         TickActive = false;
@@ -188,18 +185,12 @@ public class BTChampionBehaviorT5 : Tree
         Reset0 (sender);
         ActiveData = null;
         ActiveAgent = null;
-        int id__7;
-        int id__8;
-        int id__9;
          // These restore the same idle markers the full constructor sets, so after a reset the
          // tree reports the same state as a fresh one.
-         id__7= 31;
-         id__8= 31;
-         id__9= 32;
-        LastTickedAction = id__7;
-        LastTicked = id__8;
-        LastTickedDecorator = id__9;
-        ActiveContext = 10;
+        LastTickedAction = (int)BLChampionBehavior.ActionType.Unknown;
+        LastTicked = (int)BLChampionBehavior.ActionType.Unknown;
+        LastTickedDecorator = (int)BLChampionBehavior.DecoratorType.Unknown;
+        ActiveContext = (int)BLChampionBehavior.ContextType.Unknown;
     }
 
     /// <summary>
@@ -209,8 +200,7 @@ public class BTChampionBehaviorT5 : Tree
     /// </summary>
     public override BehaveResult TickAgent(int id, bool init, Tree sender, string stringParameter, float floatParameter)
     {
-        BehaveResult result;
-         result= BehaveResult.Success;
+        BehaveResult result = BehaveResult.Success;
         ActiveID = id;
         TickInit = init;
         ActiveStringParameter = stringParameter;
@@ -221,7 +211,7 @@ public class BTChampionBehaviorT5 : Tree
          name=string.Empty;
         switch (id)
         {
-            case 13:
+            case (int)BLChampionBehavior.ActionType.CheckEnegyPackCount:
             if (init && AIFCheckEnegyPackCount != null) result = AIFCheckEnegyPackCount (sender);
             if (result == BehaveResult.Failure) break;
             if (ATFCheckEnegyPackCount != null)
@@ -231,7 +221,7 @@ public class BTChampionBehaviorT5 : Tree
             }
             result = sender.ActiveAgent.Tick(sender);
             break;
-            case 15:
+            case (int)BLChampionBehavior.ActionType.FindAllyFlower:
             if (init && AIFFindAllyFlower != null) result = AIFFindAllyFlower (sender);
             if (result == BehaveResult.Failure) break;
             if (ATFFindAllyFlower != null)
@@ -241,7 +231,7 @@ public class BTChampionBehaviorT5 : Tree
             }
             result = sender.ActiveAgent.Tick(sender);
             break;
-            case 17:
+            case (int)BLChampionBehavior.ActionType.FindEnegyPackRed:
             if (init && AIFFindEnegyPackRed != null) result = AIFFindEnegyPackRed (sender);
             if (result == BehaveResult.Failure) break;
             if (ATFFindEnegyPackRed != null)
@@ -251,7 +241,7 @@ public class BTChampionBehaviorT5 : Tree
             }
             result = sender.ActiveAgent.Tick(sender);
             break;
-            case 22:
+            case (int)BLChampionBehavior.ActionType.IsEnegyPackHave:
             if (init && AIFIsEnegyPackHave != null) result = AIFIsEnegyPackHave (sender);
             if (result == BehaveResult.Failure) break;
             if (ATFIsEnegyPackHave != null)
@@ -261,7 +251,7 @@ public class BTChampionBehaviorT5 : Tree
             }
             result = sender.ActiveAgent.Tick(sender);
             break;
-            case 24:
+            case (int)BLChampionBehavior.ActionType.IsOnAllyFlower:
             if (init && AIFIsOnAllyFlower != null) result = AIFIsOnAllyFlower (sender);
             if (result == BehaveResult.Failure) break;
             if (ATFIsOnAllyFlower != null)
@@ -271,7 +261,7 @@ public class BTChampionBehaviorT5 : Tree
             }
             result = sender.ActiveAgent.Tick(sender);
             break;
-            case 26:
+            case (int)BLChampionBehavior.ActionType.RaiseAllyFlower:
             if (init && AIFRaiseAllyFlower != null) result = AIFRaiseAllyFlower (sender);
             if (result == BehaveResult.Failure) break;
             if (ATFRaiseAllyFlower != null)
@@ -281,7 +271,7 @@ public class BTChampionBehaviorT5 : Tree
             }
             result = sender.ActiveAgent.Tick(sender);
             break;
-            case 27:
+            case (int)BLChampionBehavior.ActionType.TrackAllyFlower:
             if (init && AIFTrackAllyFlower != null) result = AIFTrackAllyFlower (sender);
             if (result == BehaveResult.Failure) break;
             if (ATFTrackAllyFlower != null)
@@ -291,7 +281,7 @@ public class BTChampionBehaviorT5 : Tree
             }
             result = sender.ActiveAgent.Tick(sender);
             break;
-            case 29:
+            case (int)BLChampionBehavior.ActionType.TrackEnegyPackRed:
             if (init && AIFTrackEnegyPackRed != null) result = AIFTrackEnegyPackRed (sender);
             if (result == BehaveResult.Failure) break;
             if (ATFTrackEnegyPackRed != null)
@@ -310,7 +300,7 @@ public class BTChampionBehaviorT5 : Tree
         }
         // Parameters are cleared after each action so a later query does not see the string or
         // float of the previous leaf.
-        ActiveID = 31;
+        ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
         ActiveStringParameter = string.Empty;
         ActiveFloatParameter = 0;
         // A debugger override replaces whatever the hook or agent returned, so a forced result
@@ -334,32 +324,32 @@ public class BTChampionBehaviorT5 : Tree
         ActiveFloatParameter = floatParameter;
         switch (id)
         {
-            case 13:
+            case (int)BLChampionBehavior.ActionType.CheckEnegyPackCount:
             if (ARFCheckEnegyPackCount != null) ARFCheckEnegyPackCount (sender); else sender.ActiveAgent.Reset(sender);
             break;
-            case 15:
+            case (int)BLChampionBehavior.ActionType.FindAllyFlower:
             if (ARFFindAllyFlower != null) ARFFindAllyFlower (sender); else sender.ActiveAgent.Reset(sender);
             break;
-            case 17:
+            case (int)BLChampionBehavior.ActionType.FindEnegyPackRed:
             if (ARFFindEnegyPackRed != null) ARFFindEnegyPackRed (sender); else sender.ActiveAgent.Reset(sender);
             break;
-            case 22:
+            case (int)BLChampionBehavior.ActionType.IsEnegyPackHave:
             if (ARFIsEnegyPackHave != null) ARFIsEnegyPackHave (sender); else sender.ActiveAgent.Reset(sender);
             break;
-            case 24:
+            case (int)BLChampionBehavior.ActionType.IsOnAllyFlower:
             if (ARFIsOnAllyFlower != null) ARFIsOnAllyFlower (sender); else sender.ActiveAgent.Reset(sender);
             break;
-            case 26:
+            case (int)BLChampionBehavior.ActionType.RaiseAllyFlower:
             if (ARFRaiseAllyFlower != null) ARFRaiseAllyFlower (sender); else sender.ActiveAgent.Reset(sender);
             break;
-            case 27:
+            case (int)BLChampionBehavior.ActionType.TrackAllyFlower:
             if (ARFTrackAllyFlower != null) ARFTrackAllyFlower (sender); else sender.ActiveAgent.Reset(sender);
             break;
-            case 29:
+            case (int)BLChampionBehavior.ActionType.TrackEnegyPackRed:
             if (ARFTrackEnegyPackRed != null) ARFTrackEnegyPackRed (sender); else sender.ActiveAgent.Reset(sender);
             break;
         }
-        ActiveID = 31;
+        ActiveID = (int)BLChampionBehavior.ActionType.Unknown;
         ActiveStringParameter = string.Empty;
         ActiveFloatParameter = 0;
     }
@@ -372,28 +362,28 @@ public class BTChampionBehaviorT5 : Tree
     {
         switch (id)
         {
-            case 13:
+            case (int)BLChampionBehavior.ActionType.CheckEnegyPackCount:
             AIFCheckEnegyPackCount = forward;
             break;
-            case 15:
+            case (int)BLChampionBehavior.ActionType.FindAllyFlower:
             AIFFindAllyFlower = forward;
             break;
-            case 17:
+            case (int)BLChampionBehavior.ActionType.FindEnegyPackRed:
             AIFFindEnegyPackRed = forward;
             break;
-            case 22:
+            case (int)BLChampionBehavior.ActionType.IsEnegyPackHave:
             AIFIsEnegyPackHave = forward;
             break;
-            case 24:
+            case (int)BLChampionBehavior.ActionType.IsOnAllyFlower:
             AIFIsOnAllyFlower = forward;
             break;
-            case 26:
+            case (int)BLChampionBehavior.ActionType.RaiseAllyFlower:
             AIFRaiseAllyFlower = forward;
             break;
-            case 27:
+            case (int)BLChampionBehavior.ActionType.TrackAllyFlower:
             AIFTrackAllyFlower = forward;
             break;
-            case 29:
+            case (int)BLChampionBehavior.ActionType.TrackEnegyPackRed:
             AIFTrackEnegyPackRed = forward;
             break;
             default:
@@ -406,28 +396,28 @@ public class BTChampionBehaviorT5 : Tree
     {
         switch (id)
         {
-            case 13:
+            case (int)BLChampionBehavior.ActionType.CheckEnegyPackCount:
             ATFCheckEnegyPackCount = forward;
             break;
-            case 15:
+            case (int)BLChampionBehavior.ActionType.FindAllyFlower:
             ATFFindAllyFlower = forward;
             break;
-            case 17:
+            case (int)BLChampionBehavior.ActionType.FindEnegyPackRed:
             ATFFindEnegyPackRed = forward;
             break;
-            case 22:
+            case (int)BLChampionBehavior.ActionType.IsEnegyPackHave:
             ATFIsEnegyPackHave = forward;
             break;
-            case 24:
+            case (int)BLChampionBehavior.ActionType.IsOnAllyFlower:
             ATFIsOnAllyFlower = forward;
             break;
-            case 26:
+            case (int)BLChampionBehavior.ActionType.RaiseAllyFlower:
             ATFRaiseAllyFlower = forward;
             break;
-            case 27:
+            case (int)BLChampionBehavior.ActionType.TrackAllyFlower:
             ATFTrackAllyFlower = forward;
             break;
-            case 29:
+            case (int)BLChampionBehavior.ActionType.TrackEnegyPackRed:
             ATFTrackEnegyPackRed = forward;
             break;
             default:
@@ -440,28 +430,28 @@ public class BTChampionBehaviorT5 : Tree
     {
         switch (id)
         {
-            case 13:
+            case (int)BLChampionBehavior.ActionType.CheckEnegyPackCount:
             ARFCheckEnegyPackCount = forward;
             break;
-            case 15:
+            case (int)BLChampionBehavior.ActionType.FindAllyFlower:
             ARFFindAllyFlower = forward;
             break;
-            case 17:
+            case (int)BLChampionBehavior.ActionType.FindEnegyPackRed:
             ARFFindEnegyPackRed = forward;
             break;
-            case 22:
+            case (int)BLChampionBehavior.ActionType.IsEnegyPackHave:
             ARFIsEnegyPackHave = forward;
             break;
-            case 24:
+            case (int)BLChampionBehavior.ActionType.IsOnAllyFlower:
             ARFIsOnAllyFlower = forward;
             break;
-            case 26:
+            case (int)BLChampionBehavior.ActionType.RaiseAllyFlower:
             ARFRaiseAllyFlower = forward;
             break;
-            case 27:
+            case (int)BLChampionBehavior.ActionType.TrackAllyFlower:
             ARFTrackAllyFlower = forward;
             break;
-            case 29:
+            case (int)BLChampionBehavior.ActionType.TrackEnegyPackRed:
             ARFTrackEnegyPackRed = forward;
             break;
             default:
@@ -509,14 +499,14 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (target != null)
         {
-            ReflectForwards(target, 13, "CheckEnegyPackCountAction");
-            ReflectForwards(target, 15, "FindAllyFlowerAction");
-            ReflectForwards(target, 17, "FindEnegyPackRedAction");
-            ReflectForwards(target, 22, "IsEnegyPackHaveAction");
-            ReflectForwards(target, 24, "IsOnAllyFlowerAction");
-            ReflectForwards(target, 26, "RaiseAllyFlowerAction");
-            ReflectForwards(target, 27, "TrackAllyFlowerAction");
-            ReflectForwards(target, 29, "TrackEnegyPackRedAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.CheckEnegyPackCount, "CheckEnegyPackCountAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.FindAllyFlower, "FindAllyFlowerAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.FindEnegyPackRed, "FindEnegyPackRedAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.IsEnegyPackHave, "IsEnegyPackHaveAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.IsOnAllyFlower, "IsOnAllyFlowerAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.RaiseAllyFlower, "RaiseAllyFlowerAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.TrackAllyFlower, "TrackAllyFlowerAction");
+            ReflectForwards(target, (int)BLChampionBehavior.ActionType.TrackEnegyPackRed, "TrackEnegyPackRedAction");
         }
     }
 
@@ -538,10 +528,9 @@ public class BTChampionBehaviorT5 : Tree
         // which is how stepping past the breakpoint works.
         if (Debugging.ShouldBreak(this, 0))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
         BehaveResult result;
         // idx0 survives between ticks, so a running branch is resumed on the next tick instead of
@@ -558,9 +547,7 @@ public class BTChampionBehaviorT5 : Tree
             Reset0(sender);
             return BehaveResult.Failure;
         }
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Failure:
             // A failed branch only advances the index and falls through to Running; the next
@@ -603,10 +590,9 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(1);
         if (Debugging.ShouldBreak(this, 1))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
         switch(Tick3(sender))
         {
@@ -642,10 +628,9 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(2);
         if (Debugging.ShouldBreak(this, 2))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
         switch(Tick7(sender))
         {
@@ -674,25 +659,18 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(3);
         if (Debugging.ShouldBreak(this, 3))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
-        BehaveResult result;
          // The check is parameterised with "LT" and 2, so this action reads its comparison from
          // ActiveStringParameter and ActiveFloatParameter.
-         result= sender.TickAgent(13, init3, sender, "LT", 2f);
-        int id__10;
-         id__10= 13;
-        sender.LastTickedAction = id__10;
-        sender.LastTicked = id__10;
+        BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.CheckEnegyPackCount, init3, sender, "LT", 2f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.CheckEnegyPackCount;
         // A Running result keeps init false so the next tick continues the action; any finished
         // result re-arms init for a fresh start.
         init3 = result != BehaveResult.Running;
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             Reset3(sender);
@@ -708,7 +686,7 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (!rst3) return;
         init3 = true;
-        sender.ResetAgent(13, sender, "LT", 2f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.CheckEnegyPackCount, sender, "LT", 2f);
         rst3 = false;
     }
 
@@ -727,10 +705,9 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(4);
         if (Debugging.ShouldBreak(this, 4))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
         BehaveResult result;
         switch (idx4)
@@ -747,9 +724,7 @@ public class BTChampionBehaviorT5 : Tree
             Reset4(sender);
             return BehaveResult.Success;
         }
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             if (++idx4 >= 2)
@@ -786,21 +761,14 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(5);
         if (Debugging.ShouldBreak(this, 5))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
-        BehaveResult result;
-         result= sender.TickAgent(17, init5, sender, string.Empty, 0f);
-        int id__11;
-         id__11= 17;
-        sender.LastTickedAction = id__11;
-        sender.LastTicked = id__11;
+        BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.FindEnegyPackRed, init5, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.FindEnegyPackRed;
         init5 = result != BehaveResult.Running;
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             Reset5(sender);
@@ -816,7 +784,7 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (!rst5) return;
         init5 = true;
-        sender.ResetAgent(17, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.FindEnegyPackRed, sender, string.Empty, 0f);
         rst5 = false;
     }
 
@@ -829,21 +797,14 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(6);
         if (Debugging.ShouldBreak(this, 6))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
-        BehaveResult result;
-         result= sender.TickAgent(29, init6, sender, string.Empty, 0f);
-        int id__12;
-         id__12= 29;
-        sender.LastTickedAction = id__12;
-        sender.LastTicked = id__12;
+        BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.TrackEnegyPackRed, init6, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.TrackEnegyPackRed;
         init6 = result != BehaveResult.Running;
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             Reset6(sender);
@@ -859,7 +820,7 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (!rst6) return;
         init6 = true;
-        sender.ResetAgent(29, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.TrackEnegyPackRed, sender, string.Empty, 0f);
         rst6 = false;
     }
 
@@ -872,21 +833,14 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(7);
         if (Debugging.ShouldBreak(this, 7))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
-        BehaveResult result;
-         result= sender.TickAgent(22, init7, sender, string.Empty, 0f);
-        int id__13;
-         id__13= 22;
-        sender.LastTickedAction = id__13;
-        sender.LastTicked = id__13;
+        BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.IsEnegyPackHave, init7, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.IsEnegyPackHave;
         init7 = result != BehaveResult.Running;
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             Reset7(sender);
@@ -902,7 +856,7 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (!rst7) return;
         init7 = true;
-        sender.ResetAgent(22, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.IsEnegyPackHave, sender, string.Empty, 0f);
         rst7 = false;
     }
 
@@ -921,10 +875,9 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(8);
         if (Debugging.ShouldBreak(this, 8))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
         BehaveResult result;
         switch (idx8)
@@ -939,9 +892,7 @@ public class BTChampionBehaviorT5 : Tree
             Reset8(sender);
             return BehaveResult.Success;
         }
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             if (++idx8 >= 2)
@@ -978,21 +929,14 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(9);
         if (Debugging.ShouldBreak(this, 9))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
-        BehaveResult result;
-         result= sender.TickAgent(15, init9, sender, string.Empty, 0f);
-        int id__14;
-         id__14= 15;
-        sender.LastTickedAction = id__14;
-        sender.LastTicked = id__14;
+        BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.FindAllyFlower, init9, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.FindAllyFlower;
         init9 = result != BehaveResult.Running;
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             Reset9(sender);
@@ -1008,7 +952,7 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (!rst9) return;
         init9 = true;
-        sender.ResetAgent(15, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.FindAllyFlower, sender, string.Empty, 0f);
         rst9 = false;
     }
 
@@ -1027,10 +971,9 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(10);
         if (Debugging.ShouldBreak(this, 10))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
         BehaveResult result;
         switch (idx10)
@@ -1045,9 +988,7 @@ public class BTChampionBehaviorT5 : Tree
             Reset10(sender);
             return BehaveResult.Failure;
         }
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Failure:
             if (++idx10 >= 2)
@@ -1084,10 +1025,9 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(11);
         if (Debugging.ShouldBreak(this, 11))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
         switch(Tick12(sender))
         {
@@ -1116,23 +1056,16 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(12);
         if (Debugging.ShouldBreak(this, 12))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
-        BehaveResult result;
-        result = sender.TickAgent(24, init12, sender, string.Empty, 0f);
-        int id__15;
-         id__15= 24;
-        sender.LastTickedAction = id__15;
-        sender.LastTicked = id__15;
+        BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.IsOnAllyFlower, init12, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.IsOnAllyFlower;
         init12 = result != BehaveResult.Running;
-        BehaveResult r__;
-        r__= result;
         // Inverted result: being on the flower fails this node, so the track step is skipped and
         // the selector falls through to the raise option.
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             Reset12(sender);
@@ -1148,7 +1081,7 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (!rst12) return;
         init12 = true;
-        sender.ResetAgent(24, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.IsOnAllyFlower, sender, string.Empty, 0f);
         rst12 = false;
     }
 
@@ -1165,10 +1098,9 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(13);
         if (Debugging.ShouldBreak(this, 13))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
         switch(Tick14(sender))
         {
@@ -1197,23 +1129,16 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(14);
         if (Debugging.ShouldBreak(this, 14))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
-        BehaveResult result;
         // Action 24 is shared with Tick12, but each node keeps its own init flag, so each leaf
         // starts a fresh activation on its first tick.
-        result = sender.TickAgent(24, init14, sender, string.Empty, 0f);
-        int id__16;
-         id__16= 24;
-        sender.LastTickedAction = id__16;
-        sender.LastTicked = id__16;
+        BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.IsOnAllyFlower, init14, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.IsOnAllyFlower;
         init14 = result != BehaveResult.Running;
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             Reset14(sender);
@@ -1229,7 +1154,7 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (!rst14) return;
         init14 = true;
-        sender.ResetAgent(24, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.IsOnAllyFlower, sender, string.Empty, 0f);
         rst14 = false;
     }
 
@@ -1242,21 +1167,14 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(15);
         if (Debugging.ShouldBreak(this, 15))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
-        BehaveResult result;
-         result= sender.TickAgent(27, init15, sender, string.Empty, 0f);
-        int id__17;
-         id__17= 27;
-        sender.LastTickedAction = id__17;
-        sender.LastTicked = id__17;
+        BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.TrackAllyFlower, init15, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.TrackAllyFlower;
         init15 = result != BehaveResult.Running;
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             Reset15(sender);
@@ -1272,7 +1190,7 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (!rst15) return;
         init15 = true;
-        sender.ResetAgent(27, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.TrackAllyFlower, sender, string.Empty, 0f);
         rst15 = false;
     }
 
@@ -1285,23 +1203,16 @@ public class BTChampionBehaviorT5 : Tree
         SetActiveComponent(16);
         if (Debugging.ShouldBreak(this, 16))
         {
-            bool plugged__;
-            plugged__ = sender.Plugged;
+            bool wasPlugged = sender.Plugged;
             sender.Plugged = false;
-            if (plugged__) return BehaveResult.Running;
+            if (wasPlugged) return BehaveResult.Running;
         }
-        BehaveResult result;
         // A Running result here keeps the whole chain of parents Running, so raising continues
         // across ticks until it succeeds or fails.
-        result = sender.TickAgent(26, init16, sender, string.Empty, 0f);
-        int id__18;
-         id__18= 26;
-        sender.LastTickedAction = id__18;
-        sender.LastTicked = id__18;
+        BehaveResult result = sender.TickAgent((int)BLChampionBehavior.ActionType.RaiseAllyFlower, init16, sender, string.Empty, 0f);
+        sender.LastTickedAction = sender.LastTicked = (int)BLChampionBehavior.ActionType.RaiseAllyFlower;
         init16 = result != BehaveResult.Running;
-        BehaveResult r__;
-        r__= result;
-        switch (r__)
+        switch (result)
         {
             case BehaveResult.Success:
             Reset16(sender);
@@ -1317,7 +1228,7 @@ public class BTChampionBehaviorT5 : Tree
     {
         if (!rst16) return;
         init16 = true;
-        sender.ResetAgent(26, sender, string.Empty, 0f);
+        sender.ResetAgent((int)BLChampionBehavior.ActionType.RaiseAllyFlower, sender, string.Empty, 0f);
         rst16 = false;
     }
 }

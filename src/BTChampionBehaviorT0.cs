@@ -260,8 +260,8 @@ public class BTChampionBehaviorT0 : Tree
         this.TickInit = init;
         this.ActiveStringParameter = stringParameter;
         this.ActiveFloatParameter = floatParameter;
-        // ov holds the action's enum name, used as the key for debugger overrides.
-        string ov;
+        // actionName holds the action's enum name, used as the key for debugger overrides.
+        string actionName;
         switch (id)
         {
             case (int)BLChampionBehavior.ActionType.Idle:
@@ -354,10 +354,10 @@ public class BTChampionBehaviorT0 : Tree
         // run, so its side effects still happen and only the returned result changes.
         if (BLChampionBehavior.IsAction(id))
         {
-            ov = ((BLChampionBehavior.ActionType) id).ToString();
-            if (Behave.Debugger.Debugging.HasOverride(sender, ov))
+            actionName = ((BLChampionBehavior.ActionType) id).ToString();
+            if (Behave.Debugger.Debugging.HasOverride(sender, actionName))
             {
-                s = Behave.Debugger.Debugging.GetOverride(sender, ov);
+                s = Behave.Debugger.Debugging.GetOverride(sender, actionName);
             }
         }
         return s;

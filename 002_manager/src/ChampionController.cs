@@ -96,8 +96,7 @@ public class ChampionController : MonoBehaviour, IAgent
         }
         
         var type = (BLChampionBehavior.ActionType)sender.ActiveID;
-        BehaveResult result = DicTreeHandler[type].Invoke(sender);
-        return result;
+        return DicTreeHandler[type].Invoke(sender);
     }
 
     public void Reset(Tree sender)
@@ -169,9 +168,9 @@ public class ChampionController : MonoBehaviour, IAgent
 
         // The point on the edge of the current block in the facing direction. The capsule is laid
         // across it, perpendicular to the facing.
-        var cluttered = AgentPlayer.CurrentBlock.AdjacentHalfPositions[(int)AgentPlayer.EOrientation];
-        Vector3 orientation1 = cluttered;
-        Vector3 orientation2 = cluttered;
+        var centerPos = AgentPlayer.CurrentBlock.AdjacentHalfPositions[(int)AgentPlayer.EOrientation];
+        Vector3 orientation1 = centerPos;
+        Vector3 orientation2 = centerPos;
         switch (AgentPlayer.EOrientation)
         {
             case Bot12Enum.EOrientation.North:
@@ -179,24 +178,24 @@ public class ChampionController : MonoBehaviour, IAgent
                 {
                     // The capsule ends sit 3.8 * 2 = 7.6 units to each side of the edge point,
                     // giving a segment 15.2 units long.
-                    orientation1 = cluttered + Vector3.right * 3.8f * 2f;
-                    orientation2 = cluttered + Vector3.left * 3.8f * 2f;
+                    orientation1 = centerPos + Vector3.right * 3.8f * 2f;
+                    orientation2 = centerPos + Vector3.left * 3.8f * 2f;
                 }
                 break;
             case Bot12Enum.EOrientation.East:
             case Bot12Enum.EOrientation.West:
                 {
-                    orientation1 = cluttered + Vector3.up * 3.8f * 2f;
-                    orientation2 = cluttered + Vector3.down * 3.8f * 2f;
+                    orientation1 = centerPos + Vector3.up * 3.8f * 2f;
+                    orientation2 = centerPos + Vector3.down * 3.8f * 2f;
                 }
                 break;
         }
 
         // Sweeps a capsule of radius 0.8 along +Z for 3 units and collects every hit, not just the
         // first.
-        var rHit2 = Physics.CapsuleCastAll(orientation1, orientation2, 0.8f, Vector3.forward, 3);
+        var capsuleHits = Physics.CapsuleCastAll(orientation1, orientation2, 0.8f, Vector3.forward, 3);
 
-        bool exists = Array.Exists(rHit2, rh =>
+        bool exists = Array.Exists(capsuleHits, rh =>
         {
             GamePlayer gPlayer = rh.transform.GetComponent<GamePlayer>();
             // Counts only champions whose GooglePlayerIndex differs from this player's. Other
@@ -221,39 +220,39 @@ public class ChampionController : MonoBehaviour, IAgent
 
         // FindObjectsOfTypeAll also returns inactive objects and assets, so the list is narrowed
         // to bombs whose GameObject is active.
-        Bomb[] bomb = Resources.FindObjectsOfTypeAll<Bomb>();
-        bomb = Array.FindAll(bomb, b => b.gameObject.activeSelf);
+        Bomb[] bombs = Resources.FindObjectsOfTypeAll<Bomb>();
+        bombs = Array.FindAll(bombs, b => b.gameObject.activeSelf);
 
-        bool exists = Array.Exists(bomb, b => {
+        bool exists = Array.Exists(bombs, b => {
             // Each bomb casts the same 15.2-unit capsule across its own facing edge. The check
             // succeeds when that cast touches this agent, meaning the agent stands on that bomb's
             // side line.
-            var bombOrientation = b.Block.AdjacentHalfPositions[(int)b.EOrientation];
+            var bombCenterPos = b.Block.AdjacentHalfPositions[(int)b.EOrientation];
 
-            Vector3 orientation1 = bombOrientation;
-            Vector3 orientation2 = bombOrientation;
+            Vector3 orientation1 = bombCenterPos;
+            Vector3 orientation2 = bombCenterPos;
             switch (b.EOrientation)
             {
                 case Bot12Enum.EOrientation.North:
                 case Bot12Enum.EOrientation.South:
                     {
-                        orientation1 = bombOrientation + Vector3.right * 3.8f * 2f;
-                        orientation2 = bombOrientation + Vector3.left * 3.8f * 2f;
+                        orientation1 = bombCenterPos + Vector3.right * 3.8f * 2f;
+                        orientation2 = bombCenterPos + Vector3.left * 3.8f * 2f;
                     }
                     break;
                 case Bot12Enum.EOrientation.East:
                 case Bot12Enum.EOrientation.West:
                     {
-                        orientation1 = bombOrientation + Vector3.up * 3.8f * 2f;
-                        orientation2 = bombOrientation + Vector3.down * 3.8f * 2f;
+                        orientation1 = bombCenterPos + Vector3.up * 3.8f * 2f;
+                        orientation2 = bombCenterPos + Vector3.down * 3.8f * 2f;
                     }
                     break;
             }
 
-            var rHit2 = Physics.CapsuleCastAll(orientation1, orientation2,
+            var capsuleHits = Physics.CapsuleCastAll(orientation1, orientation2,
                 0.8f, Vector3.forward, 3);
 
-            bool exists2 = Array.Exists(rHit2, rh =>
+            bool isAgentHit = Array.Exists(capsuleHits, rh =>
             {
                 GamePlayer gPlayer = rh.transform.GetComponent<GamePlayer>();
                 if (AgentPlayer.Equals(gPlayer))
@@ -262,7 +261,7 @@ public class ChampionController : MonoBehaviour, IAgent
                     return false;
             });
 
-            return exists2;                                   
+            return isAgentHit;                                   
         });
 
         if (exists)
@@ -319,7 +318,6 @@ public class ChampionController : MonoBehaviour, IAgent
         Item selectedItem = null;
         foreach (KeyValuePair<int, Item> pair in Game.DicItem)
         {
-            int key = pair.Key;
             Item item = pair.Value;
             if (!item.IsConsumed && item.EItemType == Bot12Enum.EItemType.EnegyPackRed)
             {

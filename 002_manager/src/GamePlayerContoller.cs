@@ -218,7 +218,6 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 
 	private bool FindEnemy()
 	{
-		Block block = this.AgentPlayer.CurrentBlock;
 		GamePlayer closestEnemyPlayer = null;
 		float closestDistance = float.MaxValue;
 		foreach (KeyValuePair<string, Dictionary<int, GamePlayer>> kvpDicDicGamePlayer in Game.DicDicGamePlayer)
@@ -610,7 +609,6 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 
 		foreach (KeyValuePair<int, Item> kvpDicItem in Game.DicItem)
 		{
-			int itemID = kvpDicItem.Key;
 			Item targetItem = kvpDicItem.Value;
 			if (targetItem.IsConsumed == false && targetItem.EItemType == EItemType.EnegyPackRed)
 			{
@@ -1204,11 +1202,11 @@ public class GamePlayerContoller : MonoBehaviour, IAgent
 		{
 			// UnityEngine.Random.Range with int arguments excludes the upper bound, so this is
 			// always 1 and only the four orthogonal blocks at distance 1 are gathered.
-			int targetChampionDistance = UnityEngine.Random.Range(1, 2);
+			int neighborDistance = UnityEngine.Random.Range(1, 2);
 			HashSet<Block> neighboringBlocks = new HashSet<Block>();
 			int flowerBlockX = closestFlower.Block.X;
 			int flowerBlockY = closestFlower.Block.Y;
-			for (int i = 1; i <= targetChampionDistance; i++)
+			for (int i = 1; i <= neighborDistance; i++)
 			{
 				// Bounds checks keep the Blocks[x, y] index inside 0..Width-1 and 0..Height-1 so
 				// map edges throw no IndexOutOfRangeException.

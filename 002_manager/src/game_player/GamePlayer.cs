@@ -291,14 +291,14 @@ namespace game_player
                 // Each held pack object is returned to the pool under the item type whose prefab
                 // name its own name contains. The pool key is the prefab's index cast to
                 // EItemType.
-                foreach (var item in LinkedListObjGainedEnegyPack)
+                foreach (var energyPack in LinkedListObjGainedEnegyPack)
                 {
                     for (int i = 0; i < PrefabManager.Instance.PrfGainedItems.Length; i++)
                     {
-                        if (item.name.Contains(PrefabManager.Instance.PrfGainedItems[i].name))
+                        if (energyPack.name.Contains(PrefabManager.Instance.PrfGainedItems[i].name))
                         {
                             var eItemType = (EItemType)i;
-                            PrefabManager.Instance.GameObjectPool.PutGameObject(item, EPrefabType.GainedItem, eItemType);
+                            PrefabManager.Instance.GameObjectPool.PutGameObject(energyPack, EPrefabType.GainedItem, eItemType);
                         }
                     }
                 }
@@ -378,14 +378,14 @@ namespace game_player
                 DicActionReset.Clear();
 
                 LinkedListGainedEItemType.Clear();
-                foreach (var item in LinkedListObjGainedEnegyPack)
+                foreach (var energyPack in LinkedListObjGainedEnegyPack)
                 {
                     for (int i = 0; i < PrefabManager.Instance.PrfGainedItems.Length; i++)
                     {
-                        if (item.name.Contains(PrefabManager.Instance.PrfGainedItems[i].name))
+                        if (energyPack.name.Contains(PrefabManager.Instance.PrfGainedItems[i].name))
                         {
                             var eItemType = (EItemType)i;
-                            PrefabManager.Instance.GameObjectPool.PutGameObject(item, EPrefabType.GainedItem, eItemType);
+                            PrefabManager.Instance.GameObjectPool.PutGameObject(energyPack, EPrefabType.GainedItem, eItemType);
                         }
                     }
                 }
@@ -1172,9 +1172,9 @@ namespace game_player
             pos.x = (LinkedListGainedEItemType.Count - 1) * 0.4f / 2.0f;
 
             var i = 0;
-            foreach (var item in LinkedListObjGainedEnegyPack)
+            foreach (var energyPack in LinkedListObjGainedEnegyPack)
             {
-                item.transform.localPosition = pos + Vector3.left * 0.4f * i;
+                energyPack.transform.localPosition = pos + Vector3.left * 0.4f * i;
                 i++;
             }
         }
@@ -1197,9 +1197,9 @@ namespace game_player
             pos.x = (LinkedListGainedEItemType.Count - 1) * 0.4f / 2.0f;
 
             var i = 0;
-            foreach (var item in LinkedListObjGainedEnegyPack)
+            foreach (var energyPack in LinkedListObjGainedEnegyPack)
             {
-                item.transform.localPosition = pos + Vector3.left * 0.4f * i;
+                energyPack.transform.localPosition = pos + Vector3.left * 0.4f * i;
                 i++;
             }
         }

@@ -12,10 +12,6 @@ namespace game_player
 
         protected int DataSendingCycle = 1;
 
-        public LocalPlayer()
-        {
-        }
-
         public override Bot12Enum.EActionResult Respawn(block.Block respawnblock, Bot12Enum.EOrientation eOrientation = Bot12Enum.EOrientation.North)
 		{
 			Bot12Enum.EActionResult eActionResult = base.Respawn(respawnblock, eOrientation);
@@ -108,8 +104,7 @@ namespace game_player
 			// Index in AdjacentBlocks doubles as the direction: the position of nextBlock in that
 			// array is cast straight to EOrientation, so the array must be ordered by the enum
 			// values.
-			int num = Array.FindIndex<block.Block>(pivotBlock.AdjacentBlocks, (block.Block b) => nextBlock.Equals(b));
-			Bot12Enum.EOrientation eOrientation = (Bot12Enum.EOrientation)num;
+			Bot12Enum.EOrientation eOrientation = (Bot12Enum.EOrientation)Array.FindIndex<block.Block>(pivotBlock.AdjacentBlocks, (block.Block b) => nextBlock.Equals(b));
 			// A jump swings the player around the pivot, so the target must lie at a right angle
 			// to the current facing; a target along the facing axis, ahead or behind, is rejected.
 			if (this.EOrientation == Bot12Enum.EOrientation.North || this.EOrientation == Bot12Enum.EOrientation.South)
@@ -191,10 +186,10 @@ namespace game_player
 				{
 					this.m_animator.SetTrigger("T_Jump");
 				}
-				GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.JumpEffect);
-				gameObject.transform.position = base.transform.position + Vector3.back;
-				gameObject.transform.eulerAngles = GamePlayer.PlayerEulerAngles[(int)this.EOrientation];
-				PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(gameObject, Bot12Enum.EPrefabType.JumpEffect, 3f);
+				GameObject objJumpEffect = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.JumpEffect);
+				objJumpEffect.transform.position = base.transform.position + Vector3.back;
+				objJumpEffect.transform.eulerAngles = GamePlayer.PlayerEulerAngles[(int)this.EOrientation];
+				PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objJumpEffect, Bot12Enum.EPrefabType.JumpEffect, 3f);
 				if (this.Equals(Game.UserGamePlayer))
 				{
 					this.m_audioSource.PlayOneShot(SoundManager.Instance.AudioClipJump, 1f);
@@ -248,10 +243,10 @@ namespace game_player
 					}
 				}
 				this.LinkedListFacilityEntered.Clear();
-				GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.JumpEffect);
-				gameObject.transform.position = base.transform.position + Vector3.back;
-				gameObject.transform.eulerAngles = GamePlayer.PlayerEulerAngles[(int)this.EOrientation];
-				PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(gameObject, Bot12Enum.EPrefabType.JumpEffect, 3f);
+				GameObject objJumpEffect = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.JumpEffect);
+				objJumpEffect.transform.position = base.transform.position + Vector3.back;
+				objJumpEffect.transform.eulerAngles = GamePlayer.PlayerEulerAngles[(int)this.EOrientation];
+				PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objJumpEffect, Bot12Enum.EPrefabType.JumpEffect, 3f);
 			}, this.JumpingTime + this.JumpPreWaitTime);
 			this.DicActionReset.Add(this.m_ieJumpAnimation, delegate
 			{
@@ -309,18 +304,18 @@ namespace game_player
 			{
 				return Bot12Enum.EActionResult.Failure;
 			}
-			block.Block block = pivotBlock.AdjacentBlocks[(int)eOrientation];
+			block.Block nextBlock = pivotBlock.AdjacentBlocks[(int)eOrientation];
 			// Validation and animation are handled by the block-to-block overload above. Only a
 			// successful jump is sent to the network.
-			Bot12Enum.EActionResult eActionResult = this.Jump(pivotBlock, block);
+			Bot12Enum.EActionResult eActionResult = this.Jump(pivotBlock, nextBlock);
 			if (eActionResult == Bot12Enum.EActionResult.Success)
 			{
 				network.PlayerJumpData payload = network.NetworkDataPool.Instance.GetPayload<network.PlayerJumpData>();
 				payload.GamePlayerID = this.GamePlayerID;
 				payload.PreBlockPosX = pivotBlock.X;
 				payload.PreBlockPosY = pivotBlock.Y;
-				payload.NextBlockPosX = block.X;
-				payload.NextBlockPosY = block.Y;
+				payload.NextBlockPosX = nextBlock.X;
+				payload.NextBlockPosY = nextBlock.Y;
 				// EOrientation is unchanged by a jump, so this is both the orientation before and
 				// after.
 				payload.IOrientation = (int)this.EOrientation;
@@ -366,10 +361,10 @@ namespace game_player
 			{
 				this.DicActionReset.Remove(this.m_ieTurnPreWait);
 				base.StartCoroutine(this.CoTurningAnimation(pivotBlock, eRotOrientation));
-				GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.TurnEffect);
-				gameObject.transform.position = base.transform.position + Vector3.back;
-				gameObject.transform.eulerAngles = GamePlayer.PlayerEulerAngles[(int)this.EOrientation];
-				PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(gameObject, Bot12Enum.EPrefabType.TurnEffect, 3f);
+				GameObject objTurnEffect = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.TurnEffect);
+				objTurnEffect.transform.position = base.transform.position + Vector3.back;
+				objTurnEffect.transform.eulerAngles = GamePlayer.PlayerEulerAngles[(int)this.EOrientation];
+				PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objTurnEffect, Bot12Enum.EPrefabType.TurnEffect, 3f);
 				if (this.Equals(Game.UserGamePlayer))
 				{
 					this.m_audioSource.PlayOneShot(SoundManager.Instance.AudioClipTurn, 1f);
@@ -415,10 +410,10 @@ namespace game_player
 					}
 				}
 				this.LinkedListFacilityEntered.Clear();
-				GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.TurnEffect);
-				gameObject.transform.position = base.transform.position + Vector3.back;
-				gameObject.transform.eulerAngles = GamePlayer.PlayerEulerAngles[(int)this.EOrientation];
-				PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(gameObject, Bot12Enum.EPrefabType.TurnEffect, 3f);
+				GameObject objTurnEffect = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.TurnEffect);
+				objTurnEffect.transform.position = base.transform.position + Vector3.back;
+				objTurnEffect.transform.eulerAngles = GamePlayer.PlayerEulerAngles[(int)this.EOrientation];
+				PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objTurnEffect, Bot12Enum.EPrefabType.TurnEffect, 3f);
 			}, this.TurningTime + this.TurningPreWaitTime);
 			this.DicActionReset.Add(this.m_ieTurnAnimation, delegate
 			{
@@ -489,10 +484,10 @@ namespace game_player
 					// planted here while this timer was running.
 					if (!block.ListUpgrowth.Exists((Upgrowth upgrowth) => upgrowth.EUpgrowthType == Bot12Enum.EUpgrowthType.Flower))
 					{
-						GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.Flower, this.GooglePlayerIndex);
-						gameObject.transform.parent = block.transform;
-						gameObject.transform.position = block.transform.position + Vector3.forward * 1.3f;
-						upgrowth.Flower flower = gameObject.AddComponent<upgrowth.Flower>();
+						GameObject objFlower = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.Flower, this.GooglePlayerIndex);
+						objFlower.transform.parent = block.transform;
+						objFlower.transform.position = block.transform.position + Vector3.forward * 1.3f;
+						upgrowth.Flower flower = objFlower.AddComponent<upgrowth.Flower>();
 						// The flower belongs to this participant's first game player, not
 						// necessarily to this instance.
 						flower.ChampionGamePlayer = Game.DicDicGamePlayer[this.ParticipantID][0];
@@ -502,10 +497,10 @@ namespace game_player
 						block.ListUpgrowth.Add(flower);
 						block.FlowerPlanted(flower);
 						this.SharedHashSetFlower.Add(flower);
-						GameObject gameObject2 = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex);
-						gameObject2.transform.parent = block.transform;
-						gameObject2.transform.position = block.transform.position + Vector3.back;
-						PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(gameObject2, Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex, 3f);
+						GameObject objEffect = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex);
+						objEffect.transform.parent = block.transform;
+						objEffect.transform.position = block.transform.position + Vector3.back;
+						PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objEffect, Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex, 3f);
 						network.FlowerUpdatedData payload = network.NetworkDataPool.Instance.GetPayload<network.FlowerUpdatedData>();
 						payload.OwnerGooglePlayerIndex = flower.GooglePlayerIndex;
 						payload.BlockPosX = this.CurrentBlock.X;
@@ -516,14 +511,14 @@ namespace game_player
 				}
 				else
 				{
-					network.RequestForActionData payload2 = network.NetworkDataPool.Instance.GetPayload<network.RequestForActionData>();
-					payload2.GamePlayerID = this.GamePlayerID;
-					payload2.BlockPosX = this.CurrentBlock.X;
-					payload2.BlockPosY = this.CurrentBlock.Y;
+					network.RequestForActionData request = network.NetworkDataPool.Instance.GetPayload<network.RequestForActionData>();
+					request.GamePlayerID = this.GamePlayerID;
+					request.BlockPosX = this.CurrentBlock.X;
+					request.BlockPosY = this.CurrentBlock.Y;
 					// Action type codes sent in RequestForActionData are 0 for plant, 1 for raise
 					// and 2 for reduce. The receiver must use the same values.
-					payload2.IPlayerActionType = 0;
-					PlayServiceManager.Instance.SendData<network.RequestForActionData>(Game.SortedListParticipantID.Values[0], payload2, false);
+					request.IPlayerActionType = 0;
+					PlayServiceManager.Instance.SendData<network.RequestForActionData>(Game.SortedListParticipantID.Values[0], request, false);
 				}
 				block.HashSetOccupantWithAction.Remove(this);
 				this.IsPlantingFlower = false;
@@ -599,19 +594,19 @@ namespace game_player
 					payload.BlockPosY = this.CurrentBlock.Y;
 					payload.GrowthAmount = flower.CurrentGrowthAmount;
 					PlayServiceManager.Instance.SendData<network.FlowerUpdatedData>(payload, false);
-					GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex);
-					gameObject.transform.parent = block.transform;
-					gameObject.transform.position = block.transform.position + Vector3.back;
-					PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(gameObject, Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex, 3f);
+					GameObject objEffect = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex);
+					objEffect.transform.parent = block.transform;
+					objEffect.transform.position = block.transform.position + Vector3.back;
+					PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objEffect, Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex, 3f);
 				}
 				else
 				{
-					network.RequestForActionData payload2 = network.NetworkDataPool.Instance.GetPayload<network.RequestForActionData>();
-					payload2.GamePlayerID = this.GamePlayerID;
-					payload2.BlockPosX = this.CurrentBlock.X;
-					payload2.BlockPosY = this.CurrentBlock.Y;
-					payload2.IPlayerActionType = 1;
-					PlayServiceManager.Instance.SendData<network.RequestForActionData>(Game.SortedListParticipantID.Values[0], payload2, false);
+					network.RequestForActionData request = network.NetworkDataPool.Instance.GetPayload<network.RequestForActionData>();
+					request.GamePlayerID = this.GamePlayerID;
+					request.BlockPosX = this.CurrentBlock.X;
+					request.BlockPosY = this.CurrentBlock.Y;
+					request.IPlayerActionType = 1;
+					PlayServiceManager.Instance.SendData<network.RequestForActionData>(Game.SortedListParticipantID.Values[0], request, false);
 				}
 				block.HashSetOccupantWithAction.Remove(this);
 				this.IsRaisingFlower = false;
@@ -690,19 +685,19 @@ namespace game_player
 					payload.BlockPosY = this.CurrentBlock.Y;
 					payload.GrowthAmount = flower.CurrentGrowthAmount;
 					PlayServiceManager.Instance.SendData<network.FlowerUpdatedData>(payload, false);
-					GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex);
-					gameObject.transform.parent = block.transform;
-					gameObject.transform.position = block.transform.position + Vector3.back;
-					PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(gameObject, Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex, 3f);
+					GameObject objEffect = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex);
+					objEffect.transform.parent = block.transform;
+					objEffect.transform.position = block.transform.position + Vector3.back;
+					PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objEffect, Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex, 3f);
 				}
 				else
 				{
-					network.RequestForActionData payload2 = network.NetworkDataPool.Instance.GetPayload<network.RequestForActionData>();
-					payload2.GamePlayerID = this.GamePlayerID;
-					payload2.BlockPosX = this.CurrentBlock.X;
-					payload2.BlockPosY = this.CurrentBlock.Y;
-					payload2.IPlayerActionType = 2;
-					PlayServiceManager.Instance.SendData<network.RequestForActionData>(Game.SortedListParticipantID.Values[0], payload2, false);
+					network.RequestForActionData request = network.NetworkDataPool.Instance.GetPayload<network.RequestForActionData>();
+					request.GamePlayerID = this.GamePlayerID;
+					request.BlockPosX = this.CurrentBlock.X;
+					request.BlockPosY = this.CurrentBlock.Y;
+					request.IPlayerActionType = 2;
+					PlayServiceManager.Instance.SendData<network.RequestForActionData>(Game.SortedListParticipantID.Values[0], request, false);
 				}
 				block.HashSetOccupantWithAction.Remove(this);
 				this.IsReducingFlower = false;
@@ -799,10 +794,10 @@ namespace game_player
 					if (flower.IsFullGrown)
 					{
 						flower.Block.OrderReceived(this, eOrderType);
-						GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex);
-						gameObject.transform.parent = flower.Block.transform;
-						gameObject.transform.position = flower.Block.transform.position + Vector3.back;
-						PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(gameObject, Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex, 3f);
+						GameObject objEffect = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex);
+						objEffect.transform.parent = flower.Block.transform;
+						objEffect.transform.position = flower.Block.transform.position + Vector3.back;
+						PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objEffect, Bot12Enum.EPrefabType.BlockChangeEffect, this.GooglePlayerIndex, 3f);
 					}
 				}
 				// Unlike the other actions, the order is sent only after the delay, once it has
@@ -858,10 +853,10 @@ namespace game_player
 			}
 			item.ItemConsumed(this);
 			this.ItemGained(item.EItemType);
-			GameObject gameObject = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.ItemGainEffect, item.EItemType);
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localPosition = GamePlayer.PlayerCenterLocalPos + Vector3.back;
-			PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(gameObject, Bot12Enum.EPrefabType.ItemGainEffect, item.EItemType, 3f);
+			GameObject objEffect = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.ItemGainEffect, item.EItemType);
+			objEffect.transform.parent = base.transform;
+			objEffect.transform.localPosition = GamePlayer.PlayerCenterLocalPos + Vector3.back;
+			PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objEffect, Bot12Enum.EPrefabType.ItemGainEffect, item.EItemType, 3f);
 			network.PlayerConsumeItemData payload = network.NetworkDataPool.Instance.GetPayload<network.PlayerConsumeItemData>();
 			payload.GamePlayerID = this.GamePlayerID;
 			payload.ItemID = item.ItemID;

@@ -116,12 +116,11 @@ namespace game_player
 			LinkedListGainedEItemType.Clear();
 			foreach (GameObject energyPack in LinkedListObjGainedEnegyPack)
 			{
-				numReset = 0;
-				for (; numReset < manager.PrefabManager.Instance.PrfGainedItems.Length; numReset++)
+				for (int i = 0; i < manager.PrefabManager.Instance.PrfGainedItems.Length; i++)
 				{
-					if (energyPack.name.Contains(manager.PrefabManager.Instance.PrfGainedItems[numReset].name))
+					if (energyPack.name.Contains(manager.PrefabManager.Instance.PrfGainedItems[i].name))
 					{
-						EItemType eItemType = (EItemType)numReset;
+						EItemType eItemType = (EItemType)i;
 						manager.PrefabManager.Instance.GameObjectPool.PutGameObject(energyPack, EPrefabType.GainedItem, eItemType);
 					}
 				}
@@ -249,7 +248,7 @@ namespace game_player
 			GameObject objBomb = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.Bomb);
 			objBomb.transform.position = transform.TransformPoint(PlayerCenterLocalPos) + Vector3.back;
 			objBomb.transform.eulerAngles = PlayerEulerAngles[(int)eOri];
-			global::installation.Bomb bomb = objBomb.GetComponent<installation.Bomb>();
+			installation.Bomb bomb = objBomb.GetComponent<installation.Bomb>();
 			bomb.EOrientation = eOri;
 			bomb.Block = block;
 			bomb.EInstallationType = EInstallationType.Bomb;
@@ -280,7 +279,7 @@ namespace game_player
 			GameObject objInstantBomb = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.InstantBomb);
 			objInstantBomb.transform.position = transform.TransformPoint(PlayerCenterLocalPos) + Vector3.back;
 			objInstantBomb.transform.eulerAngles = PlayerEulerAngles[(int)eOri];
-			global::installation.InstantBomb instantBomb = objInstantBomb.GetComponent<installation.InstantBomb>();
+			installation.InstantBomb instantBomb = objInstantBomb.GetComponent<installation.InstantBomb>();
 			instantBomb.EOrientation = eOri;
 			instantBomb.Block = block;
 			instantBomb.EInstallationType = EInstallationType.Bomb;
@@ -319,7 +318,7 @@ namespace game_player
 			GameObject objInstantBomb = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.InstantBomb);
 			objInstantBomb.transform.position = transform.TransformPoint(PlayerCenterLocalPos) + Vector3.back;
 			objInstantBomb.transform.eulerAngles = PlayerEulerAngles[(int)eOri];
-			global::installation.InstantBomb instantBomb = objInstantBomb.GetComponent<installation.InstantBomb>();
+			installation.InstantBomb instantBomb = objInstantBomb.GetComponent<installation.InstantBomb>();
 			instantBomb.EOrientation = eOri;
 			instantBomb.Block = block;
 			instantBomb.EInstallationType = EInstallationType.Bomb;
@@ -363,10 +362,10 @@ namespace game_player
 				{
 					flower.Block.OrderReceived(this,eOrderType);
 					
-					GameObject prfBlockChangeEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.BlockChangeEffect, GooglePlayerIndex);
-					prfBlockChangeEffect.transform.parent = flower.Block.transform;
-					prfBlockChangeEffect.transform.position = flower.Block.transform.position + Vector3.back;
-					manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(prfBlockChangeEffect, EPrefabType.BlockChangeEffect, GooglePlayerIndex, 3f);
+					GameObject objEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.BlockChangeEffect, GooglePlayerIndex);
+					objEffect.transform.parent = flower.Block.transform;
+					objEffect.transform.position = flower.Block.transform.position + Vector3.back;
+					manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objEffect, EPrefabType.BlockChangeEffect, GooglePlayerIndex, 3f);
 				}
 			}
 			
@@ -381,10 +380,10 @@ namespace game_player
 			item.ItemConsumed(this);
 			
 			ItemGained(item.EItemType);
-            GameObject prfItemGainEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.ItemGainEffect, item.EItemType);
-            prfItemGainEffect.transform.parent = this.transform;
-			prfItemGainEffect.transform.localPosition = GamePlayer.PlayerCenterLocalPos + Vector3.back;
-            manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(prfItemGainEffect, EPrefabType.ItemGainEffect, item.EItemType, 3f);
+            GameObject objEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.ItemGainEffect, item.EItemType);
+            objEffect.transform.parent = this.transform;
+			objEffect.transform.localPosition = GamePlayer.PlayerCenterLocalPos + Vector3.back;
+            manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objEffect, EPrefabType.ItemGainEffect, item.EItemType, 3f);
 
 			return EActionResult.Success;
 		}

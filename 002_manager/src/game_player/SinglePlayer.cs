@@ -22,7 +22,7 @@ namespace game_player
 					// is scheduled.
 					Game.ChampionPlayerLifeCouts[GooglePlayerIndex]--;
                 
-                    if (UnityEngine.Application.loadedLevel == 1)
+                    if (UnityEngine.Application.loadedLevel == (int)SceneIndex.Game)
                     {
 						// Respawns after 5 seconds on the first starting block for this player's
 						// index, facing north by default.
@@ -40,7 +40,7 @@ namespace game_player
 			
 			if (eActionResult == EActionResult.Success)
 			{
-				if (UnityEngine.Application.loadedLevel == 1)
+				if (UnityEngine.Application.loadedLevel == (int)SceneIndex.Game)
 				{
 					// The camera is reattached only for the user's own player, since the target
 					// was lost when the body moved away.

@@ -84,9 +84,8 @@ public class Ranking : MonoBehaviour
             int minute = (remainSeconds - day * 86400 - hour * 3600) / 60;
             int second = remainSeconds % 60;
 
-            string tmpTime = string.Format("{0}:{1}:{2}", hour, minute, second);
             finder.LabelResetDay = day + "D";
-            finder.LabelResetTime = tmpTime;
+            finder.LabelResetTime = string.Format("{0}:{1}:{2}", hour, minute, second);
 
             yield return new WaitForSeconds(1);
             remainSeconds--;
@@ -102,22 +101,22 @@ public class Ranking : MonoBehaviour
 
         foreach (GetRankingRes item in res)
         {
-            Transform tmpItem;
+            Transform rankItem;
             if (item.AccountID == PlayGamesPlatform.Instance.GetUserId())
             {
-                tmpItem = ((GameObject)Instantiate(prefMyRank)).transform;
-                myItem = tmpItem;
+                rankItem = Instantiate(prefMyRank).transform;
+                myItem = rankItem;
             }
             else
-                tmpItem = ((GameObject)Instantiate(prefUserRank)).transform;
+                rankItem = Instantiate(prefUserRank).transform;
 
-            tmpItem.parent = finder.GridRanker;
-            tmpItem.localScale = new Vector3(1, 1, 1);
-            tmpItem.FindChild("Label_Dynamic_Rank").GetComponent<UILabel>().text = item.Rank.ToString();
-            tmpItem.FindChild("Label_Dynamic_Name").GetComponent<UILabel>().text = item.DisplayName;
-            tmpItem.FindChild("Label_Dynamic_Score").GetComponent<UILabel>().text = item.Score.ToString();
+            rankItem.parent = finder.GridRanker;
+            rankItem.localScale = new Vector3(1, 1, 1);
+            rankItem.FindChild("Label_Dynamic_Rank").GetComponent<UILabel>().text = item.Rank.ToString();
+            rankItem.FindChild("Label_Dynamic_Name").GetComponent<UILabel>().text = item.DisplayName;
+            rankItem.FindChild("Label_Dynamic_Score").GetComponent<UILabel>().text = item.Score.ToString();
 
-            rankerList.Add(tmpItem.gameObject);
+            rankerList.Add(rankItem.gameObject);
         }
 
         finder.GridRanker.GetComponent<UIGrid>().Reposition();

@@ -4,11 +4,6 @@ using Toast.Analytics;
 
 public class SplashLoader : MonoBehaviour 
 {
-    public SplashLoader()
-    {
-        
-    }
-
     void Start () 
     {
         StartCoroutine(LoadGameScene());
@@ -26,6 +21,6 @@ public class SplashLoader : MonoBehaviour
             yield return null;
         }
 
-        Application.LoadLevel(1);       
+        Application.LoadLevel((int)manager.SceneIndex.Menu);       
     }
 }

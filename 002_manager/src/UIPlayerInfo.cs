@@ -74,8 +74,7 @@ public class UIPlayerInfo : MonoBehaviour {
     /// dims icon 2. Counts outside 0 to 3 leave the icons as they were.
     /// </summary>
     public void UpdateUI() {
-        int championPlayerLifeCount = Game.ChampionPlayerLifeCouts[m_playerIndex];
-        switch(championPlayerLifeCount) {
+        switch(Game.ChampionPlayerLifeCouts[m_playerIndex]) {
             case 0:
                 m_listImageLife[0].color = ColorNormal;
                 m_listImageLife[1].color = ColorNormal;

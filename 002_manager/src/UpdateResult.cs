@@ -117,7 +117,7 @@ public class UpdateResult : MonoBehaviour
 
         for (int i = 0; i < accountIDs.Count; i++)
         {
-            int[] tmpRatings = new int[accountIDs.Count];
+            int[] pairRatings = new int[accountIDs.Count];
 
             bool isWin;
             if (i == ownIndex)
@@ -128,14 +128,14 @@ public class UpdateResult : MonoBehaviour
             for (int j = 0; j < accountIDs.Count; j++)
             {
                 if (i == j)
-                    tmpRatings[j] = 0;
+                    pairRatings[j] = 0;
                 else
-                    tmpRatings[j] = CalcRating(ratings[i], ratings[j], isWin);
+                    pairRatings[j] = CalcRating(ratings[i], ratings[j], isWin);
             }
 
             int resultRating = 0;
-            foreach (int tmpRating in tmpRatings)
-                resultRating += tmpRating;
+            foreach (int pairRating in pairRatings)
+                resultRating += pairRating;
 
             resultRating /= accountIDs.Count - 1;
 

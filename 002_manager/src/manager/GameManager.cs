@@ -222,7 +222,7 @@ namespace manager
             else
             {
                 //RESTART
-                Application.LoadLevel(1);
+                Application.LoadLevel((int)SceneIndex.Menu);
             }
         }
 
@@ -256,7 +256,7 @@ namespace manager
                         // Champion
                         for (int i = 0; i < MaxChampionCount; i++)
                         {
-                            GameObject go = (GameObject)Instantiate(PrefabManager.Instance.PrfChampions[googlePlayerIndex]);
+                            GameObject go = Instantiate(PrefabManager.Instance.PrfChampions[googlePlayerIndex]);
                             LocalPlayer lp = go.AddComponent<LocalPlayer>();
                             lp.GamePlayerID = i;
                             lp.GooglePlayerID = googlePlayerID;
@@ -280,7 +280,7 @@ namespace manager
                         // Minion
                         for (int i = 0; i < MaxMinionCount; i++)
                         {
-                            GameObject go = (GameObject)Instantiate(PrefabManager.Instance.PrfMinions[googlePlayerIndex]);
+                            GameObject go = Instantiate(PrefabManager.Instance.PrfMinions[googlePlayerIndex]);
                             LocalPlayer lp = go.AddComponent<LocalPlayer>();
                             lp.GamePlayerID = i + MaxChampionCount;
                             lp.GooglePlayerID = googlePlayerID;
@@ -300,7 +300,7 @@ namespace manager
                         // Monster
                         for (int i = 0; i < MaxMonsterCount; i++)
                         {
-                            GameObject go = (GameObject)Instantiate(PrefabManager.Instance.PrfMonsters[0]);
+                            GameObject go = Instantiate(PrefabManager.Instance.PrfMonsters[0]);
                             LocalPlayer lp = go.AddComponent<LocalPlayer>();
                             lp.GamePlayerID = i + MaxChampionCount + MaxMinionCount;
                             lp.GooglePlayerID = googlePlayerID;
@@ -325,7 +325,7 @@ namespace manager
                         // Champion
                         for (int i = 0; i < MaxChampionCount; i++)
                         {
-                            GameObject go = (GameObject)Instantiate(PrefabManager.Instance.PrfChampions[googlePlayerIndex]);
+                            GameObject go = Instantiate(PrefabManager.Instance.PrfChampions[googlePlayerIndex]);
                             RemotePlayer rp = go.AddComponent<RemotePlayer>();
                             rp.GamePlayerID = i;
                             rp.GooglePlayerID = googlePlayerID;
@@ -341,7 +341,7 @@ namespace manager
                         // Minion
                         for (int i = 0; i < MaxMinionCount; i++)
                         {
-                            GameObject go = (GameObject)Instantiate(PrefabManager.Instance.PrfMinions[googlePlayerIndex]);
+                            GameObject go = Instantiate(PrefabManager.Instance.PrfMinions[googlePlayerIndex]);
                             RemotePlayer rp = go.AddComponent<RemotePlayer>();
                             rp.GamePlayerID = i + MaxChampionCount;
                             rp.GooglePlayerID = googlePlayerID;
@@ -357,7 +357,7 @@ namespace manager
                         // Monster
                         for (int i = 0; i < MaxMonsterCount; i++)
                         {
-                            GameObject go = (GameObject)Instantiate(PrefabManager.Instance.PrfMonsters[0]);
+                            GameObject go = Instantiate(PrefabManager.Instance.PrfMonsters[0]);
                             RemotePlayer rp = go.AddComponent<RemotePlayer>();
                             rp.GamePlayerID = i + MaxChampionCount + MaxMinionCount;
                             rp.GooglePlayerID = googlePlayerID;
@@ -379,7 +379,7 @@ namespace manager
                 Debug.LogError(e);
                 Debug.Log("Exception in PrepareGame");
                 DestroyGameObject();
-                Application.LoadLevel(1);
+                Application.LoadLevel((int)SceneIndex.Menu);
             }
 		}
 
@@ -435,7 +435,7 @@ namespace manager
                 Debug.LogError(e);
                 Debug.Log("Exception in ReadyGame");
                 DestroyGameObject();
-                Application.LoadLevel(1);
+                Application.LoadLevel((int)SceneIndex.Menu);
             }
         }
 
@@ -539,7 +539,7 @@ namespace manager
                     // Champion
                     for (int i = 0; i < MaxChampionCount; i++)
                     {
-                        GameObject go = (GameObject)Instantiate(PrefabManager.Instance.PrfChampions[googlePlayerIndex]);
+                        GameObject go = Instantiate(PrefabManager.Instance.PrfChampions[googlePlayerIndex]);
                         SinglePlayer sp = go.AddComponent<SinglePlayer>();
                         sp.GamePlayerID = i;
                         sp.GooglePlayerID = googlePlayerID;
@@ -562,7 +562,7 @@ namespace manager
                     // Minion
                     for (int i = 0; i < MaxMinionCount; i++)
                     {
-                        GameObject go = (GameObject)Instantiate(PrefabManager.Instance.PrfMinions[googlePlayerIndex]);
+                        GameObject go = Instantiate(PrefabManager.Instance.PrfMinions[googlePlayerIndex]);
                         SinglePlayer sp = go.AddComponent<SinglePlayer>();
                         sp.GamePlayerID = i + MaxChampionCount;
                         sp.GooglePlayerID = googlePlayerID;
@@ -582,7 +582,7 @@ namespace manager
                     // Monster
                     for (int i = 0; i < MaxMonsterCount; i++)
                     {
-                        GameObject go = (GameObject)Instantiate(PrefabManager.Instance.PrfMonsters[0]);
+                        GameObject go = Instantiate(PrefabManager.Instance.PrfMonsters[0]);
                         SinglePlayer sp = go.AddComponent<SinglePlayer>();
                         sp.GamePlayerID = i + MaxChampionCount + MaxMinionCount;
                         sp.GooglePlayerID = googlePlayerID;
@@ -612,7 +612,7 @@ namespace manager
             {
                 Debug.LogError(e);
                 DestroyGameObject();
-                Application.LoadLevel(1);
+                Application.LoadLevel((int)SceneIndex.Menu);
             }
         }
 		
@@ -634,7 +634,6 @@ namespace manager
 				// because every unit is simulated locally.
 				foreach(KeyValuePair<string, Dictionary<int, GamePlayer>> kv in Game.DicDicGamePlayer)
 				{
-					string participantID = kv.Key;
 					Dictionary<int, GamePlayer> dicGP = kv.Value;
 					
 	                //respawn
@@ -656,10 +655,9 @@ namespace manager
 				// The user's participant id is the display name, matching the key used in
 				// PrepareFakeMultiGame.
 				string userParticipantID = PlayGamesPlatform.Instance.GetUserDisplayName();
-				string googlePlayerID = userParticipantID;
 				
                 GamePlayer[] gamePlayers = new GamePlayer[MaxGamePlayerCount];
-                Game.DicDicGamePlayer[googlePlayerID].Values.CopyTo(gamePlayers, 0);
+                Game.DicDicGamePlayer[userParticipantID].Values.CopyTo(gamePlayers, 0);
                 Game.UserGamePlayer = Array.Find(gamePlayers, gp => gp.EPlayerRole == Bot12Enum.EPlayerRole.Champion);
                 Game.FollowCamera.Target = Game.UserGamePlayer.transform;
 				
@@ -671,7 +669,7 @@ namespace manager
             {
                 Debug.LogError(e);
                 DestroyGameObject();
-                Application.LoadLevel(1);
+                Application.LoadLevel((int)SceneIndex.Menu);
             }
         }
 		

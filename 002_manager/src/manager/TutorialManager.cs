@@ -112,12 +112,12 @@ namespace manager
         // The IDs are "A", "B", "C", "D", and each one is used as Google ID, participant ID and
         // display name. Index 0 ("A") is the user, and index 1 ("B") is the opponent used by later
         // steps.
-        string tmp_id = char.ConvertFromUtf32((int)'A' + i);
+        string id = char.ConvertFromUtf32('A' + i);
         // Add throws on duplicate keys. DestroyObjects must clear these collections before this
         // runs again.
-        Game.SortedListParticipantID.Add(tmp_id, tmp_id);
-        Game.DicGooglePlayerID.Add(tmp_id, tmp_id);
-        Game.DicGooglePlayerName.Add(tmp_id, tmp_id);
+        Game.SortedListParticipantID.Add(id, id);
+        Game.DicGooglePlayerID.Add(id, id);
+        Game.DicGooglePlayerName.Add(id, id);
         // Each champion gets one life, so a single death sets the count to 0, which the loss and
         // win checks test for.
         Game.ChampionPlayerLifeCouts[i] = 1;
@@ -128,28 +128,28 @@ namespace manager
 
       foreach (KeyValuePair<string, string> kv in Game.SortedListParticipantID)
       {
-        string tmp_g_id = kv.Key;
-        string tmp_p_id = kv.Value;
+        string googlePlayerID = kv.Key;
+        string participantID = kv.Value;
         // IndexOfKey gives the sorted position 0..3. It selects the prefab variant, the starting
         // blocks and the GooglePlayerIndex.
         int index = Game.SortedListParticipantID.IndexOfKey(kv.Key);
 
-        Game.DicDicGamePlayer.Add(tmp_p_id, new Dictionary<int, GamePlayer>());
+        Game.DicDicGamePlayer.Add(participantID, new Dictionary<int, GamePlayer>());
 
         // 챔피언
         GameObject go_single_player = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.Champion, index);
         SinglePlayer single_player_champion = go_single_player.AddComponent<SinglePlayer>();
         single_player_champion.GamePlayerID = 0;
-        single_player_champion.GooglePlayerID = tmp_g_id;
-        single_player_champion.ParticipantID = tmp_p_id;
+        single_player_champion.GooglePlayerID = googlePlayerID;
+        single_player_champion.ParticipantID = participantID;
         single_player_champion.GooglePlayerIndex = index;
         single_player_champion.EPlayerRole = Bot12Enum.EPlayerRole.Champion;
         // Pooled objects are parked far away and marked dead until Respawn places them on a block.
-        go_single_player.transform.position = Vector3.one * (float)1e7; // 일단 아무 위치에 보냄
+        go_single_player.transform.position = Vector3.one * 1e7f; // 일단 아무 위치에 보냄
         single_player_champion.IsDead = true; // Dead 상태를 true로 바꿈
 
         // 딕셔너리 완성
-        Game.DicDicGamePlayer[tmp_p_id].Add(single_player_champion.GamePlayerID, single_player_champion);
+        Game.DicDicGamePlayer[participantID].Add(single_player_champion.GamePlayerID, single_player_champion);
 
         // 코치로 참여하였으면 각각의 매니지먼트 매니저 설치
         AI_Controller ai_controller = null;
@@ -171,22 +171,22 @@ namespace manager
         }
 
         // 미니언
-        for (int i2 = 0; i2 < MaxMinionCount; i2++)
+        for (int i = 0; i < MaxMinionCount; i++)
         {
           go_single_player = PrefabManager.Instance.GameObjectPool.GetGameObject(Bot12Enum.EPrefabType.Minion, index);
           SinglePlayer single_player_minion = go_single_player.AddComponent<SinglePlayer>();
           // Minion IDs start at 1 because 0 is the champion. With MaxMinionCount = 3, the keys are
           // 0..3.
-          single_player_minion.GamePlayerID = i2 + 1;
-          single_player_minion.GooglePlayerID = tmp_g_id;
-          single_player_minion.ParticipantID = tmp_p_id;
+          single_player_minion.GamePlayerID = i + 1;
+          single_player_minion.GooglePlayerID = googlePlayerID;
+          single_player_minion.ParticipantID = participantID;
           single_player_minion.GooglePlayerIndex = index;
           single_player_minion.EPlayerRole = Bot12Enum.EPlayerRole.Minion;
-          go_single_player.transform.position = Vector3.one * (float)1e7; // 일단 아무 위치에 보냄
+          go_single_player.transform.position = Vector3.one * 1e7f; // 일단 아무 위치에 보냄
           single_player_minion.IsDead = true; // Dead 상태를 true로 바꿈
 
           // 딕셔너리 완성
-          Game.DicDicGamePlayer[tmp_p_id].Add(single_player_minion.GamePlayerID, single_player_minion);
+          Game.DicDicGamePlayer[participantID].Add(single_player_minion.GamePlayerID, single_player_minion);
 
           // 코치로 참여하였으면 각각의 매니지먼트 매니저 설치
           if (index == 0)
@@ -393,8 +393,6 @@ namespace manager
       // 맵 준비
       foreach (KeyValuePair<string, string> kvp in Game.SortedListParticipantID)
       {
-        string googlePlayerID = kvp.Key;
-        string participantID = kvp.Value;
         int index = Game.SortedListParticipantID.IndexOfKey(kvp.Key);
 
         // 깃발 배치
@@ -488,8 +486,6 @@ namespace manager
       // 맵 준비
       foreach (KeyValuePair<string, string> kvp in Game.SortedListParticipantID)
       {
-        string googlePlayerID = kvp.Key;
-        string participantID = kvp.Value;
         int index = Game.SortedListParticipantID.IndexOfKey(kvp.Key);
 
         // 깃발 배치
@@ -576,8 +572,6 @@ namespace manager
       // 맵 준비
       foreach (KeyValuePair<string, string> kvp in Game.SortedListParticipantID)
       {
-        string googlePlayerID = kvp.Key;
-        string participantID = kvp.Value;
         int index = Game.SortedListParticipantID.IndexOfKey(kvp.Key);
 
         // 깃발 배치
@@ -749,8 +743,6 @@ namespace manager
       // 맵 준비
       foreach (KeyValuePair<string, string> kvp in Game.SortedListParticipantID)
       {
-        string googlePlayerID = kvp.Key;
-        string participantID = kvp.Value;
         int index = Game.SortedListParticipantID.IndexOfKey(kvp.Key);
 
         // 깃발 배치
@@ -849,8 +841,6 @@ namespace manager
       // 맵 준비
       foreach (KeyValuePair<string, string> kvp in Game.SortedListParticipantID)
       {
-        string googlePlayerID = kvp.Key;
-        string participantID = kvp.Value;
         int index = Game.SortedListParticipantID.IndexOfKey(kvp.Key);
 
         // 깃발 배치
@@ -1010,8 +1000,8 @@ namespace manager
       GameObject objLabel = NGUITools.AddChild(CanvasTutorialScript.TransformUIRoot.gameObject, PrfObjectiveLabelAnimation);
       // The uGUI text position is converted from Camera.main viewport space into NGUI world space,
       // then into UIRoot local space. z is zeroed so the label sits on the UI plane.
-      Vector3 targetWorldPos = Camera.main.WorldToViewportPoint(CanvasTutorialScript.TextObjectiveSnatch.transform.position);
-      Vector3 targetWorldPosByNgui = CanvasTutorialScript.NguiCamera.ViewportToWorldPoint(targetWorldPos);
+      Vector3 targetViewportPos = Camera.main.WorldToViewportPoint(CanvasTutorialScript.TextObjectiveSnatch.transform.position);
+      Vector3 targetWorldPosByNgui = CanvasTutorialScript.NguiCamera.ViewportToWorldPoint(targetViewportPos);
       Vector3 targetLocalPosByUIRoot = CanvasTutorialScript.TransformUIRoot.InverseTransformPoint(targetWorldPosByNgui);
       targetLocalPosByUIRoot.z = 0f;
       objLabel.transform.localPosition = targetLocalPosByUIRoot;
@@ -1028,8 +1018,8 @@ namespace manager
         GameObject.Destroy(m_objObjectiveLabelMulti);
       }
       objLabel = NGUITools.AddChild(CanvasTutorialScript.TransformUIRoot.gameObject, PrfObjectiveLabelAnimation);
-      targetWorldPos = Camera.main.WorldToViewportPoint(CanvasTutorialScript.TextObjectiveMulti.transform.position);
-      targetWorldPosByNgui = CanvasTutorialScript.NguiCamera.ViewportToWorldPoint(targetWorldPos);
+      targetViewportPos = Camera.main.WorldToViewportPoint(CanvasTutorialScript.TextObjectiveMulti.transform.position);
+      targetWorldPosByNgui = CanvasTutorialScript.NguiCamera.ViewportToWorldPoint(targetViewportPos);
       targetLocalPosByUIRoot = CanvasTutorialScript.TransformUIRoot.InverseTransformPoint(targetWorldPosByNgui);
       targetLocalPosByUIRoot.z = 0f;
       objLabel.transform.localPosition = targetLocalPosByUIRoot;
@@ -1045,8 +1035,8 @@ namespace manager
         GameObject.Destroy(m_objObjectiveLabelAttack);
       }
       objLabel = NGUITools.AddChild(CanvasTutorialScript.TransformUIRoot.gameObject, PrfObjectiveLabelAnimation);
-      targetWorldPos = Camera.main.WorldToViewportPoint(CanvasTutorialScript.TextObjectiveAttack.transform.position);
-      targetWorldPosByNgui = CanvasTutorialScript.NguiCamera.ViewportToWorldPoint(targetWorldPos);
+      targetViewportPos = Camera.main.WorldToViewportPoint(CanvasTutorialScript.TextObjectiveAttack.transform.position);
+      targetWorldPosByNgui = CanvasTutorialScript.NguiCamera.ViewportToWorldPoint(targetViewportPos);
       targetLocalPosByUIRoot = CanvasTutorialScript.TransformUIRoot.InverseTransformPoint(targetWorldPosByNgui);
       targetLocalPosByUIRoot.z = 0f;
       objLabel.transform.localPosition = targetLocalPosByUIRoot;
@@ -1059,8 +1049,6 @@ namespace manager
       // 맵 준비
       foreach (KeyValuePair<string, string> kvp in Game.SortedListParticipantID)
       {
-        string googlePlayerID = kvp.Key;
-        string participantID = kvp.Value;
         int index = Game.SortedListParticipantID.IndexOfKey(kvp.Key);
 
         // 깃발 배치
@@ -1446,17 +1434,17 @@ namespace manager
             // Objective "expansion": a full-grown user flower on any block other than either
             // starting block. The flag is set at most once, so the Action-button listener is added
             // at most once.
-            bool isFlowerInFullGrown__flower_off_starting_block = false;
+            bool isFullGrownOffStartingBlocks = false;
             foreach (Flower flower in Game.UserGamePlayer.SharedHashSetFlower)
             {
               if (flower.Block.Equals(Game.Map.DicDicStartingBlock[0][0]) == false && flower.Block.Equals(Game.Map.DicDicStartingBlock[1][0]) == false && flower.IsFullGrown)
               {
-                isFlowerInFullGrown__flower_off_starting_block = true;
+                isFullGrownOffStartingBlocks = true;
                 break;
               }
             }
 
-            if (isFlowerInFullGrown__flower_off_starting_block == true)
+            if (isFullGrownOffStartingBlocks == true)
             {
               m_bIsCompleteObjetiveMulti = true;
               StartCoroutine(CoDelayTask(
@@ -1478,17 +1466,17 @@ namespace manager
           if (m_bIsCompleteObjetiveSnatch == false)
           {
             // Objective "takeover": a full-grown user flower on the enemy "B" starting block.
-            bool isFlowerInFullGrown__flower_on_enemy_startingblock = false;
+            bool isFullGrownOnEnemyStartingBlock = false;
             foreach (Flower flower in Game.UserGamePlayer.SharedHashSetFlower)
             {
               if (flower.Block.Equals(Game.Map.DicDicStartingBlock[1][0]) && flower.IsFullGrown)
               {
-                isFlowerInFullGrown__flower_on_enemy_startingblock = true;
+                isFullGrownOnEnemyStartingBlock = true;
                 break;
               }
             }
 
-            if (isFlowerInFullGrown__flower_on_enemy_startingblock == true)
+            if (isFullGrownOnEnemyStartingBlock == true)
             {
               m_bIsCompleteObjetiveSnatch = true;
               StartCoroutine(CoDelayTask(
@@ -1628,17 +1616,17 @@ namespace manager
             // Once the user's flower on its own starting block is full-grown, minion 1 of the user
             // is respawned there after 5s. The flag keeps this from being scheduled more than
             // once.
-            bool isFlowerInFullGrown__flower_on_starting_block = false;
+            bool isFullGrownOnStartingBlock = false;
             foreach (Flower flower in Game.UserGamePlayer.SharedHashSetFlower)
             {
               if (flower.Block.Equals(Game.Map.DicDicStartingBlock[0][0]) && flower.IsFullGrown)
               {
-                isFlowerInFullGrown__flower_on_starting_block = true;
+                isFullGrownOnStartingBlock = true;
                 break;
               }
             }
 
-            if (isFlowerInFullGrown__flower_on_starting_block)
+            if (isFullGrownOnStartingBlock)
             {
               m_bIsStartingBlockFullInTutorialTest = true;
 
@@ -1659,17 +1647,17 @@ namespace manager
           // 1-1. 뭐라도지킨다.
           if (m_bIsCompleteObjetiveMulti == false)
           {
-            bool isFlowerInFullGrown__flower_on_starting_block = false;
+            bool isFullGrownOffStartingBlocks = false;
             foreach (Flower flower in Game.UserGamePlayer.SharedHashSetFlower)
             {
               if (flower.Block.Equals(Game.Map.DicDicStartingBlock[0][0]) == false && flower.Block.Equals(Game.Map.DicDicStartingBlock[1][0]) == false && flower.IsFullGrown )
               {
-                isFlowerInFullGrown__flower_on_starting_block = true;
+                isFullGrownOffStartingBlocks = true;
                 break;
               }
             }
 
-            if (isFlowerInFullGrown__flower_on_starting_block == true)
+            if (isFullGrownOffStartingBlocks == true)
             {
               m_bIsCompleteObjetiveMulti = true;
               // Setting the field to null right after the deferred Destroy lets the loss path skip
@@ -1685,19 +1673,19 @@ namespace manager
           // 2. 우리 꽃 필드 점령
           if (m_bIsCompleteObjetiveSnatch == false)
           {
-            bool isFlowerInFullGrown__flower_on_enemy_startingblock = false;
+            bool isFlowerOnEnemyStartingBlock = false;
             foreach (Flower flower in Game.UserGamePlayer.SharedHashSetFlower)
             {
               // Unlike step 5, this check has no IsFullGrown test. Any user flower on the enemy
               // starting block completes the takeover.
               if (flower.Block.Equals(Game.Map.DicDicStartingBlock[1][0]))
               {
-                isFlowerInFullGrown__flower_on_enemy_startingblock = true;
+                isFlowerOnEnemyStartingBlock = true;
                 break;
               }
             }
 
-            if (isFlowerInFullGrown__flower_on_enemy_startingblock == true)
+            if (isFlowerOnEnemyStartingBlock == true)
             {
               m_bIsCompleteObjetiveSnatch = true;
               UITweener uiTweener = m_objObjectiveLabelSnatch.GetComponent<UITweener>();
@@ -1750,7 +1738,7 @@ namespace manager
                   () =>
                   {
                     // 게임 화면으로 돌아간다.
-                    Application.LoadLevel(1);
+                    Application.LoadLevel((int)SceneIndex.Menu);
 
                   }, 2f));
               }, 2.5f));

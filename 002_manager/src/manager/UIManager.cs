@@ -276,7 +276,7 @@ namespace manager
 			{
 				// Reloads scene index 1 to play again; the index depends on the build settings
 				// order.
-				Application.LoadLevel(1);
+				Application.LoadLevel((int)SceneIndex.Menu);
 			});
 			#endregion
 
@@ -329,7 +329,7 @@ namespace manager
 				// leaving the scene cannot cut off a matchmaking request in progress.
 				if(PlayServiceManager.Instance.IsOnConnecting == false)
 				{
-					Application.LoadLevel(2);
+					Application.LoadLevel((int)SceneIndex.Tutorial);
 				}
 			});
 			ButtonTutorial.gameObject.SetActive(false);
@@ -540,22 +540,22 @@ namespace manager
 												{
 													// An order type not listed in the switch leaves the
 													// label empty.
-													string refString = string.Empty;
+													string orderLabel = string.Empty;
 													
 													switch(Game.UserGamePlayer.SharedEOrderType)
 													{
 													case Bot12Enum.EOrderType.SuicidalAttack:
-														refString = StringTable.Attack;
+														orderLabel = StringTable.Attack;
 														break;
 													case Bot12Enum.EOrderType.TerritorialExpansion:
-														refString = StringTable.Expansion;
+														orderLabel = StringTable.Expansion;
 														break;
 													case Bot12Enum.EOrderType.TerritorialOccupation:
-														refString = StringTable.Takeover;
+														orderLabel = StringTable.Takeover;
 														break;
 													}
 													
-													NGUI2dEffectManager.Instance.ShowLabelAnimation(flower.Block.gameObject, refString);
+													NGUI2dEffectManager.Instance.ShowLabelAnimation(flower.Block.gameObject, orderLabel);
 												}
 											}
 										}, 
@@ -671,22 +671,22 @@ namespace manager
 											{
 												if(flower.IsFullGrown)
 												{
-													string refString = string.Empty;
+													string orderLabel = string.Empty;
 													
 													switch(Game.UserGamePlayer.SharedEOrderType)
 													{
 													case Bot12Enum.EOrderType.SuicidalAttack:
-														refString = StringTable.Attack;
+														orderLabel = StringTable.Attack;
 														break;
 													case Bot12Enum.EOrderType.TerritorialExpansion:
-														refString = StringTable.Expansion;
+														orderLabel = StringTable.Expansion;
 														break;
 													case Bot12Enum.EOrderType.TerritorialOccupation:
-														refString = StringTable.Takeover;
+														orderLabel = StringTable.Takeover;
 														break;
 													}
 													
-													NGUI2dEffectManager.Instance.ShowLabelAnimation(flower.Block.gameObject, refString);
+													NGUI2dEffectManager.Instance.ShowLabelAnimation(flower.Block.gameObject, orderLabel);
 												}
 											}
 										}, 
@@ -1077,8 +1077,7 @@ namespace manager
 				// s into the cycle gives 0.25.
 				progress = elapsedTime / duration;
 				
-				Color c = Color.Lerp(preColor, postColor, ButtonAnimatonCurve.Evaluate(progress));
-				text.color = c;
+				text.color = Color.Lerp(preColor, postColor, ButtonAnimatonCurve.Evaluate(progress));
 			}
 		}
 	}

@@ -112,7 +112,7 @@ namespace manager
 
             // Only scene 1 checks whether to open the tutorial; an unfinished and unskipped
             // tutorial loads scene 2 after one second, unless test mode is set.
-            if(Application.loadedLevel == 1)
+            if(Application.loadedLevel == (int)SceneIndex.Menu)
             {
                 Debug.Log("Tutorial completed : " + IsTutorialCompleted);
                 if(IsTutorialCompleted == false && IsTutorialSkip == false)
@@ -123,7 +123,7 @@ namespace manager
                                                    // ends, not when Awake runs.
                                                    if(GameManager.Instance.IsTestMode == false)
                                                    {
-                                                   Application.LoadLevel(2);
+                                                   Application.LoadLevel((int)SceneIndex.Tutorial);
                                                    }
                                                }
                                                , 1.0f));

@@ -24,7 +24,6 @@ namespace network
         [ProtoMember(4)]
         public Payload Data { get; set; }
 
-        #region REFACTORED METHODS
         /// <summary>
         /// ProtoIgnore keeps these aliases out of serialization, so they add no tags of their own.
         /// </summary>
@@ -79,7 +78,6 @@ namespace network
                 Order = value;
             }
         }
-        #endregion
     }
 
     /// <summary>
@@ -482,7 +480,6 @@ namespace network
         [ProtoMember(4)]
         public float SendingTime { get; set; }
 
-        #region REFACTORED METHOD
         /// <summary>
         /// As in Packet, all four aliases share the one AcknowledgedOrder field, and only that
         /// field is serialized.
@@ -538,7 +535,6 @@ namespace network
                 AcknowledgedOrder = value;
             }
         }
-        #endregion
     }
 
     [ProtoContract]

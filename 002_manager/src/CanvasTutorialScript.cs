@@ -130,7 +130,7 @@ public class CanvasTutorialScript : MonoBehaviour {
             // already showing.
             if (CanvasDialogScript.gameObject.activeSelf == false)
             {
-                CanvasDialogScript.gameObject.gameObject.SetActive(true);
+                CanvasDialogScript.gameObject.SetActive(true);
             }
         });
 
@@ -412,9 +412,9 @@ public class CanvasTutorialScript : MonoBehaviour {
                                 // shared set, not just the one on this block.
                                 StartCoroutine(CoDelayTask(delegate
                                 {
-                                    foreach (var item in Game.UserGamePlayer.SharedHashSetFlower)
+                                    foreach (var sharedFlower in Game.UserGamePlayer.SharedHashSetFlower)
                                     {
-                                        if (item.IsFullGrown)
+                                        if (sharedFlower.IsFullGrown)
                                         {
                                             // Order types other than the three listed leave this
                                             // empty, so the label shows no text.
@@ -434,7 +434,7 @@ public class CanvasTutorialScript : MonoBehaviour {
                                                     break;
                                             }
 
-                                            ShowLabelAnimation(item.Block.gameObject, orderTypeString);
+                                            ShowLabelAnimation(sharedFlower.Block.gameObject, orderTypeString);
                                         }
                                     }
                                 }, Game.UserGamePlayer.GivingOrderTime));
@@ -538,9 +538,9 @@ public class CanvasTutorialScript : MonoBehaviour {
                                 refWaitTime = Game.UserGamePlayer.GivingOrderTime;
                                 StartCoroutine(CoDelayTask(delegate
                                 {
-                                    foreach (var item in Game.UserGamePlayer.SharedHashSetFlower)
+                                    foreach (var sharedFlower in Game.UserGamePlayer.SharedHashSetFlower)
                                     {
-                                        if (item.IsFullGrown)
+                                        if (sharedFlower.IsFullGrown)
                                         {
                                             string orderTypeString = string.Empty;
                                             switch (Game.UserGamePlayer.SharedEOrderType)
@@ -558,7 +558,7 @@ public class CanvasTutorialScript : MonoBehaviour {
                                                     break;
                                             }
 
-                                            ShowLabelAnimation(item.Block.gameObject, orderTypeString);
+                                            ShowLabelAnimation(sharedFlower.Block.gameObject, orderTypeString);
                                         }
                                     }
                                 }, Game.UserGamePlayer.GivingOrderTime));
@@ -667,9 +667,9 @@ public class CanvasTutorialScript : MonoBehaviour {
         Vector3 viewportPosition = Camera.main.WorldToViewportPoint(targetObject.transform.position);
 
         // 2D 스크린 위치 좌표를 NGUI 카메라를 통해 3D 월드 좌표로 변환
-        Vector3 wordlToViewportPosition = NguiCamera.ViewportToWorldPoint(viewportPosition);
+        Vector3 nguiWorldPosition = NguiCamera.ViewportToWorldPoint(viewportPosition);
 
-        Vector3 localPosition = TransformUIRoot.InverseTransformPoint(wordlToViewportPosition);
+        Vector3 localPosition = TransformUIRoot.InverseTransformPoint(nguiWorldPosition);
         // z is flattened so the label sits on the UI plane and is not hidden by depth.
         localPosition.z = 0;
 
@@ -708,9 +708,9 @@ public class CanvasTutorialScript : MonoBehaviour {
         Vector3 viewportPosition = Camera.main.WorldToViewportPoint(targetObject.transform.position);
 
         // 2D 스크린 위치 좌표를 NGUI 카메라를 통해 3D 월드 좌표로 변환
-        Vector3 wordlToViewportPosition = NguiCamera.ViewportToWorldPoint(viewportPosition);
+        Vector3 nguiWorldPosition = NguiCamera.ViewportToWorldPoint(viewportPosition);
 
-        Vector3 localPosition = TransformUIRoot.InverseTransformPoint(wordlToViewportPosition);
+        Vector3 localPosition = TransformUIRoot.InverseTransformPoint(nguiWorldPosition);
         localPosition.z = 0;
 
         labelAnimationObject.transform.localPosition = localPosition;
@@ -922,7 +922,6 @@ public class CanvasTutorialScript : MonoBehaviour {
         float elapsedTime = 0f;
         float progress = 0f;
         float duration = 1f;
-        float coe;
         m_dicImageButtonHighLight[targetButton].gameObject.SetActive(true);
         while(true)
         {
@@ -937,8 +936,7 @@ public class CanvasTutorialScript : MonoBehaviour {
             progress = elapsedTime / duration;
             yield return null;
 
-            coe = ButtonHighLigntAnimationCurve.Evaluate(progress);
-            c.a = coe;
+            c.a = ButtonHighLigntAnimationCurve.Evaluate(progress);
 
             m_dicImageButtonHighLight[targetButton].color = c;
         }

@@ -169,8 +169,8 @@ public class ChampionController : MonoBehaviour, IAgent
         // The point on the edge of the current block in the facing direction. The capsule is laid
         // across it, perpendicular to the facing.
         var centerPos = AgentPlayer.CurrentBlock.AdjacentHalfPositions[(int)AgentPlayer.EOrientation];
-        Vector3 orientation1 = centerPos;
-        Vector3 orientation2 = centerPos;
+        Vector3 capsuleStart = centerPos;
+        Vector3 capsuleEnd = centerPos;
         switch (AgentPlayer.EOrientation)
         {
             case Bot12Enum.EOrientation.North:
@@ -178,22 +178,22 @@ public class ChampionController : MonoBehaviour, IAgent
                 {
                     // The capsule ends sit 3.8 * 2 = 7.6 units to each side of the edge point,
                     // giving a segment 15.2 units long.
-                    orientation1 = centerPos + Vector3.right * 3.8f * 2f;
-                    orientation2 = centerPos + Vector3.left * 3.8f * 2f;
+                    capsuleStart = centerPos + Vector3.right * 3.8f * 2f;
+                    capsuleEnd = centerPos + Vector3.left * 3.8f * 2f;
                 }
                 break;
             case Bot12Enum.EOrientation.East:
             case Bot12Enum.EOrientation.West:
                 {
-                    orientation1 = centerPos + Vector3.up * 3.8f * 2f;
-                    orientation2 = centerPos + Vector3.down * 3.8f * 2f;
+                    capsuleStart = centerPos + Vector3.up * 3.8f * 2f;
+                    capsuleEnd = centerPos + Vector3.down * 3.8f * 2f;
                 }
                 break;
         }
 
         // Sweeps a capsule of radius 0.8 along +Z for 3 units and collects every hit, not just the
         // first.
-        var capsuleHits = Physics.CapsuleCastAll(orientation1, orientation2, 0.8f, Vector3.forward, 3);
+        var capsuleHits = Physics.CapsuleCastAll(capsuleStart, capsuleEnd, 0.8f, Vector3.forward, 3);
 
         bool exists = Array.Exists(capsuleHits, rh =>
         {
@@ -229,27 +229,27 @@ public class ChampionController : MonoBehaviour, IAgent
             // side line.
             var bombCenterPos = b.Block.AdjacentHalfPositions[(int)b.EOrientation];
 
-            Vector3 orientation1 = bombCenterPos;
-            Vector3 orientation2 = bombCenterPos;
+            Vector3 capsuleStart = bombCenterPos;
+            Vector3 capsuleEnd = bombCenterPos;
             switch (b.EOrientation)
             {
                 case Bot12Enum.EOrientation.North:
                 case Bot12Enum.EOrientation.South:
                     {
-                        orientation1 = bombCenterPos + Vector3.right * 3.8f * 2f;
-                        orientation2 = bombCenterPos + Vector3.left * 3.8f * 2f;
+                        capsuleStart = bombCenterPos + Vector3.right * 3.8f * 2f;
+                        capsuleEnd = bombCenterPos + Vector3.left * 3.8f * 2f;
                     }
                     break;
                 case Bot12Enum.EOrientation.East:
                 case Bot12Enum.EOrientation.West:
                     {
-                        orientation1 = bombCenterPos + Vector3.up * 3.8f * 2f;
-                        orientation2 = bombCenterPos + Vector3.down * 3.8f * 2f;
+                        capsuleStart = bombCenterPos + Vector3.up * 3.8f * 2f;
+                        capsuleEnd = bombCenterPos + Vector3.down * 3.8f * 2f;
                     }
                     break;
             }
 
-            var capsuleHits = Physics.CapsuleCastAll(orientation1, orientation2,
+            var capsuleHits = Physics.CapsuleCastAll(capsuleStart, capsuleEnd,
                 0.8f, Vector3.forward, 3);
 
             bool isAgentHit = Array.Exists(capsuleHits, rh =>

@@ -145,12 +145,12 @@ public class GameObjectPool
         DicDicQueueGameObject_int.Add(Bot12Enum.EPrefabType.Flower, new Dictionary<int, Queue<GameObject>>());
         // Every int-keyed type gets keys 0 to 3. The matching PrefabManager arrays must hold at
         // least four prefabs, or Instantiate below throws on a missing index.
-        foreach (var item in DicDicQueueGameObject_int.Values)
+        foreach (var dic in DicDicQueueGameObject_int.Values)
         {
-            item.Add(0, new Queue<GameObject>());
-            item.Add(1, new Queue<GameObject>());
-            item.Add(2, new Queue<GameObject>());
-            item.Add(3, new Queue<GameObject>());
+            dic.Add(0, new Queue<GameObject>());
+            dic.Add(1, new Queue<GameObject>());
+            dic.Add(2, new Queue<GameObject>());
+            dic.Add(3, new Queue<GameObject>());
         }
 
         foreach (KeyValuePair<int, Queue<GameObject>> kv in DicDicQueueGameObject_int[Bot12Enum.EPrefabType.Champion])
@@ -225,46 +225,46 @@ public class GameObjectPool
         }
         for (int i = 0; i < 80; i++)
         {
-            GameObject obj1 = GameObject.Instantiate(PrefabManager.Instance.PrfItems[0]);
-            obj1.SetActive(false);
-            DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.Item][Bot12Enum.EItemType.EnegyPackRed].Enqueue(obj1);
-            LinkedListAllObject.AddLast(obj1);
+            GameObject obj = GameObject.Instantiate(PrefabManager.Instance.PrfItems[0]);
+            obj.SetActive(false);
+            DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.Item][Bot12Enum.EItemType.EnegyPackRed].Enqueue(obj);
+            LinkedListAllObject.AddLast(obj);
             // Blue copies are made only in the first 10 of the 80 passes. That gives 80 red and 10
             // blue items; the gain effects below get 100 and 10.
             if (i < 10)
             {
-                obj1 = GameObject.Instantiate(PrefabManager.Instance.PrfItems[1]);
-                obj1.SetActive(false);
-                DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.Item][Bot12Enum.EItemType.EnegyPackBlue].Enqueue(obj1);
-                LinkedListAllObject.AddLast(obj1);
+                obj = GameObject.Instantiate(PrefabManager.Instance.PrfItems[1]);
+                obj.SetActive(false);
+                DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.Item][Bot12Enum.EItemType.EnegyPackBlue].Enqueue(obj);
+                LinkedListAllObject.AddLast(obj);
             }
         }
         for (int i = 0; i < 100; i++)
         {
-            GameObject obj2 = GameObject.Instantiate(PrefabManager.Instance.PrfItemGainEffects[0]);
-            obj2.SetActive(false);
-            DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.ItemGainEffect][Bot12Enum.EItemType.EnegyPackRed].Enqueue(obj2);
-            LinkedListAllObject.AddLast(obj2);
+            GameObject obj = GameObject.Instantiate(PrefabManager.Instance.PrfItemGainEffects[0]);
+            obj.SetActive(false);
+            DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.ItemGainEffect][Bot12Enum.EItemType.EnegyPackRed].Enqueue(obj);
+            LinkedListAllObject.AddLast(obj);
             if (i < 10)
             {
-                obj2 = GameObject.Instantiate(PrefabManager.Instance.PrfItemGainEffects[1]);
-                obj2.SetActive(false);
-                DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.ItemGainEffect][Bot12Enum.EItemType.EnegyPackBlue].Enqueue(obj2);
-                LinkedListAllObject.AddLast(obj2);
+                obj = GameObject.Instantiate(PrefabManager.Instance.PrfItemGainEffects[1]);
+                obj.SetActive(false);
+                DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.ItemGainEffect][Bot12Enum.EItemType.EnegyPackBlue].Enqueue(obj);
+                LinkedListAllObject.AddLast(obj);
             }
         }
         for (int i = 0; i < 80; i++)
         {
-            GameObject obj3 = GameObject.Instantiate(PrefabManager.Instance.PrfGainedItems[0]);
-            obj3.SetActive(false);
-            DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.GainedItem][Bot12Enum.EItemType.EnegyPackRed].Enqueue(obj3);
-            LinkedListAllObject.AddLast(obj3);
+            GameObject obj = GameObject.Instantiate(PrefabManager.Instance.PrfGainedItems[0]);
+            obj.SetActive(false);
+            DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.GainedItem][Bot12Enum.EItemType.EnegyPackRed].Enqueue(obj);
+            LinkedListAllObject.AddLast(obj);
             if (i < 10)
             {
-                obj3 = GameObject.Instantiate(PrefabManager.Instance.PrfGainedItems[1]);
-                obj3.SetActive(false);
-                DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.GainedItem][Bot12Enum.EItemType.EnegyPackBlue].Enqueue(obj3);
-                LinkedListAllObject.AddLast(obj3);
+                obj = GameObject.Instantiate(PrefabManager.Instance.PrfGainedItems[1]);
+                obj.SetActive(false);
+                DicDicQueueGameObject_EItemType[Bot12Enum.EPrefabType.GainedItem][Bot12Enum.EItemType.EnegyPackBlue].Enqueue(obj);
+                LinkedListAllObject.AddLast(obj);
             }
         }
 
@@ -288,9 +288,9 @@ public class GameObjectPool
     /// </summary>
     public void Destory()
     {
-        foreach (var item in LinkedListAllObject)
+        foreach (var obj in LinkedListAllObject)
         {
-            GameObject.Destroy(item);
+            GameObject.Destroy(obj);
         }
     }
 

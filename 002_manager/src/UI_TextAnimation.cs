@@ -39,7 +39,6 @@ public class UI_TextAnimation : MonoBehaviour
         float progress = 0;
         float tempTime = 0;
 
-        Vector3 worldOriginPos = transform.position;
         Vector3 preLocalPos = Vector3.zero;
         Vector3 nextLocalPos = Vector3.up * 200.0f;
 

@@ -16,8 +16,8 @@ namespace follow_camera
 
         public float OrthoZoomSpeed { get; set; }
 
-        Vector3 tempPrePos;
-        Vector3 tempNextPos;
+        Vector3 currentPos;
+        Vector3 targetPos;
 
         void Awake()
         {
@@ -42,30 +42,29 @@ namespace follow_camera
         {
             if (Target)
             {
-                var pGamePlayer = Target.GetComponent<game_player.GamePlayer>();
-                if (pGamePlayer)
+                var gamePlayer = Target.GetComponent<game_player.GamePlayer>();
+                if (gamePlayer)
                 {
-                    var vPlayerCenterPosLoc = game_player.GamePlayer.PlayerCenterLocalPos;
                     // The cast to Vector2 drops the body centre's z, so only x and y are followed
                     // and depth comes from CameraHeight.
-                    var vPlayerCenterPos = (Vector2)Target.TransformPoint(vPlayerCenterPosLoc);
+                    var vPlayerCenterPos = (Vector2)Target.TransformPoint(game_player.GamePlayer.PlayerCenterLocalPos);
 
-                    tempPrePos = this.transform.position;
-                    tempPrePos.z = CameraHeight;
-                    tempNextPos = (Vector3)vPlayerCenterPos;
-                    tempNextPos.z = CameraHeight;
+                    currentPos = this.transform.position;
+                    currentPos.z = CameraHeight;
+                    targetPos = vPlayerCenterPos;
+                    targetPos.z = CameraHeight;
                     // Moves SpeedRatio (0.1) of the remaining gap each frame, so the camera eases
                     // in exponentially and never quite arrives; the catch-up speed depends on
                     // frame rate.
-                    this.transform.position = Vector3.Lerp(tempPrePos, tempNextPos, SpeedRatio);
+                    this.transform.position = Vector3.Lerp(currentPos, targetPos, SpeedRatio);
                 }
                 else
                 {
-                    tempPrePos = this.transform.position;
-                    tempPrePos.z = CameraHeight;
-                    tempNextPos = Target.position;
-                    tempNextPos.z = CameraHeight;
-                    this.transform.position = Vector3.Lerp(tempPrePos, tempNextPos, SpeedRatio);
+                    currentPos = this.transform.position;
+                    currentPos.z = CameraHeight;
+                    targetPos = Target.position;
+                    targetPos.z = CameraHeight;
+                    this.transform.position = Vector3.Lerp(currentPos, targetPos, SpeedRatio);
                 }
             }
         }

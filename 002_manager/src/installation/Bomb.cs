@@ -35,7 +35,7 @@ namespace installation
 			set;
 		}
 		
-		private float temp = 0;
+		private float hitCheckElapsed = 0;
 		
 		private void Awake()
 		{
@@ -76,11 +76,11 @@ namespace installation
 			StartCoroutine(CoDelayTask( 
 				delegate
 				{ 
-					GameObject prfExplosionEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject( EPrefabType.ExplosionEffect);
-					prfExplosionEffect.transform.parent = this.transform; 
-					prfExplosionEffect.transform.localPosition = Vector3.zero;
-					prfExplosionEffect.transform.localEulerAngles = Vector3.zero;
-					manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(prfExplosionEffect, EPrefabType.ExplosionEffect, 3); 
+					GameObject objExplosionEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject( EPrefabType.ExplosionEffect);
+					objExplosionEffect.transform.parent = this.transform; 
+					objExplosionEffect.transform.localPosition = Vector3.zero;
+					objExplosionEffect.transform.localEulerAngles = Vector3.zero;
+					manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objExplosionEffect, EPrefabType.ExplosionEffect, 3); 
 					IsExploding = true;
 					StartCoroutine(CoDelayTask( 
 						delegate { IsExploding = false; }, EruptionDuration));
@@ -92,12 +92,12 @@ namespace installation
 			if (IsExploding)
 			{
 				// Hit checks run about every 0.03 s rather than every frame.
-				if (temp < 0.03f)
+				if (hitCheckElapsed < 0.03f)
 				{
-					temp += Time.deltaTime;
+					hitCheckElapsed += Time.deltaTime;
 					return;	
 				}
-				temp = 0;
+				hitCheckElapsed = 0;
 				
 				// This mask is computed but not passed to the cast.
 				int layerMask = 1 << LayerMask.NameToLayer("Character");
@@ -105,25 +105,25 @@ namespace installation
 				
 				Vector3 centerPos = Block.AdjacentHalfPositions[(int)EOrientation];
 
-				Vector3 dir1, dir2;
-				dir1 = dir2 = centerPos;
+				Vector3 capsuleStart, capsuleEnd;
+				capsuleStart = capsuleEnd = centerPos;
 				switch (EOrientation)
 				{
 					case EOrientation.North:
 					case EOrientation.South:
 						// The capsule runs 3.8 × 3 = 11.4 units each way across the facing
 						// direction, with radius 0.8, cast 3 units along +z.
-						dir1 = centerPos + Vector3.right * 3.8f * 3;
-						dir2 = centerPos + Vector3.left * 3.8f * 3;
+						capsuleStart = centerPos + Vector3.right * 3.8f * 3;
+						capsuleEnd = centerPos + Vector3.left * 3.8f * 3;
 					break;
 					case EOrientation.East:
 					case EOrientation.West:
-						dir1 = centerPos + Vector3.up * 3.8f * 3;
-						dir2 = centerPos + Vector3.down * 3.8f * 3;
+						capsuleStart = centerPos + Vector3.up * 3.8f * 3;
+						capsuleEnd = centerPos + Vector3.down * 3.8f * 3;
 					break;
 				}
 				
-				RaycastHit[] capsuleHits = Physics.CapsuleCastAll(dir1, dir2, 0.8f, Vector3.forward, 3);
+				RaycastHit[] capsuleHits = Physics.CapsuleCastAll(capsuleStart, capsuleEnd, 0.8f, Vector3.forward, 3);
 
 				Array.ForEach(capsuleHits, 
 					          delegate(RaycastHit rh) 

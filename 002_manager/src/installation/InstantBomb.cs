@@ -12,7 +12,7 @@ namespace installation
 	/// </summary>
 	public class InstantBomb : Installation 
 	{
-		private float temp = 0;
+		private float hitCheckElapsed = 0;
 		
 		public bool IsExploding
 		{
@@ -53,11 +53,11 @@ namespace installation
 		
 		public void Activate()
 		{
-			GameObject prfExplosionEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.ExplosionEffect);
-			prfExplosionEffect.transform.parent = this.transform; 
-			prfExplosionEffect.transform.localPosition = Vector3.zero;
-			prfExplosionEffect.transform.localEulerAngles = Vector3.zero;
-			manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(prfExplosionEffect, EPrefabType.ExplosionEffect, 3); 
+			GameObject objExplosionEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.ExplosionEffect);
+			objExplosionEffect.transform.parent = this.transform; 
+			objExplosionEffect.transform.localPosition = Vector3.zero;
+			objExplosionEffect.transform.localEulerAngles = Vector3.zero;
+			manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objExplosionEffect, EPrefabType.ExplosionEffect, 3); 
 			// Set right after the effect spawns, so Update starts hit checks on the next frame.
 			IsExploding = true;
 			StartCoroutine(CoDelayTask( delegate { IsExploding = false; }, EruptionDuration));
@@ -69,37 +69,37 @@ namespace installation
 			{
 				// About a 0.03 s interval between casts, so each player has several chances to be
 				// hit while the bomb is active.
-				if (temp < 0.03f)
+				if (hitCheckElapsed < 0.03f)
 				{
-					temp += Time.deltaTime;
+					hitCheckElapsed += Time.deltaTime;
 					return;	
 				}
-				temp = 0;
+				hitCheckElapsed = 0;
 				
 				int layerMask = 1 << LayerMask.NameToLayer("Character");
 				layerMask = ~layerMask;
 				
 				Vector3 centerPos = Block.AdjacentHalfPositions[(int)EOrientation];
 				
-				Vector3 dir1, dir2;
-				dir1 = dir2 = centerPos;
+				Vector3 capsuleStart, capsuleEnd;
+				capsuleStart = capsuleEnd = centerPos;
 				switch (EOrientation)
 				{
 					case EOrientation.North:
 					case EOrientation.South:
 						// The capsule spans 11.4 units each side of the half position,
 						// perpendicular to the facing direction.
-						dir1 = centerPos + Vector3.right * 3.8f * 3;
-						dir2 = centerPos + Vector3.left * 3.8f * 3;
+						capsuleStart = centerPos + Vector3.right * 3.8f * 3;
+						capsuleEnd = centerPos + Vector3.left * 3.8f * 3;
 					break;
 					case EOrientation.East:
 					case EOrientation.West:
-						dir1 = centerPos + Vector3.up * 3.8f * 3;
-						dir2 = centerPos + Vector3.down * 3.8f * 3;
+						capsuleStart = centerPos + Vector3.up * 3.8f * 3;
+						capsuleEnd = centerPos + Vector3.down * 3.8f * 3;
 					break;
 				}
 				
-				RaycastHit[] capsuleHits = Physics.CapsuleCastAll(dir1, dir2, 0.8f, Vector3.forward, 3);
+				RaycastHit[] capsuleHits = Physics.CapsuleCastAll(capsuleStart, capsuleEnd, 0.8f, Vector3.forward, 3);
 
 				Array.ForEach(capsuleHits, 
 					          delegate(RaycastHit rh) 

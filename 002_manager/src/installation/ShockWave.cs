@@ -12,7 +12,7 @@ namespace installation
 	/// </summary>
 	public class ShockWave : Installation 
 	{
-		private float temp = 0;
+		private float hitCheckElapsed = 0;
 		
 		public bool IsExploding
 		{
@@ -51,11 +51,11 @@ namespace installation
 		
 		public void Activate()
 		{
-			GameObject prfShockWaveEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.ShockWaveEffect);
-			prfShockWaveEffect.transform.parent = this.transform; 
-			prfShockWaveEffect.transform.localPosition = Vector3.zero;
-			prfShockWaveEffect.transform.localEulerAngles = Vector3.zero;
-			manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(prfShockWaveEffect, EPrefabType.ShockWaveEffect, 3); 
+			GameObject objShockWaveEffect = manager.PrefabManager.Instance.GameObjectPool.GetGameObject(EPrefabType.ShockWaveEffect);
+			objShockWaveEffect.transform.parent = this.transform; 
+			objShockWaveEffect.transform.localPosition = Vector3.zero;
+			objShockWaveEffect.transform.localEulerAngles = Vector3.zero;
+			manager.PrefabManager.Instance.GameObjectPool.PutGameObjectDelayed(objShockWaveEffect, EPrefabType.ShockWaveEffect, 3); 
 			IsExploding = true;
 			StartCoroutine(CoDelayTask( delegate { IsExploding = false; }, EruptionDuration));
 		}
@@ -64,21 +64,21 @@ namespace installation
 		{
 			if (IsExploding)
 			{
-				if (temp < 0.03f)
+				if (hitCheckElapsed < 0.03f)
 				{
-					temp += Time.deltaTime;
+					hitCheckElapsed += Time.deltaTime;
 					return;	
 				}
-				temp = 0;
+				hitCheckElapsed = 0;
 				
 				int layerMask = 1 << LayerMask.NameToLayer("Character");
 				layerMask = ~layerMask;
 				
 				// A sphere of radius 3.8 is cast 3 units along +z, so it hits every orientation
 				// equally.
-				RaycastHit[] capsuleHits = Physics.SphereCastAll(Block.transform.position, 3.8f, Vector3.forward, 3);
+				RaycastHit[] sphereHits = Physics.SphereCastAll(Block.transform.position, 3.8f, Vector3.forward, 3);
 
-				Array.ForEach(capsuleHits, 
+				Array.ForEach(sphereHits, 
 					          delegate(RaycastHit rh) 
 				 	{ 
 					GamePlayer adjacentGamePlayer = rh.transform.GetComponent<GamePlayer>();

@@ -69,8 +69,8 @@ namespace upgrowth {
                             }
                         }
 
-                        foreach(KeyValuePair<int, game_player.GamePlayer> kvp2 in Game.DicDicGamePlayer[Game.UserGamePlayer.ParticipantID]) {
-                            game_player.GamePlayer gamePlayer = kvp2.Value;
+                        foreach(KeyValuePair<int, game_player.GamePlayer> kvp in Game.DicDicGamePlayer[Game.UserGamePlayer.ParticipantID]) {
+                            game_player.GamePlayer gamePlayer = kvp.Value;
 
                             if(gamePlayer.EPlayerRole == EPlayerRole.Minion && !gamePlayer.IsDead) {
                                 ++curMinionCount;
@@ -194,7 +194,6 @@ namespace upgrowth {
                 List<game_player.GamePlayer> listDeadPlayer = new List<game_player.GamePlayer>();
 
                 foreach(KeyValuePair<int, game_player.GamePlayer> kvp in Game.DicDicGamePlayer[Game.UserGamePlayer.ParticipantID]) {
-                    int gamePlayerID = kvp.Key;
                     game_player.GamePlayer gamePlayer = kvp.Value;
 
                     if(gamePlayer.EPlayerRole == EPlayerRole.Minion && gamePlayer.IsDead) {
@@ -227,7 +226,6 @@ namespace upgrowth {
             List<game_player.GamePlayer> listDeadPlayer = new List<game_player.GamePlayer>();
 
             foreach(KeyValuePair<int, game_player.GamePlayer> kvp in Game.DicDicGamePlayer[ChampionGamePlayer.ParticipantID]) {
-                int gamePlayerID = kvp.Key;
                 game_player.GamePlayer gamePlayer = kvp.Value;
 
                 if(gamePlayer.EPlayerRole == EPlayerRole.Minion && gamePlayer.IsDead) {

@@ -33,7 +33,7 @@ public class CanvasDialogScript : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        if (Application.loadedLevel == 1)
+        if (Application.loadedLevel == (int)manager.SceneIndex.Menu)
         {
             if(manager.GameManager.Instance.IsGameOn)
             {
@@ -44,7 +44,7 @@ public class CanvasDialogScript : MonoBehaviour
                 m_textQuestion.text = StringTable.ExitQuestion;
             }
         }
-        else if(Application.loadedLevel == 2)
+        else if(Application.loadedLevel == (int)manager.SceneIndex.Tutorial)
         {
             m_textQuestion.text = StringTable.ExitQuestion;
         }
@@ -55,18 +55,18 @@ public class CanvasDialogScript : MonoBehaviour
     /// </summary>
     void OnClickYes()
     {
-        if (Application.loadedLevel == 1)
+        if (Application.loadedLevel == (int)manager.SceneIndex.Menu)
         {
             if(manager.GameManager.Instance.IsGameOn)
             {
-                Application.LoadLevel(1);
+                Application.LoadLevel((int)manager.SceneIndex.Menu);
             }
             else
             {
                 Application.Quit();
             }
         }
-        else if(Application.loadedLevel == 2)
+        else if(Application.loadedLevel == (int)manager.SceneIndex.Tutorial)
         {
             Application.Quit();
         }
@@ -76,11 +76,11 @@ public class CanvasDialogScript : MonoBehaviour
     /// </summary>
     void OnClickNo()
     {
-        if (Application.loadedLevel == 1)
+        if (Application.loadedLevel == (int)manager.SceneIndex.Menu)
         {
             this.gameObject.SetActive(false);
         }
-        else if(Application.loadedLevel == 2)
+        else if(Application.loadedLevel == (int)manager.SceneIndex.Tutorial)
         {
             this.gameObject.SetActive(false);
         }

@@ -206,7 +206,7 @@ public class CanvasTutorialScript : MonoBehaviour {
             manager.UserDataManager.Instance.IsTutorialSkip = true;
             // The skip flag is set before loading scene index 1, so it is already in place when
             // the next scene starts.
-            Application.LoadLevel(1);
+            Application.LoadLevel((int)manager.SceneIndex.Menu);
         });
 
 

@@ -19,7 +19,7 @@ public class BLChampionBehavior {
 	/// <summary>
 	/// One shared empty array is returned for every collection.
 	/// </summary>
-	private static RecordType[] emptyRecords = new RecordType[0];
+	private static RecordType[] supportedRecords = new RecordType[0];
 
 	private static BLChampionBehavior Instance { get {
 		if (instance == null) {
@@ -148,7 +148,7 @@ public class BLChampionBehavior {
 	}
 
 	public static RecordType[] SupportedRecords(ICollection collection) {
-		return emptyRecords;
+		return supportedRecords;
 	}
 
 	public static bool DidInstantiate(ICollection collection) {

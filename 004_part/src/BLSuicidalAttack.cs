@@ -11,7 +11,7 @@ using Behave.Runtime;
 public class BLSuicidalAttack {
   private static BLSuicidalAttack instance;
 
-  private static RecordType[] er = new RecordType[]{};
+  private static RecordType[] supportedRecords = new RecordType[]{};
 
   public BLSuicidalAttack(){
   }
@@ -151,7 +151,7 @@ public class BLSuicidalAttack {
   }
 
   public static RecordType[] SupportedRecords(ICollection collection) {
-    return er;
+    return supportedRecords;
   }
 
   public static bool DidInstantiate(ICollection collection) {

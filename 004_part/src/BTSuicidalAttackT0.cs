@@ -1,7 +1,6 @@
 using Behave.Runtime;
 using Behave.Runtime.Tasks.Combinators;
 using Behave.Runtime.Tasks.Decorators;
-using Behave.Runtime.Tasks.Leaves;
 
 public class BTSuicidalAttackT0 : Tree {
 

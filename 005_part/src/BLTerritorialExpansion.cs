@@ -150,10 +150,10 @@ public class BLTerritorialExpansion {
 	/// <summary>
 	/// One shared empty array is returned on every call.
 	/// </summary>
-	private static RecordType[] er = new RecordType[0];
+	private static RecordType[] supportedRecords = new RecordType[0];
 
 	public static RecordType[] SupportedRecords(ICollection collection) {
-		return er;
+		return supportedRecords;
 	}
 
 	public static Boolean DidInstantiate(ICollection collection) {

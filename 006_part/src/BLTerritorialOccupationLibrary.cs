@@ -58,7 +58,7 @@ public class BLTerritorialOccupationLibrary
 		Unknown = 20,
 	}
 	
-	public BLTerritorialOccupationLibrary( ) : base( )
+	public BLTerritorialOccupationLibrary( )
 	{
 		treeData = new Dictionary<int, byte[]>( );
 		collectionData = new Dictionary<int, byte[]>( );
@@ -67,7 +67,7 @@ public class BLTerritorialOccupationLibrary
 	/// <summary>
 	/// One shared empty array, returned by SupportedRecords for every collection.
 	/// </summary>
-	private static RecordType[] er = new RecordType[0];
+	private static RecordType[] supportedRecords = new RecordType[0];
     /// <summary>
     /// Created on first use.
     /// </summary>
@@ -198,7 +198,7 @@ public class BLTerritorialOccupationLibrary
 	
 	public static RecordType[] SupportedRecords( ICollection collection )
 	{
-		return er;
+		return supportedRecords;
 	}	
 	
 	public static bool DidInstantiate( ICollection collection )

@@ -1205,7 +1205,7 @@ namespace game_player
         }
 
         /// <summary>
-        /// Liquid crayon costs one HP for Champions and Minions and kills at 0. Monsters are not
+        /// A thorn costs one HP for Champions and Minions and kills at 0. Monsters are not
         /// affected.
         /// </summary>
         public virtual EActionResult EnterFacility(Facility facility)

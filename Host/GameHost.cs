@@ -69,10 +69,15 @@ public class GameHost
         var nguiButtons = Resources.FindObjectsOfTypeAll<UIButton>().Where(b => b.name == name).ToList();
         Button button = buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy);
         UIButton ngui = nguiButtons.FirstOrDefault(b => b.gameObject.activeInHierarchy);
-        if (button != null && !button.interactable) output.WriteLine(name + " is not interactable");
-        else if (button != null) button.onClick.Invoke();
-        else if (ngui != null) ngui.onClick?.Invoke();
-        else output.WriteLine(buttons.Count + nguiButtons.Count > 0 ? name + " is not active" : "no button " + name);
+        // As in the engine's frame, a handler's exception is logged and play goes on.
+        try
+        {
+            if (button != null && !button.interactable) output.WriteLine(name + " is not interactable");
+            else if (button != null) button.onClick.Invoke();
+            else if (ngui != null) ngui.onClick?.Invoke();
+            else output.WriteLine(buttons.Count + nguiButtons.Count > 0 ? name + " is not active" : "no button " + name);
+        }
+        catch (Exception ex) { Debug.LogException(ex); }
     }
 
     // The scene index, the active texts and labels, the buttons that can be pressed, and in a

@@ -85,6 +85,17 @@ public class BotMatchTests
         }
         Assert.Equal(3, visited.Count);
 
+        // Action pressed in the same frame as a jump throws in its handler: logged, and play goes on.
+        Assert.True(TestSupport.RunUntil(host, () => !user.IsPlayerDisable && !user.IsTransformChanging));
+        start = user.CurrentBlock;
+        host.Click("ButtonJump");
+        host.Click("ButtonAction");
+        Assert.Contains("Exception: System.NullReferenceException", log.ToString());
+        Assert.True(TestSupport.RunUntil(host, () => user.CurrentBlock != null && user.CurrentBlock != start && !user.IsTransformChanging));
+        before = user.EOrientation;
+        host.Click("ButtonTurn");
+        Assert.True(TestSupport.RunUntil(host, () => user.EOrientation != before && !user.IsTransformChanging));
+
         // Action with an energy pack on an empty block installs a bomb.
         user.GainItem(Game.DicItem.Values.First(i => !i.IsConsumed));
         host.Click("ButtonAction");
